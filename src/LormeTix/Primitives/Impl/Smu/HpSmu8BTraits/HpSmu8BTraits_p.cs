@@ -1,0 +1,326 @@
+using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
+using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
+using Agilent.B1500.DataModels;
+
+
+namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
+{
+    public class HpSmu8BTraits : UniformSmuTraits
+    {
+        private static readonly HpSmuQualifier qualifier = new HpSmuQualifier();
+
+        private static readonly SmuIsRangingSet isRangings = new SmuIsRangingSet(
+            new SmuIsRanging[]
+                {
+                    SmuIsRanging.IsAuto, SmuIsRanging.Is1nALimitedAuto, SmuIsRanging.Is10nALimitedAuto,
+                    SmuIsRanging.Is100nALimitedAuto, SmuIsRanging.Is1uALimitedAuto, SmuIsRanging.Is10uALimitedAuto,
+                    SmuIsRanging.Is100uALimitedAuto, SmuIsRanging.Is1mALimitedAuto, SmuIsRanging.Is10mALimitedAuto,
+                    SmuIsRanging.Is100mALimitedAuto, SmuIsRanging.Is1ALimitedAuto
+                });
+
+        private static readonly ResolutionTable isResolutionTable = CreateResolutionTable(
+            new SmuIsRange[]
+                {
+                    SmuIsRange.Is1nA, SmuIsRange.Is10nA, SmuIsRange.Is100nA, SmuIsRange.Is1uA, SmuIsRange.Is10uA,
+                    SmuIsRange.Is100uA, SmuIsRange.Is1mA, SmuIsRange.Is10mA, SmuIsRange.Is100mA, SmuIsRange.Is1AMax,
+                }
+            );
+
+        private static readonly SmuIsRangingSet pulsedIsRangings = new SmuIsRangingSet(
+                new SmuIsRanging[]
+                    {
+                        SmuIsRanging.IsAuto, SmuIsRanging.Is1nALimitedAuto, SmuIsRanging.Is10nALimitedAuto,
+                        SmuIsRanging.Is100nALimitedAuto, SmuIsRanging.Is1uALimitedAuto, SmuIsRanging.Is10uALimitedAuto,
+                        SmuIsRanging.Is100uALimitedAuto, SmuIsRanging.Is1mALimitedAuto, SmuIsRanging.Is10mALimitedAuto,
+                        SmuIsRanging.Is100mALimitedAuto, SmuIsRanging.Is1ALimitedAuto
+                    }
+            );
+
+        private static readonly ResolutionTable pulsedIsResolutionTable = CreateResolutionTable(
+            new SmuIsRange[]
+                {
+                    SmuIsRange.Is1nA, SmuIsRange.Is10nA, SmuIsRange.Is100nA, SmuIsRange.Is1uA, SmuIsRange.Is10uA,
+                    SmuIsRange.Is100uA, SmuIsRange.Is1mA, SmuIsRange.Is10mA, SmuIsRange.Is100mA, SmuIsRange.Is1AMax
+                }
+            );
+
+        private static readonly SmuVsRangingSet vsRangings = new SmuVsRangingSet(
+            new SmuVsRanging[]
+                {
+                    SmuVsRanging.VsAuto, SmuVsRanging.Vs2VLimitedAuto, SmuVsRanging.Vs20VLimitedAuto,
+                    SmuVsRanging.Vs40VLimitedAuto, SmuVsRanging.Vs100VLimitedAuto, SmuVsRanging.Vs200VLimitedAuto
+                }
+            );
+
+        private static readonly ResolutionTable vsResolutionTable = CreateResolutionTable(
+            new SmuVsRange[]
+                {
+                    SmuVsRange.Vs2V, SmuVsRange.Vs20V, SmuVsRange.Vs40V, SmuVsRange.Vs100V, SmuVsRange.Vs200V
+                }
+            );
+
+        private static readonly SmuImRangingSet imRangings = new SmuImRangingSet(
+            new SmuImRanging[]
+                {
+                    SmuImRanging.ImAuto, SmuImRanging.Im1nALimitedAuto, SmuImRanging.Im10nALimitedAuto,
+                    SmuImRanging.Im100nALimitedAuto, SmuImRanging.Im1uALimitedAuto, SmuImRanging.Im10uALimitedAuto,
+                    SmuImRanging.Im100uALimitedAuto, SmuImRanging.Im1mALimitedAuto, SmuImRanging.Im10mALimitedAuto,
+                    SmuImRanging.Im100mALimitedAuto, SmuImRanging.Im1ALimitedAuto,
+                    SmuImRanging.Im1nAFixed, SmuImRanging.Im10nAFixed, SmuImRanging.Im100nAFixed, SmuImRanging.Im1uAFixed,
+                    SmuImRanging.Im10uAFixed, SmuImRanging.Im100uAFixed, SmuImRanging.Im1mAFixed, SmuImRanging.Im10mAFixed,
+                    SmuImRanging.Im100mAFixed, SmuImRanging.Im1AFixed
+                }
+            );
+
+        private static readonly SmuVmRangingSet vmRangings = new SmuVmRangingSet(
+            new SmuVmRanging[]
+                {
+                    SmuVmRanging.VmAuto, SmuVmRanging.Vm2VLimitedAuto, SmuVmRanging.Vm20VLimitedAuto,
+                    SmuVmRanging.Vm40VLimitedAuto, SmuVmRanging.Vm100VLimitedAuto, SmuVmRanging.Vm200VLimitedAuto,
+                    SmuVmRanging.Vm2VFixed, SmuVmRanging.Vm20VFixed, SmuVmRanging.Vm40VFixed, SmuVmRanging.Vm100VFixed,
+                    SmuVmRanging.Vm200VFixed
+                }
+            );
+
+        private static readonly IsPair[] isRangeMap = new IsPair[]
+            {
+                new IsPair(SmuIsRanging.Is1nALimitedAuto, SmuIsRange.Is1nA),
+                new IsPair(SmuIsRanging.Is10nALimitedAuto, SmuIsRange.Is10nA),
+                new IsPair(SmuIsRanging.Is100nALimitedAuto, SmuIsRange.Is100nA),
+                new IsPair(SmuIsRanging.Is1uALimitedAuto, SmuIsRange.Is1uA),
+                new IsPair(SmuIsRanging.Is10uALimitedAuto, SmuIsRange.Is10uA),
+                new IsPair(SmuIsRanging.Is100uALimitedAuto, SmuIsRange.Is100uA),
+                new IsPair(SmuIsRanging.Is1mALimitedAuto, SmuIsRange.Is1mA),
+                new IsPair(SmuIsRanging.Is10mALimitedAuto, SmuIsRange.Is10mA),
+                new IsPair(SmuIsRanging.Is100mALimitedAuto, SmuIsRange.Is100mA),
+                new IsPair(SmuIsRanging.Is1ALimitedAuto, SmuIsRange.Is1AMax)
+            };
+
+        private static readonly VsPair[] vsRangeMap = new VsPair[]
+            {
+                new VsPair(SmuVsRanging.Vs2VLimitedAuto, SmuVsRange.Vs2V),
+                new VsPair(SmuVsRanging.Vs20VLimitedAuto, SmuVsRange.Vs20V),
+                new VsPair(SmuVsRanging.Vs40VLimitedAuto, SmuVsRange.Vs40V),
+                new VsPair(SmuVsRanging.Vs100VLimitedAuto, SmuVsRange.Vs100V),
+                new VsPair(SmuVsRanging.Vs200VLimitedAuto, SmuVsRange.Vs200V)
+            };
+
+        private static readonly PowerRange[] powerRanges = new PowerRange[]
+            {
+                new PowerRange(2, 1.0),
+                new PowerRange(20, 1.0),
+                new PowerRange(40, 0.5),
+                new PowerRange(100, 0.125),
+                new PowerRange(200, 0.05)
+            };
+
+        private static readonly IQualifiedDouble[] typicalISources = new IQualifiedDouble[]
+            {
+                new FullScaleQualifiedDouble(-1),
+                new FullScaleQualifiedDouble(-0.1),
+                new FullScaleQualifiedDouble(-0.01),
+                new FullScaleQualifiedDouble(-0.001),
+                new FullScaleQualifiedDouble(-0.0001),
+                new FullScaleQualifiedDouble(-0.00001),
+                new FullScaleQualifiedDouble(-0.000001),
+                new FullScaleQualifiedDouble(0.0),
+                new FullScaleQualifiedDouble(0.000001),
+                new FullScaleQualifiedDouble(0.00001),
+                new FullScaleQualifiedDouble(0.0001),
+                new FullScaleQualifiedDouble(0.001),
+                new FullScaleQualifiedDouble(0.01),
+                new FullScaleQualifiedDouble(0.1),
+                new FullScaleQualifiedDouble(1)
+            };
+
+        private static readonly IQualifiedDouble[] typicalVSources = new IQualifiedDouble[]
+            {
+                new FullScaleQualifiedDouble(-200),
+                new FullScaleQualifiedDouble(-100),
+                new FullScaleQualifiedDouble(-10),
+                new FullScaleQualifiedDouble(-1),
+                new FullScaleQualifiedDouble(-0.1),
+                new FullScaleQualifiedDouble(0.0),
+                new FullScaleQualifiedDouble(0.1),
+                new FullScaleQualifiedDouble(1),
+                new FullScaleQualifiedDouble(10),
+                new FullScaleQualifiedDouble(100),
+                new FullScaleQualifiedDouble(200)
+            };
+
+        private static readonly IQualifiedDouble[] typicalICompliances = new IQualifiedDouble[]
+            {
+                new FullScaleQualifiedDouble(0),
+                new FullScaleQualifiedDouble(0.000001),
+                new FullScaleQualifiedDouble(0.00001),
+                new FullScaleQualifiedDouble(0.0001),
+                new FullScaleQualifiedDouble(0.001),
+                new FullScaleQualifiedDouble(0.01),
+                new FullScaleQualifiedDouble(0.1),
+                new FullScaleQualifiedDouble(1),
+            };
+
+        private static readonly IQualifiedDouble[] typicalVCompliances = new IQualifiedDouble[]
+            {
+                new FullScaleQualifiedDouble(0),
+                new FullScaleQualifiedDouble(0.1),
+                new FullScaleQualifiedDouble(1),
+                new FullScaleQualifiedDouble(10),
+                new FullScaleQualifiedDouble(100),
+                new FullScaleQualifiedDouble(200)
+            };
+
+        private static readonly IQualifiedDouble[] typicalPowerCompliances = new IQualifiedDouble[]
+            {
+                SmuTraits.CreatePowerComplianceOff(),
+                new FullScaleQualifiedDouble(0.001),
+                new FullScaleQualifiedDouble(0.01),
+                new FullScaleQualifiedDouble(0.1),
+                new FullScaleQualifiedDouble(1),
+                new FullScaleQualifiedDouble(10),
+                new FullScaleQualifiedDouble(20)
+            };
+
+        public override SmuQualifier Qualifier
+        {
+            get { return qualifier; }
+        }
+
+        public override SmuIsRangingSet IsRangings
+        {
+            get { return isRangings; }
+        }
+
+        public override SmuIsRangingSet PulsedIsRangings
+        {
+            get { return pulsedIsRangings; }
+        }
+
+        public override SmuVsRangingSet VsRangings
+        {
+            get { return vsRangings; }
+        }
+
+        public override SmuImRangingSet ImRangings
+        {
+            get { return imRangings; }
+        }
+
+        public override SmuVmRangingSet VmRangings
+        {
+            get { return vmRangings; }
+        }
+
+        public override double MaxPower { get { return 20; } }
+        public override double PowerResolution { get { return 1e-3; } }
+        public override bool PowerComplianceApplicable { get { return true; } }
+        public override SmuPulseTimingTraits PulseTiming { get { return SmuPulseTimingTraits.AfSmu; } }
+
+        public override SmuIsRange GetIsRange(SmuIsRanging ranging, double source)
+        {
+            return SearchIsRange(isRangings, ranging, source, isRangeMap);
+        }
+
+        public override SmuIsRange GetPulsedIsRange(SmuIsRanging ranging, double source)
+        {
+            return SearchIsRange(pulsedIsRangings, ranging, source, isRangeMap);
+        }
+
+        public override SmuVsRange GetVsRange(SmuVsRanging ranging, double source)
+        {
+            return SearchVsRange(vsRangings, ranging, source, vsRangeMap);
+        }
+
+        public override double GetMaxVsFor(double isrc)
+        {
+            return SearchMaxVs(powerRanges, isrc);
+        }
+
+        public override double GetMaxIsFor(double vsrc)
+        {
+            return SearchMaxIs(powerRanges, vsrc);
+        }
+
+        public override IQualifiedDouble CreateAutoRangingIsValue(double value)
+        {
+            return new ResolutionRangingQualifiedDouble(isResolutionTable, value);
+        }
+
+        public override IQualifiedDouble CreateAutoRangingPulsedIsValue(double value)
+        {
+            return new ResolutionRangingQualifiedDouble(pulsedIsResolutionTable, value);
+        }
+
+        public override IQualifiedDouble CreateAutoRangingVsValue(double value)
+        {
+            return new ResolutionRangingQualifiedDouble(vsResolutionTable, value);
+        }
+
+        public override IQualifiedDouble[] GetTypicalISources()
+        {
+            return typicalISources;
+        }
+
+        public override IQualifiedDouble[] GetTypicalVCompliances()
+        {
+            return typicalVCompliances;
+        }
+
+        public override IQualifiedDouble[] GetTypicalVSources()
+        {
+            return typicalVSources;
+        }
+
+        public override IQualifiedDouble[] GetTypicalICompliances()
+        {
+            return typicalICompliances;
+        }
+
+        public override IQualifiedDouble[] GetTypicalPowerCompliances()
+        {
+            return typicalPowerCompliances;
+        }
+
+        public override AdcTypeSet GetAdcTypes()
+        {
+            return AdcType.Set;
+        }
+
+        public override ISet<Cmm.Modes> GetMonitorables()
+        {
+            return Cmm.SingleSideModes;
+        }
+
+        public override Cmm.Modes GetDefaultMonitorable()
+        {
+            return Cmm.Modes.V1;
+        }
+
+        public override SmuImRanging GetDefaultImRanging()
+        {
+            return SmuImRanging.Im1nALimitedAuto;
+        }
+
+        public override SwitchSet GetSeriesResistorSwitches()
+        {
+            return Switch.Set;
+        }
+
+        public override Switch GetDefaultPulseFilterSwitch()
+        {
+            return Switch.On;
+        }
+
+        public override SmuImRanging GetImFixedRanging(double source)
+        {
+            return SearchImFixedRanging(isRangeMap, source, true);
+        }
+
+        public override SmuVmRanging GetVmFixedRanging(double source)
+        {
+            return SearchVmFixedRanging(vsRangeMap, source);
+        }
+    }
+}

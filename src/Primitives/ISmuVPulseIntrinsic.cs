@@ -1,0 +1,12 @@
+using Agilent.B1500.DataModels;
+
+namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
+{
+    public interface ISmuVPulseIntrinsic
+    {
+        /// <summary>
+        /// ソースを設定したSMUのインスタンスに対するパルスのベースレベルを取得または設定します。
+        /// </summary>
+        IQualifiedDouble PulseBase { get; set; }
+    }
+}

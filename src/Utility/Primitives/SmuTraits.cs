@@ -1,0 +1,431 @@
+using Agilent.B1500.DataModels;
+using Agilent.B1500.Instrumentation.Models.AgB220xA.Primitives;
+using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
+using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
+
+#pragma warning disable 693
+
+namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
+{
+    #region Virtual SMU traits
+
+    public class VirtualSmuAgE5270BTraits : UniformSmuTraits
+    {
+        static readonly ServiceInterface.VirtualSmuQualifier qualifier = new ServiceInterface.VirtualSmuQualifier();
+
+        static readonly SmuIsRangingSet isRangings = new SmuIsRangingSet(new[]{
+            SmuIsRanging.IsAuto,
+            SmuIsRanging.Is1pALimitedAuto,
+            SmuIsRanging.Is10pALimitedAuto,
+            SmuIsRanging.Is100pALimitedAuto,
+            SmuIsRanging.Is1nALimitedAuto,
+            SmuIsRanging.Is10nALimitedAuto,
+            SmuIsRanging.Is100nALimitedAuto,
+            SmuIsRanging.Is1uALimitedAuto,
+            SmuIsRanging.Is10uALimitedAuto,
+            SmuIsRanging.Is100uALimitedAuto,
+            SmuIsRanging.Is1mALimitedAuto,
+            SmuIsRanging.Is10mALimitedAuto,
+            SmuIsRanging.Is100mALimitedAuto,
+            SmuIsRanging.Is1ALimitedAuto
+        });
+
+        static readonly ResolutionTable isResolutionTable = CreateResolutionTable(
+            SmuIsRange.Is1pA,
+            SmuIsRange.Is10pA,
+            SmuIsRange.Is100pA,
+            SmuIsRange.Is1nA,
+            SmuIsRange.Is10nA,
+            SmuIsRange.Is100nA,
+            SmuIsRange.Is1uA,
+            SmuIsRange.Is10uA,
+            SmuIsRange.Is100uA,
+            SmuIsRange.Is1mA,
+            SmuIsRange.Is10mA,
+            SmuIsRange.Is100mA,
+            SmuIsRange.Is1AMax
+        );
+
+        static readonly SmuIsRangingSet pulsedIsRangings = new SmuIsRangingSet(new[] {
+            SmuIsRanging.IsAuto,
+            SmuIsRanging.Is10nALimitedAuto,
+            SmuIsRanging.Is100nALimitedAuto,
+            SmuIsRanging.Is1uALimitedAuto,
+            SmuIsRanging.Is10uALimitedAuto,
+            SmuIsRanging.Is100uALimitedAuto,
+            SmuIsRanging.Is1mALimitedAuto,
+            SmuIsRanging.Is10mALimitedAuto,
+            SmuIsRanging.Is100mALimitedAuto,
+            SmuIsRanging.Is1ALimitedAuto
+        });
+
+        static readonly ResolutionTable pulsedIsResolutionTable = CreateResolutionTable(
+            SmuIsRange.Is10nA,
+            SmuIsRange.Is100nA,
+            SmuIsRange.Is1uA,
+            SmuIsRange.Is10uA,
+            SmuIsRange.Is100uA,
+            SmuIsRange.Is1mA,
+            SmuIsRange.Is10mA,
+            SmuIsRange.Is100mA,
+            SmuIsRange.Is1AMax
+        );
+
+        static readonly SmuVsRangingSet vsRangings = new SmuVsRangingSet(new[]{
+            SmuVsRanging.VsAuto,
+            SmuVsRanging.Vs500mVLimitedAuto,
+            SmuVsRanging.Vs2VLimitedAuto,
+            SmuVsRanging.Vs5VLimitedAuto,
+            SmuVsRanging.Vs20VLimitedAuto,
+            SmuVsRanging.Vs40VLimitedAuto,
+            SmuVsRanging.Vs100VLimitedAuto,
+            SmuVsRanging.Vs200VLimitedAuto,
+        });
+
+        static readonly ResolutionTable vsResolutionTable = CreateResolutionTable(
+            SmuVsRange.Vs500mV,
+            SmuVsRange.Vs2V,
+            SmuVsRange.Vs5V,
+            SmuVsRange.Vs20V,
+            SmuVsRange.Vs40V,
+            SmuVsRange.Vs100V,
+            SmuVsRange.Vs200V
+        );
+
+        static readonly SmuImRangingSet imRangings = new SmuImRangingSet(new[]{
+            SmuImRanging.ImAuto,
+            SmuImRanging.Im1pALimitedAuto,
+            SmuImRanging.Im10pALimitedAuto,
+            SmuImRanging.Im100pALimitedAuto,
+            SmuImRanging.Im1nALimitedAuto,
+            SmuImRanging.Im10nALimitedAuto,
+            SmuImRanging.Im100nALimitedAuto,
+            SmuImRanging.Im1uALimitedAuto,
+            SmuImRanging.Im10uALimitedAuto,
+            SmuImRanging.Im100uALimitedAuto,
+            SmuImRanging.Im1mALimitedAuto,
+            SmuImRanging.Im10mALimitedAuto,
+            SmuImRanging.Im100mALimitedAuto,
+            SmuImRanging.Im1ALimitedAuto,
+            SmuImRanging.Im1pAFixed,
+            SmuImRanging.Im10pAFixed,
+            SmuImRanging.Im100pAFixed,
+            SmuImRanging.Im1nAFixed,
+            SmuImRanging.Im10nAFixed,
+            SmuImRanging.Im100nAFixed,
+            SmuImRanging.Im1uAFixed,
+            SmuImRanging.Im10uAFixed,
+            SmuImRanging.Im100uAFixed,
+            SmuImRanging.Im1mAFixed,
+            SmuImRanging.Im10mAFixed,
+            SmuImRanging.Im100mAFixed,
+            SmuImRanging.Im1AFixed
+        });
+
+        static readonly SmuVmRangingSet vmRangings = new SmuVmRangingSet(new[]{
+            SmuVmRanging.VmAuto,
+            SmuVmRanging.Vm500mVLimitedAuto,
+            SmuVmRanging.Vm2VLimitedAuto,
+            SmuVmRanging.Vm5VLimitedAuto,
+            SmuVmRanging.Vm20VLimitedAuto,
+            SmuVmRanging.Vm40VLimitedAuto,
+            SmuVmRanging.Vm100VLimitedAuto,
+            SmuVmRanging.Vm200VLimitedAuto,
+            SmuVmRanging.Vm500mVFixed,
+            SmuVmRanging.Vm2VFixed,
+            SmuVmRanging.Vm5VFixed,
+            SmuVmRanging.Vm20VFixed,
+            SmuVmRanging.Vm40VFixed,
+            SmuVmRanging.Vm100VFixed,
+            SmuVmRanging.Vm200VFixed
+        });
+
+        static readonly SmuTraits.IsPair[] isRangeMap = new[] {
+            new SmuTraits.IsPair( SmuIsRanging.Is1pALimitedAuto,
+                                  SmuIsRange.Is1pA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is10pALimitedAuto,
+                                  SmuIsRange.Is10pA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is100pALimitedAuto,
+                                  SmuIsRange.Is100pA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is1nALimitedAuto,
+                                  SmuIsRange.Is1nA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is10nALimitedAuto,
+                                  SmuIsRange.Is10nA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is100nALimitedAuto,
+                                  SmuIsRange.Is100nA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is1uALimitedAuto,
+                                  SmuIsRange.Is1uA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is10uALimitedAuto,
+                                  SmuIsRange.Is10uA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is100uALimitedAuto,
+                                  SmuIsRange.Is100uA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is1mALimitedAuto,
+                                  SmuIsRange.Is1mA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is10mALimitedAuto,
+                                  SmuIsRange.Is10mA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is100mALimitedAuto,
+                                  SmuIsRange.Is100mA ),
+            new SmuTraits.IsPair( SmuIsRanging.Is1ALimitedAuto,
+                                  SmuIsRange.Is1AMax ),
+        };
+
+        static readonly SmuTraits.VsPair[] vsRangeMap = new[] {
+            new SmuTraits.VsPair( SmuVsRanging.Vs500mVLimitedAuto,
+                                 SmuVsRange.Vs500mV ),
+            new SmuTraits.VsPair( SmuVsRanging.Vs2VLimitedAuto,
+                                 SmuVsRange.Vs2V ),
+            new SmuTraits.VsPair( SmuVsRanging.Vs5VLimitedAuto,
+                                 SmuVsRange.Vs5V ),
+            new SmuTraits.VsPair( SmuVsRanging.Vs20VLimitedAuto,
+                                 SmuVsRange.Vs20V ),
+            new SmuTraits.VsPair( SmuVsRanging.Vs40VLimitedAuto,
+                                 SmuVsRange.Vs40V ),
+            new SmuTraits.VsPair( SmuVsRanging.Vs100VLimitedAuto,
+                                 SmuVsRange.Vs100V ),
+            new SmuTraits.VsPair( SmuVsRanging.Vs200VLimitedAuto,
+                                 SmuVsRange.Vs200V ),
+        };
+
+        static readonly SmuTraits.PowerRange[] powerRanges = {
+            new SmuTraits.PowerRange( 20, 1 ),
+            new SmuTraits.PowerRange( 40, 0.5 ),
+            new SmuTraits.PowerRange( 100, 0.125 ),
+            new SmuTraits.PowerRange( 200, 0.05 ),
+        };
+
+        static readonly IQualifiedDouble[] typicalISources = {
+            new FullScaleQualifiedDouble( -1.0 ),
+            new FullScaleQualifiedDouble( -0.1 ),
+            new FullScaleQualifiedDouble( -0.01 ),
+            new FullScaleQualifiedDouble( -0.001 ),
+            new FullScaleQualifiedDouble( -0.0001 ),
+            new FullScaleQualifiedDouble( -0.00001 ),
+            new FullScaleQualifiedDouble( -0.000001 ),
+            new FullScaleQualifiedDouble( -0.0000001 ),
+            new FullScaleQualifiedDouble(  0.0 ),
+            new FullScaleQualifiedDouble(  0.0000001 ),
+            new FullScaleQualifiedDouble(  0.000001 ),
+            new FullScaleQualifiedDouble(  0.00001 ),
+            new FullScaleQualifiedDouble(  0.0001 ),
+            new FullScaleQualifiedDouble(  0.001 ),
+            new FullScaleQualifiedDouble(  0.01 ),
+            new FullScaleQualifiedDouble(  0.1 ),
+            new FullScaleQualifiedDouble(  1.0 ),
+        };
+
+        static readonly IQualifiedDouble[] typicalVSources = {
+            new FullScaleQualifiedDouble(-200),
+            new FullScaleQualifiedDouble(-100),
+            new FullScaleQualifiedDouble(  -10),
+            new FullScaleQualifiedDouble(   -1),
+            new FullScaleQualifiedDouble( -0.1),
+            new FullScaleQualifiedDouble(    0),
+            new FullScaleQualifiedDouble(  0.1),
+            new FullScaleQualifiedDouble(    1),
+            new FullScaleQualifiedDouble(   10),
+            new FullScaleQualifiedDouble(  100),
+            new FullScaleQualifiedDouble(  200),
+        };
+
+        static readonly IQualifiedDouble[] typicalICompliances = {
+            new FullScaleQualifiedDouble(0),
+            new FullScaleQualifiedDouble(0.0000001),
+            new FullScaleQualifiedDouble(0.000001),
+            new FullScaleQualifiedDouble(0.00001),
+            new FullScaleQualifiedDouble(0.0001),
+            new FullScaleQualifiedDouble(0.001),
+            new FullScaleQualifiedDouble(0.01),
+            new FullScaleQualifiedDouble(0.1),
+            new FullScaleQualifiedDouble(1),
+        };
+
+        static readonly IQualifiedDouble[] typicalVCompliances = {
+            new FullScaleQualifiedDouble(   0 ),
+            new FullScaleQualifiedDouble( 0.1 ),
+            new FullScaleQualifiedDouble(   1 ),
+            new FullScaleQualifiedDouble(  10 ),
+            new FullScaleQualifiedDouble( 100 ),
+            new FullScaleQualifiedDouble( 200 ),
+        };
+
+        static readonly IQualifiedDouble[] typicalPowerCompliances = {
+            CreatePowerComplianceOff(),
+            new FullScaleQualifiedDouble( 0.001 ),
+            new FullScaleQualifiedDouble( 0.01 ),
+            new FullScaleQualifiedDouble( 0.1 ),
+            new FullScaleQualifiedDouble( 1 ),
+            new FullScaleQualifiedDouble( 4 ),
+            new FullScaleQualifiedDouble( 10 ),
+            new FullScaleQualifiedDouble( 20 ),
+        };
+
+        public override ServiceInterface.SmuQualifier Qualifier {
+            get { return qualifier; }
+        }
+        
+        public override bool SupportingDirectSampling {
+            get { return false; }
+        }
+
+        public override double DirectSamplingResolution {
+            get { return 0.000002; }
+        }
+
+        public override int MaxDirectSamplingCount {
+            get { return 4001; }
+        }
+
+        public override SmuIsRangingSet IsRangings {
+            get { return isRangings; }
+        }
+
+        public override SmuIsRangingSet PulsedIsRangings {
+            get { return pulsedIsRangings; }
+        }
+
+        public override SmuVsRangingSet VsRangings {
+            get { return vsRangings; }
+        }
+
+        public override SmuImRangingSet ImRangings {
+            get { return imRangings; }
+        }
+
+        public override SmuVmRangingSet VmRangings {
+            get { return vmRangings; }
+        }
+
+        public override double MaxPower {
+            get { return 20; }
+        }
+
+        public override double PowerResolution {
+            get { return 0.001; }
+        }
+
+        public override bool PowerComplianceApplicable {
+            get { return true; }
+        }
+
+        public override bool OutputVoltageComparisonApplicable {
+            get { return true; }
+        }
+
+        public override SmuPulseTimingTraits PulseTiming {
+            get { return SmuPulseTimingTraits.VirtualSmuAgE5270B; }
+        }
+
+        public override SmuIsRange GetIsRange( SmuIsRanging ranging,
+                                               double source )
+        {
+            return SearchIsRange( isRangings, ranging, source, isRangeMap );
+        }
+
+        public override SmuIsRange GetPulsedIsRange( SmuIsRanging ranging,
+                                                     double source )
+        {
+            return SearchIsRange( pulsedIsRangings, ranging, source,
+                                  isRangeMap );
+        }
+
+        public override SmuVsRange GetVsRange( SmuVsRanging ranging,
+                                               double source )
+        {
+            return SearchVsRange( vsRangings, ranging, source, vsRangeMap );
+        }
+
+        public override double GetMaxVsFor( double isrc )
+        {
+            return SearchMaxVs( powerRanges, isrc );
+        }
+
+        public override double GetMaxIsFor( double vsrc )
+        {
+            return SearchMaxIs( powerRanges, vsrc );
+        }
+
+        public override IQualifiedDouble CreateAutoRangingIsValue( double value )
+        {
+            return new ResolutionRangingQualifiedDouble( isResolutionTable,
+                                                         value );
+        }
+
+        public override IQualifiedDouble CreateAutoRangingPulsedIsValue(	double value )
+        {
+            return new ResolutionRangingQualifiedDouble(
+                                         pulsedIsResolutionTable, value );
+        }
+
+        public override IQualifiedDouble CreateAutoRangingVsValue( double value )
+        {
+            return new ResolutionRangingQualifiedDouble( vsResolutionTable,
+                                                         value );
+        }
+
+        public override IQualifiedDouble[] GetTypicalISources()
+        {
+            return typicalISources;
+        }
+
+        public override IQualifiedDouble[] GetTypicalVCompliances()
+        {
+            return typicalVCompliances;
+        }
+
+        public override IQualifiedDouble[] GetTypicalVSources()
+        {
+            return typicalVSources;
+        }
+
+        public override IQualifiedDouble[] GetTypicalICompliances()
+        {
+            return typicalICompliances;
+        }
+
+        public override IQualifiedDouble[] GetTypicalPowerCompliances()
+        {
+            return typicalPowerCompliances;
+        }
+
+        public override AdcTypeSet GetAdcTypes()
+        {
+            return AdcType.Set;
+        }
+
+        public override ISet<Cmm.Modes> GetMonitorables()
+        {
+            return Cmm.SingleSideModes;
+        }
+
+        public override Cmm.Modes GetDefaultMonitorable()
+        {
+            return Cmm.Modes.SmuCurrentMeasurement;
+        }
+
+        public override SmuImRanging GetDefaultImRanging()
+        {
+            return SmuImRanging.Im1nALimitedAuto;
+        }
+
+	    public override SwitchSet GetSeriesResistorSwitches()
+        {
+            return Switch.Set;
+        }
+
+        public override Switch GetDefaultPulseFilterSwitch()
+        {
+            return Switch.On;
+        }
+
+        public override SmuImRanging GetImFixedRanging( double source )
+        {
+            return SearchImFixedRanging( isRangeMap, source, false );
+        }
+
+        public override SmuVmRanging GetVmFixedRanging( double source )
+        {
+            return SearchVmFixedRanging( vsRangeMap, source );
+        }
+    }
+    #endregion
+}
