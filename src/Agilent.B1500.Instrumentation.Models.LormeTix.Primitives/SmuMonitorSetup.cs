@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
-using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.Cmm;
+using static Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.Cmm;
 using Agilent.B1500.Instrumentation.Models.Generic.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;

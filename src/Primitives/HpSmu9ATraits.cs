@@ -1,5 +1,4 @@
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
-    using Service = Agilent.B1500.InterOpModels.AgE5270B.Intrinsics;
     using DM = Agilent.B1500.DataModels;
     using HW = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
     using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;

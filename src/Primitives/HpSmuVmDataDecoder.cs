@@ -2,8 +2,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     using System;
     using IO = System.IO;
     using DM = Agilent.B1500.DataModels;
-    using Service = Agilent.B1500.InterOpModels.AgE5270B.Intrinsics;
-    using SAS  = Agilent.B1500.InterOpModels.AgE5270B.Intrinsics.AscHeaderConstants;
     using HW = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
     using HI = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
     using HL= Agilent.B1500.Instrumentation.Models.Spa.Intrinsics;

@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
-  using AgE5270B.Intrinsics;
+  using LormeTix.Intrinsics;
   using DataModels;
   using Generic.Primitives.ServiceInterface;
   using Generic.Intrinsics;

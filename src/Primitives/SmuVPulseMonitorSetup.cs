@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 
-  using AgE5270B.Intrinsics;
+  using LormeTix.Intrinsics;
   using DataModels;
   using ServiceInterface;
   using Spa.Intrinsics.ServiceInterface;

@@ -2,7 +2,7 @@ using System;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 
-  using AgE5270B.Intrinsics;
+  using LormeTix.Intrinsics;
 
   /// <summary>
   /// SMU voltage range predicate for voltage sweep

@@ -1,5 +1,5 @@
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
-  using AgE5270B.Intrinsics;
+  using LormeTix.Intrinsics;
 
   /// <summary>
   /// A SMU voltage source range predicate object for spot measurement

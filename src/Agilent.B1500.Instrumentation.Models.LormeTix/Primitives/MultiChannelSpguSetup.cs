@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 
-using Agilent.B1500.NUnitExtensions;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 

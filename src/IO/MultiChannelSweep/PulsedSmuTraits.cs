@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
 using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
-using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.Cmm;
+using static Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.Cmm;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     public class PulsedSmuTraits : SmuTraits {

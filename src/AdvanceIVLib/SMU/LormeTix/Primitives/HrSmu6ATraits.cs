@@ -327,14 +327,14 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 			return AdcType.Set;
 		}
 
-		public override DataModels.ISet<Models.AgE5270B.Intrinsics.Cmm.Modes> GetMonitorables()
+		public override DataModels.ISet<Models.LormeTix.Intrinsics.Cmm.Modes> GetMonitorables()
 		{
-			return Models.AgE5270B.Intrinsics.Cmm.SingleSideModes;
+			return Models.LormeTix.Intrinsics.Cmm.SingleSideModes;
 		}
 
-		public override Models.AgE5270B.Intrinsics.Cmm.Modes GetDefaultMonitorable()
+		public override Models.LormeTix.Intrinsics.Cmm.Modes GetDefaultMonitorable()
 		{
-		    return new Models.AgE5270B.Intrinsics.Cmm.Modes();
+		    return new Models.LormeTix.Intrinsics.Cmm.Modes();
 		}
 
         public override SmuImRanging GetDefaultImRanging()

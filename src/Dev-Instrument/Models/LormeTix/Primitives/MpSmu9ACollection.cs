@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
-using ChannelUnit = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ChannelUnit;
+using ChannelUnit = Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ChannelUnit;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 using Agilent.B1500.Nls;
 using Agilent.B1500.Instrumentation.Models;

@@ -331,7 +331,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
     #region ChannelUnit implementation
 
-    protected override Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface.ChannelUnit GetChannelUnit()
+    protected override ChannelUnit GetChannelUnit()
     {
       return GetEffectiveMonitor().Smu;
     }

@@ -32,7 +32,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             defaultTraits = traits;
         }
 
-        public static void PresetDefaultTraits(VirtualSmuLormeTixTraits traits)
+        public static void PresetDefaultTraits(VirtualSmuAgE5270BTraits traits)
         {
             Throw.ForNull(traits);
             defaultTraits = traits;
@@ -52,7 +52,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         {
         }
 
-        public VirtualSmu(VirtualSmuLormeTixTraits traits)
+        public VirtualSmu(VirtualSmuAgE5270BTraits traits)
             : this(defaultTraits)
         {
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using Agilent.B1500.DataModels;
-using Agilent.B1500.Instrumentation.Models.DalroVik.Primitives;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
