@@ -18,7 +18,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 		public SmuIOffsetInfo()
 		{
-			this.plc = XxLfq.Frequencies.PowerLine50Hz;
+			this.plc = XxLfq.Frequencies.C50;
 			this.aitPlc = new AitHrPlc();
 			this.im1nARange = DataFmtAscH13D.Empty;
 			this.im100pARange = DataFmtAscH13D.Empty;

@@ -253,7 +253,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
             return HW.Cmm.SingleSideModes;
         }
         public override HW.Cmm.Modes GetDefaultMonitorable() {
-            return HW.Cmm.Modes.None;
+            return HW.Cmm.Modes.ComplianceSide;
         }
         public override HW.SmuImRanging GetDefaultImRanging() {  // per #64653
             return HW.SmuImRanging.Im100nALimitedAuto;

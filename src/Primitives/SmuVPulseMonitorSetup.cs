@@ -248,7 +248,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     /// </summary>
     /// <returns>original object</returns>
     protected override Cmm.Modes GetComplianceSideCmmMode() {
-      return Cmm.Modes.MfsPspt;
+      return Cmm.Modes.Voltage;
     }
     #endregion
   }

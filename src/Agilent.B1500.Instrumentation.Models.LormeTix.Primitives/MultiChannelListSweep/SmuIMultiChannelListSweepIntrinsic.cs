@@ -92,7 +92,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 			{
 				OutputNumber = outputOrder,
 				Channel = Smu.Channel,
-				OutputMode = Wnx.OutputModes.LinearDouble,
+				OutputMode = Wnx.OutputModes.Current,
 				RangingCode = ((MbrIntegralAsciiCommandParameter)ranging).Code,
 				Start = target,
 				Stop = target,

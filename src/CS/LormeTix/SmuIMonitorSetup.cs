@@ -14,7 +14,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 {
 	using RI = Ri;
 	using CMM = Cmm;
-	using HTHV = Hthv;
 	using RM = Rm;
 	using AAD = Aad;
 
@@ -232,7 +231,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		{
 			Throw.ForNull(selection);
 			int ord = selection.IndexOf(new DatumDescriptor(DatumName));
-			var ait = AdcType == AdcType.HsAdc ? Context.HsAdcSetting : Context.HrAdcSetting;
+			Ait ait = AdcType == AdcType.HsAdc ? Context.HsAdcSetting : Context.HrAdcSetting;
 			try
 			{
 				return ord < 0 ? null
@@ -364,7 +363,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 		protected override Cmm.Modes GetComplianceSideCmmMode()
 		{
-			return CMM.Modes.Imon;
+			return CMM.Modes.Current;
 		}
 
 		SmuImRanging SecureRanging()

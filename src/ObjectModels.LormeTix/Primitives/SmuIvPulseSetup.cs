@@ -1,4 +1,3 @@
-using Spa = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 using System;
 using System.Xml.Serialization;
 using Agilent.B1500.Nls;
@@ -7,6 +6,7 @@ using Agilent.B1500.DataModels;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 {
+    using Spa = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
     /// <summary>
 	/// Represents a configuration, trigger and timing for a pulse generator which is associated with a SMU.
 	/// </summary>

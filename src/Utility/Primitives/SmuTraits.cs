@@ -399,7 +399,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         public override Cmm.Modes GetDefaultMonitorable()
         {
-            return Cmm.Modes.SmuCurrentMeasurement;
+            return Cmm.Modes.ComplianceSide;
         }
 
         public override SmuImRanging GetDefaultImRanging()

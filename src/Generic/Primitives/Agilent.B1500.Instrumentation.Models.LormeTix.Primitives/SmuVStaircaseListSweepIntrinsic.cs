@@ -43,7 +43,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             }
             catch
             {
-                ranging=( Default).Ranging;
+                ranging= Default.Ranging;
             }
             try
             {
@@ -51,7 +51,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             }
             catch
             {
-                sources= new double[ ( Default).Sources.Length];
+                sources= new double[ Default.Sources.Length];
                 for( int i= 0; i < sources.Length; ++i)
                 {
                     sources[ i]= double.NaN;

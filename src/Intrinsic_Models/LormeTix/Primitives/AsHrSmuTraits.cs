@@ -205,7 +205,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         public override AdcTypeSet GetAdcTypes() { return AdcType.Set; }
         public override ISet<Cmm.Modes> GetMonitorables() { return Cmm.SingleSideModes; }
-        public override Cmm.Modes GetDefaultMonitorable() { return Cmm.Modes.None; }
+        public override Cmm.Modes GetDefaultMonitorable() { return Cmm.Modes.ComplianceSide; }
         public override SmuImRanging GetDefaultImRanging() { return SmuImRanging.Im1nALimitedAuto; }
         public override SwitchSet GetSeriesResistorSwitches() { return Switch.OffSingleton; }
         public override Switch GetDefaultPulseFilterSwitch() { return Switch.On; }

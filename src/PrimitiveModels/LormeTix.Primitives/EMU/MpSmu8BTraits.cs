@@ -1,10 +1,10 @@
 using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
 using Ivi = Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
-using Spa = Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 {
+    using Spa = Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
     public class MpSmu8BTraits : UniformSmuTraits
 	{
         private static readonly Ivi.MpSmuQualifier qualifier

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 using Agilent.B1500.DataModels;

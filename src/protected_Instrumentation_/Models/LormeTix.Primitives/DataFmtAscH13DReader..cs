@@ -33,7 +33,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 			params ChannelDataDecoder[] decoders)
 		{
 			this.reader = Verify.NotNull(reader);
-			this.decoders = Verify.ContainsNoNull(decoders);
+			this.decoders = (ChannelDataDecoder[])Verify.ContainsNoNull(decoders);
 			datumDscrs = new DatumDescriptorSet();
 			for (int i=0; i != this.decoders.Length; ++i)
 			{ 

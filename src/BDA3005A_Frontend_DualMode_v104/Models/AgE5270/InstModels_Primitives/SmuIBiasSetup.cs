@@ -81,7 +81,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		[XmlIgnore]
 		public override Agilent.B1500.DataModels.IDescriptor SourceMode
 		{
-			get { return this.SmuOpModes.ISourceMode; }
+			get { return SmuOpModes.ISourceMode; }
 		}
 
 		[XmlIgnore]

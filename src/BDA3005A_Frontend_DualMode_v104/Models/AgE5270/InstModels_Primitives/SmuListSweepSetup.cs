@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
 using ServicePrimitives = Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 {

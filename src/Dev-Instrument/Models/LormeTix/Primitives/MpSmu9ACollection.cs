@@ -488,7 +488,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         public override Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.Cmm.Modes GetDefaultMonitorable()
         {
-            return Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.Cmm.Modes.Identification;
+            return Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.Cmm.Modes.ComplianceSide;
         }
 
         public override SmuImRanging GetDefaultImRanging()

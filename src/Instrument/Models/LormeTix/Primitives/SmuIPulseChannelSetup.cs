@@ -7,6 +7,7 @@ using Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Exception;
 using Agilent.B1500.Instrumentation.Models.Spa.Exception.Utility;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 {

@@ -3,7 +3,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
     using Agilent.B1500.DataModels;
     using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
-    using HrSmu = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuIsRanging;
+    using HrIsRanging = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuIsRanging;
     using HrMeasRange = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuIsRange;
     using HrSrcRange = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuVsRanging;
     using HrVMeasRange = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuVsRange;
@@ -242,11 +242,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
         public override SmuPulseTimingTraits PulseTiming { get { return SmuPulseTimingTraits.AfSmu; } }
 
 
-        public override HrMeasRange GetIsRange(HrSmu ranging, double source) {
+        public override HrMeasRange GetIsRange(HrIsRanging ranging, double source) {
             return SearchIsRange(isRangings, ranging, source, isRangeMap);
         }
 
-        public override HrMeasRange GetPulsedIsRange(HrSmu ranging, double source) {
+        public override HrMeasRange GetPulsedIsRange(HrIsRanging ranging, double source) {
             return SearchIsRange(pulsedIsRangings, ranging, source, isRangeMap);
         }
 
@@ -306,7 +306,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
         }
 
         public override Cmm.Modes GetDefaultMonitorable() {
-            return Cmm.Modes.HiPower;
+            return Cmm.Modes.ComplianceSide;
         }
 
         public override HrImMeasRanging GetDefaultImRanging() {

@@ -31,7 +31,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 			ri.Ranging = SmuImRanging.ImAuto;
 
 			rm = new Rm(); ;
-			rm.Mode = Rm.Modes.Normal;
+			rm.Mode = Rm.Modes.Net;
 		}
 
 		protected SmuIPulseMonitorSetup(SmuIPulseMonitorSetup x) : base(x) {

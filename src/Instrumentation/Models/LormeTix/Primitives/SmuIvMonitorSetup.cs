@@ -11,6 +11,7 @@ using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 using Agilent.B1500.InterOpModels.Internal;
 using Agilent.B1500.ObjectModels;
+using Agilent.B1500.DataModels;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 {

@@ -344,7 +344,7 @@ public class HpSmu8ATraits : UniformSmuTraits {
     }
 
     public override Cmm.Modes GetDefaultMonitorable () {
-        return Cmm.Modes.CmmNoConnection;
+        return Cmm.Modes.ComplianceSide;
     }
 
     public override SmuImRanging GetDefaultImRanging () {

@@ -32,7 +32,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 		#region local
 
-		private XxLfq.Frequencies					lineFrequency = XxLfq.Frequencies.Frequency50Hz;
+		private XxLfq.Frequencies					lineFrequency = XxLfq.Frequencies.C50;
 
 		private Double								dNoiseLevel;
 		private Double								dVar2Factor;
@@ -76,7 +76,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		#region コンストラクタ
 		public NullControlUnitIO()
 		{
-			lineFrequency = XxLfq.Frequencies.Frequency50Hz;
+			lineFrequency = XxLfq.Frequencies.C50;
 			try
 			{
 				dNoiseLevel = Double.Parse(Environment.GetEnvironmentVariable("EE_SMU_NOISE_LEVEL"));
@@ -289,7 +289,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 				case "MM":
 					mmMode = ((Mm)command).Mode;
 					cc = ((Mm)command).Channels;
-					if(mmMode == Mm.Modes.ADC)
+					if(mmMode == Mm.Modes.Spot)
 					{
 						iTargetPoints = 1;
 					}
@@ -326,7 +326,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 					iReaded = 0;
 					break;
 				case "WNX":
-					if(((Wnx)command).OutputMode == Wnx.OutputModes.VimTable)
+					if(((Wnx)command).OutputMode == Wnx.OutputModes.Voltage)
 					{
 						buildVsIm(((Wnx)command).Channel, ((Wnx)command).Start, ((Wnx)command).Stop, iTargetPoints);
 					}

@@ -16,7 +16,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 	#region Intrinsic
 
-	[XmlRoot("SmuISweepRangeIntrinsic", Namespace = LormeTixUtility.XmlNameSpace)]
+	[XmlRoot("SmuISweepRangeIntrinsic", Namespace = PrimitivesDefaults.XmlNamespace)]
 	public class SmuISweepRangeIntrinsic : SmuSweepRangeIntrinsic, ISmuISweepRangeIntrinsic
 	{
 		public class Default
@@ -362,7 +362,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 			{
 				OutputNumber = outputNumber,
 				Channel = this.Smu.Channel,
-				OutputMode = Wnx.OutputModes.LinearDoubleSweepMode,
+				OutputMode = Wnx.OutputModes.Current,
 				RangingCode = GetRangingCode(),
 				Start = SecureStart(),  // A
 				Stop = SecureStop(),  // ditto
@@ -609,7 +609,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 	#region Setup
 
-	[XmlRoot("SmuSweepRangeSetup", Namespace = LormeTixUtility.XmlNameSpace)]
+	[XmlRoot("SmuSweepRangeSetup", Namespace = PrimitivesDefaults.XmlNamespace)]
 	public abstract class SmuSweepRangeSetup : Setup, ISmuSweepRangeSetup
 	{
 		#region ISmuSweepRangeSetup members
@@ -790,7 +790,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		#endregion
 	}
 
-	[XmlRoot("SmuISweepRangeSetup", Namespace = LormeTixUtility.XmlNameSpace)]
+	[XmlRoot("SmuISweepRangeSetup", Namespace = PrimitivesDefaults.XmlNamespace)]
 	public class SmuISweepRangeSetup : SmuSweepRangeSetup, ISmuISweepRangeSetup
 	{
 		#region private member fields

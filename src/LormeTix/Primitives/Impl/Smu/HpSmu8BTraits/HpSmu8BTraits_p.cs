@@ -295,7 +295,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         public override Cmm.Modes GetDefaultMonitorable()
         {
-            return Cmm.Modes.V1;
+            return Cmm.Modes.ComplianceSide;
         }
 
         public override SmuImRanging GetDefaultImRanging()

@@ -116,7 +116,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             return new Wnx () {
                 OutputNumber = outputOrder,
                 Channel = Smu.Channel,
-                OutputMode = Wnx.OutputModes.LinearSingle,
+                OutputMode = Wnx.OutputModes.Current,
                 RangingCode = this.ranging.Code,
                 Start = source,
                 Stop = source,

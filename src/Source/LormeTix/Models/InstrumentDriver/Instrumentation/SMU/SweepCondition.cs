@@ -93,10 +93,10 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             this.wm = (Wm)wm.Clone();
 
-            if (wm.AutoSweepAbort.Equals(AutoSamplingAbortSwitch.Off))
+            if (wm.AutoSweepAbort.Equals(AutoSweepAbortSwitch.Off))
                 condition = SweepStopCriterion.None;
             else
-            if (wm.AutoSweepAbort.Equals(AutoSamplingAbortSwitch.On) && !condition.Equals(SweepStopCriterion.SkipAnyAbnormal))
+            if (wm.AutoSweepAbort.Equals(AutoSweepAbortSwitch.On) && !condition.Equals(SweepStopCriterion.SkipAnyAbnormal))
                 condition = SweepStopCriterion.StopAnyAbnormal;
         }
 

@@ -1,0 +1,92 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Agilent.B1500.DataModels;
+
+namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives
+{
+    /// <summary>
+    /// The generators of the data that a setup forces, read as channel data: each sample holds one value of
+    /// each generator, in the order they were added. A datum name is there at most once.
+    /// </summary>
+    public class ChannelDataGeneratorSet : IChannelDataReader, IEnumerable
+    {
+        private readonly List<ChannelDataGenerator> generators;
+        private readonly DatumDescriptorSet datumDscrs;
+        private bool dataEnded;
+
+        public ChannelDataGeneratorSet()
+        {
+            this.generators = new List<ChannelDataGenerator>();
+            this.datumDscrs = new DatumDescriptorSet();
+            this.dataEnded = false;
+        }
+
+        public int Count
+        {
+            get { return this.generators.Count; }
+        }
+
+        public ChannelDataGenerator this[int index]
+        {
+            get { return this.generators[index]; }
+        }
+
+        /// <summary>
+        /// Adds a generator.
+        /// </summary>
+        /// <exception cref="ArgumentNullException"><paramref name="generator"/> is null.</exception>
+        /// <exception cref="ArgumentException">A generator of the same datum name is there already.</exception>
+        public void Add(ChannelDataGenerator generator)
+        {
+            if (generator == null) throw new ArgumentNullException("generator");
+            this.datumDscrs.Add(generator.DatumDscr);
+            this.generators.Add(generator);
+        }
+
+        public IDatumDescriptorSet DatumDscrs
+        {
+            get { return this.datumDscrs; }
+        }
+
+        public bool DataEnded
+        {
+            get { return this.dataEnded; }
+        }
+
+        public void ClearDataEnded()
+        {
+            this.dataEnded = false;
+        }
+
+        public DatumDescriptorSet CloneDatumDscrs()
+        {
+            return this.datumDscrs.Clone();
+        }
+
+        public int Read(int timeout, IQualifiedDouble[] buffer, int offset)
+        {
+            if (buffer == null) throw new ArgumentNullException("buffer");
+            for (int i = 0; i != this.generators.Count; ++i)
+            {
+                buffer[offset + i] = this.generators[i].Generate();
+            }
+            return this.generators.Count;
+        }
+
+        public int Read(int timeout, IQualifiedDouble[][] buffer, int offset)
+        {
+            if (buffer == null) throw new ArgumentNullException("buffer");
+            for (int i = 0; i != buffer.Length; ++i)
+            {
+                Read(timeout, buffer[i], offset);
+            }
+            return this.generators.Count;
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return this.generators.GetEnumerator();
+        }
+    }
+}
