@@ -4,6 +4,7 @@ using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 {

@@ -7,7 +7,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
     using Agilent.B1500.DataModels;
     using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
     using Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface;
-    using Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface.Experiment;
     using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
     using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
     using Intrins = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;

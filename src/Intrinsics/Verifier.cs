@@ -20,12 +20,5 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
                 throw new ArgumentOutOfRangeException();
             return value;
         }
-
-        public static double InRange(double value, double min, double max)
-        {
-            if (double.IsNaN(value) || value < min || value > max)
-                throw new ArgumentOutOfRangeException();
-            return value;
-        }
     }
 }

@@ -7,11 +7,8 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 	using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics;
 	using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
 
-	using Op = Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface.Operator;
-	using Rel = Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface.Relation;
 	using Qual = Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface.ResourceQualifier;
 
-	using idr = Agilent.B1500.Instrumentation.Models.Generic.Intrinsics.InterpolationDataRange;
 	using it = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.InterpolationType;
 	using st = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.ScaleType;
 	using SmuDescriptor=Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface.SmuDescriptor;

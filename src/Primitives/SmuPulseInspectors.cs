@@ -5,11 +5,8 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 	using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
 	using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 
-	using Op = Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface.Operator;
-	using Rel = Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface.Relation;
 	using Qual = Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface.ResourceQualifier;
 
-	using idr = Agilent.B1500.Instrumentation.Models.Generic.Intrinsics.InterpolationDataRange;
 	using it = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.InterpolationType;
 	using st = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.ScaleType;
 

@@ -89,4 +89,16 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
         {
         }
     }
+
+    /// <summary>
+    /// The first hold time of a pulsed list sweep is beyond what the SMU can wait.
+    /// </summary>
+    [Serializable]
+    public class SmuIvPulseListSweepHoldTimeOutOfRangeException : SetupException
+    {
+        public SmuIvPulseListSweepHoldTimeOutOfRangeException(double min, double max)
+            : base(NationalLanguageSupport.Message(NationalLanguageSupport_String.SmuIvPulseListSweepHoldTimeOutOfRange, min, max))
+        {
+        }
+    }
 }

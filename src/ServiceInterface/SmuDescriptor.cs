@@ -9,6 +9,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     /// (<see cref="Qualifier"/>) and the datum names of its current and voltage ("I1", "V1").
     /// Two descriptors are equal when their unit strings are.
     /// </summary>
+    [Serializable]
     public class SmuDescriptor : SpaSmuDescriptor, ICloneable
     {
         private const string SmuPrefix = "SMU";

@@ -8,6 +8,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     /// <summary>
     /// An ordered set of SMU descriptors.
     /// </summary>
+    [Serializable]
     public class SmuDescriptorSet : ISmuDescriptorSet, ICloneable
     {
         private readonly List<SmuDescriptor> items;

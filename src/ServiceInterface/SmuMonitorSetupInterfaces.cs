@@ -1,4 +1,3 @@
-using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 

@@ -1,3 +1,4 @@
+using System;
 using Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 
@@ -6,6 +7,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     /// <summary>
     /// Tells the kind of an SMU (its module type); its name names the kind in unit strings and messages.
     /// </summary>
+    [Serializable]
     public abstract class SmuQualifier : ResourceQualifier, ISmuQualifier
     {
         protected SmuQualifier(string name)
@@ -15,6 +17,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     }
 
     /// <summary>High power SMU (E5280A/B).</summary>
+    [Serializable]
     public class HpSmuQualifier : SmuQualifier
     {
         public const string QualifierName = "HP";
@@ -26,6 +29,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     }
 
     /// <summary>Medium power SMU (E5281A/B).</summary>
+    [Serializable]
     public class MpSmuQualifier : SmuQualifier
     {
         public const string QualifierName = "MP";
@@ -37,6 +41,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     }
 
     /// <summary>High resolution SMU (E5287A).</summary>
+    [Serializable]
     public class HrSmuQualifier : SmuQualifier
     {
         public const string QualifierName = "HR";
@@ -48,6 +53,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     }
 
     /// <summary>High resolution SMU with the atto sense and switch unit (E5287A/E5288A).</summary>
+    [Serializable]
     public class AsHrSmuQualifier : SmuQualifier
     {
         public const string QualifierName = "ASU";
@@ -59,6 +65,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     }
 
     /// <summary>Ground unit.</summary>
+    [Serializable]
     public class GnduQualifier : SmuQualifier
     {
         public const string QualifierName = "GNDU";
@@ -70,6 +77,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     }
 
     /// <summary>An SMU that is not installed (its output is ignored).</summary>
+    [Serializable]
     public class NullSmuQualifier : SmuQualifier
     {
         public const string QualifierName = "NULL";
@@ -81,6 +89,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     }
 
     /// <summary>An SMU that stands for any SMU (no module behind it).</summary>
+    [Serializable]
     public class VirtualSmuQualifier : SmuQualifier
     {
         public const string QualifierName = "VIRTUAL";

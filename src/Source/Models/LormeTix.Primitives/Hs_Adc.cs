@@ -3,7 +3,6 @@ using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 using Agilent.B1500.DataModels;
 using Agilent.B1500.InterOpModels;
-using Agilent.B1500.ObjectModels.Extensions;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 {

@@ -4,7 +4,6 @@ using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
-using Agilent.B1500.Instrumentation.Models.Generic.Exception;
 using Agilent.B1500.Instrumentation.Models.Generic.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Exception;

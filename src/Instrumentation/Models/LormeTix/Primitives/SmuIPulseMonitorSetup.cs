@@ -5,6 +5,7 @@ using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.Spa;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
 using Agilent.B1500.DataModels;

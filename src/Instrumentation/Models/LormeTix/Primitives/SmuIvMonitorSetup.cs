@@ -9,7 +9,6 @@ using Agilent.B1500.Instrumentation.Models.Generic.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
-using Agilent.B1500.InterOpModels.Internal;
 using Agilent.B1500.ObjectModels;
 using Agilent.B1500.DataModels;
 

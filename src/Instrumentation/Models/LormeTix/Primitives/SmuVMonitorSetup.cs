@@ -4,6 +4,7 @@ using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Generic.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics;
 using System.Xml.Serialization;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
