@@ -9,8 +9,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 	using Qual = Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface.ResourceQualifier;
 
-	using it = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.InterpolationType;
-	using st = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.ScaleType;
 	using SmuDescriptor=Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface.SmuDescriptor;
 	using SmuPulseTimingTraits=Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuPulseTimingTraits;
 

@@ -7,13 +7,10 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 	using Qual = Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface.ResourceQualifier;
 
-	using it = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.InterpolationType;
-	using st = Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.ScaleType;
 
 	using SmuDescriptor = Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface.SmuDescriptor;
 	using SmuPulseTimingTraits = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuPulseTimingTraits;
 
-	using IVSweepSetup=Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface.ISmuIvSweepSetup;
 
 
 	public static class SmuPulseApertureTimingInspector

@@ -65,13 +65,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     }
 
     /// <summary>
-    /// Current or voltage staircase sweep output of one SMU.
-    /// </summary>
-    public interface ISmuIvSweepSetup
-    {
-    }
-
-    /// <summary>
     /// Sweep output of one SMU of a multi-channel sweep.
     /// </summary>
     public interface ISmuSweepRangeSetup

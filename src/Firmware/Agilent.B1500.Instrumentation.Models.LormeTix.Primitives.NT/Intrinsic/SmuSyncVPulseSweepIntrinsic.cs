@@ -1,7 +1,6 @@
 using Intrinsics = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
 using System.Xml.Serialization;
 using ResourceQualifier = Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterface.ResourceQualifier;
-using Outcome = Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.Outcome;
 using System;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
