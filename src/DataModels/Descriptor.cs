@@ -9,7 +9,7 @@ namespace Agilent.B1500.DataModels
     [Serializable]
     public class Descriptor : AutoMarshalByRefObject, IDescriptor
     {
-        private readonly string name;
+        internal string name; // set after construction only by SmuDescriptor.Unit (XML)
         private readonly string description;
         private readonly string tag;
 

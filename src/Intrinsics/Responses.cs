@@ -28,11 +28,13 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         }
 
         /// <summary>
-        /// Parses the answer split at ','.
+        /// Parses the answer split at ','; an answer without its four fields is refused (FormatException).
         /// </summary>
         public static IdnQR Parse(string[] fields)
         {
-            return new IdnQR(Verifier.NotNull(fields));
+            if (Verifier.NotNull(fields).Length != Enum.GetValues(typeof(Fields)).Length)
+                throw new FormatException(string.Join(",", fields));
+            return new IdnQR(fields);
         }
 
         public string Model

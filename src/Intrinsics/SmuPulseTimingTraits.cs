@@ -133,12 +133,13 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         }
 
         /// <summary>
-        /// The automatic measurement delay: the measurement ends with the pulse.
+        /// The automatic measurement delay: the measurement ends with the pulse (NaN when the aperture does not
+        /// fit in the pulse).
         /// </summary>
         public IQualifiedDouble GetAutoMeasurementDelay(double pulseDelay, double duration, double aperture)
         {
-            double value = Math.Max(this.measurementDelay.MinValue, pulseDelay + duration - aperture);
-            return this.measurementDelay.QualifyDown(value);
+            double value = pulseDelay + duration - aperture;
+            return this.measurementDelay.QualifyDown(value < this.measurementDelay.MinValue ? double.NaN : value);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Xml.Serialization;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface
@@ -16,7 +17,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
         private const string GnduName = "GNDU";
         private const char Separator = ':';
 
-        private readonly int number;
+        private int number;
 
         /// <summary>
         /// Creates the descriptor of a virtual SMU (number 0).
@@ -43,6 +44,16 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
         public int Number
         {
             get { return number; }
+        }
+
+        /// <summary>
+        /// The unit string ("SMU1:HP"), as a descriptor is written to XML and read back through <see cref="Parse"/>.
+        /// </summary>
+        [XmlText]
+        public string Unit
+        {
+            get { return Name; }
+            set { SmuDescriptor x = Parse(value); name = x.name; qualifier = x.qualifier; iName = x.iName; vName = x.vName; number = x.number; }
         }
 
         /// <summary>

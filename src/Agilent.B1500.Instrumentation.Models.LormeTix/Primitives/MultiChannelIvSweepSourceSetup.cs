@@ -252,7 +252,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private DatumDescriptor CreateIndex()
         {
-            int sampleCount = primary.StepCount * (secondary.Sweep.Enabled ? secondary.Sweep.Count : 1);
+            int sampleCount = primary.SampleCount * (secondary.Sweep.Enabled ? secondary.Sweep.Count : 1);
 
             return IndexDataGenerator.CreateDatum(indexName, 1, sampleCount);
         }

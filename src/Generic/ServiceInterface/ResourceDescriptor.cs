@@ -17,7 +17,7 @@ namespace Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterfa
     [Serializable]
     public class ResourceDescriptor : Descriptor, IResourceDescriptor
     {
-        private readonly ResourceQualifier qualifier;
+        internal ResourceQualifier qualifier; // set after construction only by SmuDescriptor.Unit (XML)
 
         public ResourceDescriptor(string name, ResourceQualifier qualifier)
             : base(name)

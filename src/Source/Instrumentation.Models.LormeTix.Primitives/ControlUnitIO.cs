@@ -863,7 +863,20 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         private int ReadAtOnce(E5270B.DataFmtAscH13DCollection buffer, int count, int timeout)
         {
             this.onRead(timeout);
-            return 0;
+            int span = this.io.Timeout;
+            try
+            {
+                this.io.Timeout = timeout;
+                string[] records = new String(Encoding.ASCII.GetChars(this.io.ReadAsByteArray(17 * count))).Split(',', '\r', '\n');
+                int result = 0;
+                for (; result < records.Length && records[result].Length >= 16; result++)
+                    buffer.Add(new E5270B.DataFmtAscH13D(records[result]));
+                return result;
+            }
+            finally
+            {
+                this.io.Timeout = span;
+            }
         }
 
         private int ReadForEach(E5270B.DataFmtAscH13DCollection buffer, int count, int timeout)

@@ -9,8 +9,8 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     [Serializable]
     public class SpaSmuDescriptor : ResourceDescriptor, ISmuDescriptor
     {
-        private readonly string iName;
-        private readonly string vName;
+        internal string iName; // set after construction only by SmuDescriptor.Unit (XML)
+        internal string vName;
 
         public SpaSmuDescriptor(string name, ResourceQualifier qualifier, string iName, string vName)
             : base(name, qualifier)

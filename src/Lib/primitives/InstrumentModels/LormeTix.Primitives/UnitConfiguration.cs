@@ -312,6 +312,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             set
             {
                 asHrSmus = new AsHrSmuCollection(value);
+                accessory.Assign(asHrSmus);//Link AsuHrSmu within Accessory class, as the constructor does.
                 ClearMasklessMap();
                 ClearMap();
                 ClearPorts();

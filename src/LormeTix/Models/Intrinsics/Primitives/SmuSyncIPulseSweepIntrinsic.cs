@@ -309,7 +309,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                 SecureSyncStop(),
                 scale is ExponentialSeries ? GetSyncStopRange().Resolution : GetSyncSourceRange().Resolution);
         }
-        protected override IQualifiedDouble GetSyncCompliance() { return SetupIntrinsic.CreateQualifiedDouble(0, 0, false); }
+        protected override IQualifiedDouble GetSyncCompliance() { return SyncTraits.CreateAutoRangingVsValue(SecureSyncCompliance()); }
         protected override void SetSyncCompliance(IQualifiedDouble value) { pwi.Compliance = VerifySyncCompliance(value == null ? SecureSyncCompliance() : value.Value); }
         protected override IQualifiedDouble GetSyncPowerCompliance() { return SetupIntrinsic.CreateQualifiedDouble(0, 0, false); }
         protected override void SetSyncPowerCompliance(IQualifiedDouble value)
