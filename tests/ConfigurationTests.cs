@@ -25,8 +25,8 @@ namespace LormeTix.Tests
             Assert.Contains("UNT? 0", rig.Mainframe.Log);
             Assert.Equal("HrSmu@1/1 AsHrSmu@3/3 MpSmu8B@4/4 HpSmu8B@5/5", Describe(c));
             Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { c.HrSmus.Count, c.AsHrSmus.Count, c.MpSmu8Bs.Count, c.HpSmu8Bs.Count });
-            Assert.Equal(new[] { "HR", "ASU", "MP", "HP" }, c.GetSmus().Select(s => s.Traits.Qualifier.ToString()));
-            System.IO.File.AppendAllText("/tmp/lx/jobA/t.txt", string.Join(" ", c.GetSmus().Select(s => s.Traits.GetType().Name + ":" + s.Traits.MaxPower+":"+s.Traits.GetMaxVsFor(0)+":"+s.Traits.GetMaxIsFor(0))+"\n");
+            Assert.Equal(new[] { "HrSmuTraits 2 100 0.1", "AsHrSmuTraits 2 100 0.1", "MpSmu8BTraits 2 100 0.1", "HpSmu8BTraits 20 200 1" },
+                c.GetSmus().Select(s => FormattableString.Invariant($"{s.Traits.GetType().Name} {s.Traits.MaxPower} {s.Traits.GetMaxVsFor(0)} {s.Traits.GetMaxIsFor(0)}")));
             Assert.IsType<SmuFixedAsuPort>(c.Ports[Channel.Decode(3)]);
 
             c.Mask(ModuleSlot.Slot3);
@@ -48,7 +48,7 @@ namespace LormeTix.Tests
             var c = rig.Configuration;
             Assert.Equal("HpSmu8A@1/1 HpSmu9A@2/2 MpSmu8A@3/3 MpSmu9A@4/4 HrSmu6A@5/5", Describe(c));
             Assert.Equal(new[] { 1, 1, 1, 1, 1 }, new[] { c.HpSmu8As.Count, c.HpSmu9As.Count, c.MpSmu8As.Count, c.MpSmu9As.Count, c.HrSmu6As.Count });
-            System.IO.File.AppendAllText("/tmp/lx/jobA/t.txt", string.Join(" ", c.GetSmus().Select(s => s.Traits.GetType().Name + ":" + s.Traits.MaxPower))+"\n");
+            Assert.Equal("HpSmu8ATraits HpSmu9ATraits MpSmu8ATraits MpSmu9ATraits HrSmu6ATraits", string.Join(" ", c.GetSmus().Select(s => s.Traits.GetType().Name)));
         }
 
         [Fact]

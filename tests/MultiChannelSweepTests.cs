@@ -1,111 +1,128 @@
 using System;
 using System.Linq;
 using Agilent.B1500.DataModels;
+using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
-using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace LormeTix.Tests
 {
+    /// <summary>Job 8: multi-channel sweeps (WV/WI, then WNX per further channel, MM 16).</summary>
     public class MultiChannelSweepTests
     {
-        private sealed class Out { public void WriteLine(string f, params object[] a) { System.IO.File.AppendAllText("/tmp/lx/jobD/out.txt", string.Format(f, a) + "\n"); } }
-        private readonly Out output = new Out();
+        private static void Sweep(MultiChannelIvSweepSourceSetup source, SmuDescriptor smu, bool voltage, double start, double stop, double compliance)
+        {
+            SmuIvSweepRangeSetup s = source.Primary.Sequence.Add(smu);
+            s.Effective = voltage ? SmuIvSweepRangeSetup.SetupSwitch.VSweep : SmuIvSweepRangeSetup.SetupSwitch.ISweep;
+            s.Sweep.Start = new QualifiedDouble(start);
+            s.Sweep.Stop = new QualifiedDouble(stop);
+            s.Sweep.Compliance = new QualifiedDouble(compliance);
+        }
 
         [Fact]
-        public void Explore()
+        public void DoubleSweepOnThreeSmus_SendsWvThenWnxPerChannel_AndIndexesEveryPoint()
         {
             var rig = new Rig();
-            var smus = rig.Configuration.Map;
-            var d = new[] { smus.GetSmuDescriptor(0), smus.GetSmuDescriptor(1), smus.GetSmuDescriptor(2) };
+            SmuDescriptor[] smus = Enumerable.Range(0, 3).Select(n => rig.Configuration.Map.GetSmuDescriptor(n)).ToArray();
             var ports = new MultiChannelPortSetup(rig.Context);
-            foreach (var x in d) ports.Add(x);
-            ports.SetUp();
-            var source = new MultiChannelIvSweepSourceSetup(rig.Context, SmuDescriptor.CreateVirtual());
-            var a = source.Primary.Sequence.Add(d[0]);
-            a.Effective = SmuIvSweepRangeSetup.SetupSwitch.VSweep;
-            a.Sweep.Start = new QualifiedDouble(0); a.Sweep.Stop = new QualifiedDouble(1); a.Sweep.Compliance = new QualifiedDouble(0.01);
-            var b = source.Primary.Sequence.Add(d[1]);
-            b.Effective = SmuIvSweepRangeSetup.SetupSwitch.ISweep;
-            b.Sweep.Start = new QualifiedDouble(1e-4); b.Sweep.Stop = new QualifiedDouble(5e-4); b.Sweep.Compliance = new QualifiedDouble(2);
-            var c = source.Primary.Sequence.Add(d[2]);
-            c.Effective = SmuIvSweepRangeSetup.SetupSwitch.VSweep;
-            c.Sweep.Start = new QualifiedDouble(2); c.Sweep.Stop = new QualifiedDouble(-2); c.Sweep.Compliance = new QualifiedDouble(0.01);
-            source.Primary.StepCount = 3;
-            source.Primary.Locus = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SweepMode.DoubleLocus;
-            source.IndexName = "Idx";
             var monitor = new MultiChannelIvSweepMonitorSetup(rig.Context);
-            foreach (var x in d) monitor.Sequence.Add(x);
+            foreach (SmuDescriptor smu in smus) { ports.Add(smu); monitor.Sequence.Add(smu); }
+            var source = new MultiChannelIvSweepSourceSetup(rig.Context, SmuDescriptor.CreateVirtual());
+            Sweep(source, smus[0], true, 0, 1, 0.01);
+            Sweep(source, smus[1], false, 1e-4, 5e-4, 2);
+            Sweep(source, smus[2], true, 2, -2, 0.01);
+            source.Primary.StepCount = 3;
+            source.Primary.Locus = SweepMode.DoubleLocus;
+            source.IndexName = "Index";
+
             var data = new DatumDescriptorSet();
             source.CollectData(data);
-            foreach (DatumDescriptor x in data) output.WriteLine("datum {0} {1}..{2}", x.Name, x.Range?.MinValue?.Value, x.Range?.MaxValue?.Value);
+            Assert.Equal(6, data[data.IndexOf(new DatumDescriptor("Index"))].Range.MaxValue.Value);
             source.Inspect();
             var forced = source.SelectData(data);
             var measured = monitor.SelectData(data);
+            ports.SetUp();
             source.SetUp();
             new IvSweepTimingSetup(rig.Context).SetUp();
             monitor.SetUp();
             new InternalTrigger(rig.Context).Trigger();
-            var v = new IQualifiedDouble[forced.DatumDscrs.Count];
-            var i = new IQualifiedDouble[measured.DatumDscrs.Count];
-            output.WriteLine(string.Join(" ", Enumerable.Range(0, forced.DatumDscrs.Count).Select(k => forced.DatumDscrs[k].Name)) + " | " + string.Join(" ", Enumerable.Range(0, measured.DatumDscrs.Count).Select(k => measured.DatumDscrs[k].Name)));
-            for (int n = 0; n < 6 && forced.Read(10000, v, 0) > 0 && measured.Read(10000, i, 0) > 0; n++)
-                output.WriteLine(string.Join(" ", v.Select(x => x.Value.ToString("G4"))) + " | " + string.Join(" ", i.Select(x => x.Value.ToString("G4"))));
-            foreach (var l in rig.Mainframe.Log) output.WriteLine("  " + l);
-            for (int k = 0; k < 8; k++) Assert.Throws<ArgumentOutOfRangeException>(() => { source.Primary.Sequence.Add(d[k % 3]); if (source.Primary.Sequence.Count < 10) throw new ArgumentOutOfRangeException("x"); });
+
+            string[] log = rig.Mainframe.Log.ToArray();
+            int wv = Array.IndexOf(log, "WV 1,3,0,0,1,3,0.01");
+            Assert.True(wv >= 0);
+            Assert.Equal(new[] { "WNX 2,2,2,0,0.0001,0.0005,2", "WNX 3,3,1,0,2,-2,0.01" }, log.Skip(wv + 1).Take(2));
+            Assert.Contains("MM 16,1,2,3", log);
+            var row = new IQualifiedDouble[forced.DatumDscrs.Count];
+            var m = new IQualifiedDouble[measured.DatumDscrs.Count];
+            double[] v1 = { 0, 0.5, 1, 1, 0.5, 0 }, v3 = { 2, 0, -2, -2, 0, 2 };
+            for (int n = 0; n < 6; n++)
+            {
+                Assert.True(forced.Read(1000, row, 0) > 0 && measured.Read(1000, m, 0) > 0);
+                Assert.Equal(new[] { v1[n], new[] { 1e-4, 3e-4, 5e-4 }[Math.Min(n, 5 - n)], v3[n], n + 1 }, row.Select(x => x.Value), new Tolerance());
+                Assert.Equal(v1[n] / 1000, m[0].Value, 9);
+            }
         }
 
         [Fact]
-        public void Explore2()
+        public void CurrentSingleSweepWithSecondary_SendsWiAndWnx_AndIndexesEverySecondaryStep()
         {
             var rig = new Rig(ControlUnitIO.ResponseWaiting.Synchronous, 1000, "E5280B", "E5281B", "E5287A/E5288A", "E5281B");
-            var smus = rig.Configuration.Map;
-            var d = new[] { smus.GetSmuDescriptor(0), smus.GetSmuDescriptor(1), smus.GetSmuDescriptor(2), smus.GetSmuDescriptor(3) };
-            var ports = new MultiChannelPortSetup(rig.Context);
-            foreach (var x in d) ports.Add(x);
-            ports.SetUp();
-            var source = new MultiChannelIvSweepSourceSetup(rig.Context, d[3]);
-            var b = source.Primary.Sequence.Add(d[1]);
-            b.Effective = SmuIvSweepRangeSetup.SetupSwitch.ISweep;
-            b.Sweep.Start = new QualifiedDouble(1e-4); b.Sweep.Stop = new QualifiedDouble(4e-4); b.Sweep.Compliance = new QualifiedDouble(2);
-            var a = source.Primary.Sequence.Add(d[0]);
-            a.Effective = SmuIvSweepRangeSetup.SetupSwitch.VSweep;
-            a.Sweep.Start = new QualifiedDouble(0); a.Sweep.Stop = new QualifiedDouble(3); a.Sweep.Compliance = new QualifiedDouble(0.01);
-            var c = source.Primary.Sequence.Add(d[2]);
-            c.Effective = SmuIvSweepRangeSetup.SetupSwitch.ISweep;
-            c.Sweep.Start = new QualifiedDouble(-1e-3); c.Sweep.Stop = new QualifiedDouble(1e-3); c.Sweep.Compliance = new QualifiedDouble(5);
+            SmuDescriptor[] smus = Enumerable.Range(0, 4).Select(n => rig.Configuration.Map.GetSmuDescriptor(n)).ToArray();
+            var source = new MultiChannelIvSweepSourceSetup(rig.Context, smus[3]);
+            Sweep(source, smus[1], false, 1e-4, 4e-4, 2);
+            Sweep(source, smus[0], true, 0, 3, 0.01);
+            Sweep(source, smus[2], false, -1e-3, 1e-3, 5);
             source.Primary.StepCount = 4;
             source.Secondary.Effective = SecondaryIvSweepSetup.SetupSwitch.VSweep;
             source.Secondary.Sweep.Enabled = true;
             source.Secondary.Sweep.Start = new QualifiedDouble(1);
             source.Secondary.Sweep.StepWidth = new QualifiedDouble(1);
             source.Secondary.Sweep.StepCount = new QualifiedDouble(2);
-            source.IndexName = "Idx";
-            var monitor = new MultiChannelIvSweepMonitorSetup(rig.Context);
-            foreach (var x in d) monitor.Sequence.Add(x);
+            source.IndexName = "Index";
+
             var data = new DatumDescriptorSet();
             source.CollectData(data);
-            foreach (DatumDescriptor x in data) output.WriteLine("datum {0} {1}..{2}", x.Name, x.Range?.MinValue?.Value, x.Range?.MaxValue?.Value);
             source.Inspect();
-            var forced = source.SelectData(data);
-            var measured = monitor.SelectData(data);
             source.SetUp();
-            var timing = new IvSweepTimingSetup(rig.Context);
-            timing.SetUp();
-            monitor.SetUp();
-            output.WriteLine(string.Join(" ", Enumerable.Range(0, forced.DatumDscrs.Count).Select(k => forced.DatumDscrs[k].Name)) + " | " + string.Join(" ", Enumerable.Range(0, measured.DatumDscrs.Count).Select(k => measured.DatumDscrs[k].Name)));
-            var v = new IQualifiedDouble[forced.DatumDscrs.Count];
-            var i = new IQualifiedDouble[measured.DatumDscrs.Count];
-            for (int s2 = 0; s2 < source.Secondary.Sweep.Count; s2++)
-            {
-                source.Secondary.Sweep.Step(s2);
-                new InternalTrigger(rig.Context).Trigger();
-                for (int n = 0; n < 4 && forced.Read(1000, v, 0) > 0 && measured.Read(1000, i, 0) > 0; n++)
-                    output.WriteLine(string.Join(" ", v.Select(x => x.Value.ToString("G4"))) + " | " + string.Join(" ", i.Select(x => x.Value.ToString("G4"))));
-            }
-            foreach (var l in rig.Mainframe.Log.SkipWhile(l => !l.StartsWith("WI"))) output.WriteLine("  " + l);
+
+            Assert.Equal(8, data[data.IndexOf(new DatumDescriptor("Index"))].Range.MaxValue.Value);
+            Assert.Equal(new[] { "WI 2,1,0,0.0001,0.0004,4,2", "WNX 2,1,1,0,0,3,0.01", "WNX 3,3,2,0,-0.001,0.001,5" },
+                rig.Mainframe.Log.SkipWhile(l => !l.StartsWith("WI")).Take(3));
+        }
+
+        [Fact]
+        public void EleventhChannel_IsRefused()
+        {
+            var rig = new Rig();
+            var source = new MultiChannelIvSweepSourceSetup(rig.Context, SmuDescriptor.CreateVirtual());
+            SmuDescriptor smu = rig.Configuration.Map.GetSmuDescriptor(0);
+            for (int n = 0; n < 10; n++)
+                source.Primary.Sequence.Add(smu);
+
+            Assert.Throws<ArgumentOutOfRangeException>(() => source.Primary.Sequence.Add(smu));
+            Assert.Throws<ArgumentOutOfRangeException>(() => source.Primary.Sequence.Insert(0, smu));
+            Assert.Equal(10, source.Primary.Sequence.Count);
+        }
+
+        [Fact]
+        public void DoubleSweepBeyond2002Points_IsRefused()
+        {
+            var rig = new Rig();
+            var source = new MultiChannelIvSweepSourceSetup(rig.Context, SmuDescriptor.CreateVirtual());
+            Sweep(source, rig.Configuration.Map.GetSmuDescriptor(0), true, 0, 1, 0.01);
+            source.Primary.Locus = SweepMode.DoubleLocus;
+            source.Primary.StepCount = 1001;
+            source.Inspect();
+
+            source.Primary.StepCount = 1002;
+            Assert.Throws<ArgumentOutOfRangeException>(() => source.Inspect());
+        }
+
+        private sealed class Tolerance : System.Collections.Generic.IEqualityComparer<double>
+        {
+            public bool Equals(double x, double y) { return Math.Abs(x - y) <= 1e-9 * Math.Max(1, Math.Abs(x)); }
+            public int GetHashCode(double x) { return 0; }
         }
     }
 }

@@ -1,3 +1,4 @@
+// Job 14: saving and loading a configuration and a measurement's setups as XML with XmlSerializer.
 using System;
 using System.IO;
 using System.Linq;
@@ -5,60 +6,86 @@ using System.Xml.Serialization;
 using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
+using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace LormeTix.Tests
 {
     public class XmlTests
     {
-        readonly ITestOutputHelper o;
-        public XmlTests(ITestOutputHelper o) { this.o = o; }
-
-        T RoundTrip<T>(T x)
+        static T SaveAndLoad<T>(T x)
         {
-            var s = new XmlSerializer(typeof(T));
-            var w = new StringWriter();
-            s.Serialize(w, x);
-            o.WriteLine(w.ToString());
-            return (T)s.Deserialize(new StringReader(w.ToString()));
+            var serializer = new XmlSerializer(typeof(T));
+            var text = new StringWriter();
+            serializer.Serialize(text, x);
+            return (T)serializer.Deserialize(new StringReader(text.ToString()));
+        }
+
+        // What the instrument receives while the setups are set up on the rig, as a caller runs a measurement.
+        static string[] Sent(Rig rig, MultiChannelBiasSetup bias, IvSweepSourceSetup source, IvSweepMonitorSetup monitor)
+        {
+            var data = new DatumDescriptorSet();
+            bias.CollectData(data);
+            source.CollectData(data);
+            monitor.CollectTimeStampData(data);
+            bias.SelectData(data);
+            source.SelectData(data);
+            monitor.SelectData(data);
+            int mark = rig.Mainframe.Log.Count;
+            bias.SetUp();
+            source.SetUp();
+            monitor.SetUp();
+            return rig.Mainframe.Log.Skip(mark).ToArray();
+        }
+
+        static string Modules(UnitConfiguration c)
+        {
+            return string.Join(" ", c.GetSmus().Select(s => s.Model + "@" + s.Channel.Number));
         }
 
         [Fact]
-        public void ExploreConfig()
-        {
-            var rig = new Rig(ControlUnitIO.ResponseWaiting.Synchronous, 1000, "E5280B", "E5281B", "E5287A/E5288A", "E5287A");
-            var back = RoundTrip(rig.Configuration);
-            o.WriteLine(string.Join(" ", back.GetSmus().Select(s => s.Model + "@" + s.Channel.Number)));
-            o.WriteLine("led {0} {1}", rig.Configuration.Accessory.LedSwitches.Count, back.Accessory.LedSwitches.Count);
-            o.WriteLine("map {0}", string.Join(" ", Enumerable.Range(0, back.Map.GetSmuDescriptors().Count).Select(k => back.Map.GetSmuDescriptors()[k].Name)));
-        }
-
-        [Fact]
-        public void ExploreSetups()
+        public void SavedMeasurementLoadsBackAndSetsUpTheSame()
         {
             var rig = new Rig();
-            SmuDescriptor a = rig.Configuration.Map.GetSmuDescriptor(0), b = rig.Configuration.Map.GetSmuDescriptor(1);
+            var configuration = SaveAndLoad(rig.Configuration);
+            Assert.Equal("E5280B@1 E5281B@2 E5287A/E5288A@3", Modules(configuration));
+            Assert.Equal(rig.Configuration.Accessory.LedSwitches.Count, configuration.Accessory.LedSwitches.Count); // ASU linked
+
+            SmuDescriptor a = rig.Configuration.Map.GetSmuDescriptor(0), b = rig.Configuration.Map.GetSmuDescriptor(1), c = rig.Configuration.Map.GetSmuDescriptor(2);
             var bias = new MultiChannelBiasSetup(rig.Context);
-            var ba = (SmuIvBiasSetup)bias.Sequence.Add(a); ba.Effective = SmuIvBiasSetup.SetupSwitch.VBias;
-            ba.VBias.Source = new QualifiedDouble(1.5); ba.VBias.Compliance = new QualifiedDouble(0.01);
-            var bb = (SmuIvBiasSetup)bias.Sequence.Add(b);
-            bb.IBias.Source = new QualifiedDouble(1e-3); bb.IBias.Compliance = new QualifiedDouble(2);
-            var bias2 = RoundTrip(bias);
-            o.WriteLine("bias back: " + bias2.Sequence.Count + " " + string.Join(" ", bias2.Sequence.ToArray().Cast<SmuIvBiasSetup>().Select(x => x.SmuDscr + "/" + x.Effective + "/" + x.Bias.Source.Value + "/" + x.Bias.Compliance.Value + "/" + x.Bias.Smu)));
-            var source = new IvSweepSourceSetup(rig.Context, a, b);
+            var vb = (SmuIvBiasSetup)bias.Sequence.Add(b);
+            vb.Effective = SmuIvBiasSetup.SetupSwitch.VBias;
+            vb.VBias.Source = new QualifiedDouble(1.5);
+            vb.VBias.Compliance = new QualifiedDouble(0.01);
+            var ib = (SmuIvBiasSetup)bias.Sequence.Add(c);
+            ib.IBias.Source = new QualifiedDouble(1e-3);
+            ib.IBias.Compliance = new QualifiedDouble(2);
+            var source = new IvSweepSourceSetup(rig.Context, a, SmuDescriptor.CreateVirtual());
             source.Primary.Effective = PrimaryIvSweepSetup.SetupSwitch.VSweep;
             source.Primary.VSweep.Start = new QualifiedDouble(1);
             source.Primary.VSweep.Stop = new QualifiedDouble(4);
             source.Primary.VSweep.StepWidth = new QualifiedDouble(1);
             source.Primary.VSweep.Compliance = new QualifiedDouble(0.1);
-            var source2 = RoundTrip(source);
-            o.WriteLine("sweep back: {0} {1} {2} {3} {4} {5} {6}", source2.Primary.Effective, source2.Primary.VSweep.SmuDscr, source2.Primary.VSweep.Start.Value, source2.Primary.VSweep.Stop.Value, source2.Primary.VSweep.StepWidth.Value, source2.Primary.VSweep.Compliance.Value, source2.Secondary.VSweep.SmuDscr);
-            var monitor = new IvSweepMonitorSetup(rig.Context);
-            monitor.Sequence.Add(a); monitor.Sequence.Add(b);
-            monitor.TimeStampName = "t";
-            var monitor2 = RoundTrip(monitor);
-            o.WriteLine("monitor back: {0} {1}", monitor2.TimeStampName, string.Join(" ", monitor2.Sequence.ToArray().Select(x => ((SmuIvMonitorSetup)x).SmuDscr)));
+            var monitor = new IvSweepMonitorSetup(rig.Context) { TimeStampName = "t" };
+            monitor.Sequence.Add(a);
+            monitor.Sequence.Add(c);
+
+            var bias2 = SaveAndLoad(bias);
+            var source2 = SaveAndLoad(source);
+            var monitor2 = SaveAndLoad(monitor);
+            Assert.Equal(new[] { "SMU2:MP VBias 1.5 0.01", "SMU3:ASU IBias 0.001 2" }, bias2.Sequence.ToArray().Cast<SmuIvBiasSetup>()
+                .Select(s => s.SmuDscr + " " + s.Effective + " " + s.Bias.Source.Value + " " + s.Bias.Compliance.Value));
+            var sweep = source2.Primary.VSweep;
+            Assert.Equal(new object[] { "SMU1:HP", 1.0, 4.0, 1.0, 0.1 }, new object[] { sweep.SmuDscr.Name, sweep.Start.Value, sweep.Stop.Value, sweep.StepWidth.Value, sweep.Compliance.Value });
+            Assert.Equal(new[] { "SMU1:HP", "SMU3:ASU" }, monitor2.Sequence.ToArray().Select(s => ((SmuIvMonitorSetup)s).SmuDscr.Name));
+            Assert.Equal("t", monitor2.TimeStampName);
+
+            string[] sent = Sent(rig, bias, source, monitor);
+            bias2.Preset(rig.Context);
+            source2.Preset(rig.Context);
+            monitor2.Preset(rig.Context);
+            Assert.Equal(sent, Sent(rig, bias2, source2, monitor2));
+            Assert.Contains("DV 2,", string.Join(";", sent));
         }
     }
 }

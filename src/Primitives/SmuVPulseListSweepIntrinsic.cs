@@ -152,7 +152,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     /// <param name="outputIndex">indexing number of output data</param>
     /// <returns>created command object</returns>
     public override ICommand ToCommand(int outputIndex) {
-      throw new NotSupportedException();
+      return ToCommand(outputIndex, 1);
     }
 
     /// <summary>

@@ -137,7 +137,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 		}
 
 		public override ICommand ToCommand(int outputIndex) {
-			throw new NotSupportedException();
+			return ToCommand(outputIndex, 1);
 		}
 
 		public override ICommand ToCommand(int outputIndex, int outputOrder) {
