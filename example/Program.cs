@@ -30,7 +30,7 @@ static class Program
         else
         {
             var mainframe = new SimulatedMainFrame(1000, "E5280B", "E5281B", "E5287A/E5288A");
-            var cuio = new ControlUnitIO(mainframe, ControlUnitIO.ResponseWaiting.Synchronous);
+            var cuio = new ControlUnitIO(mainframe);
             configuration = new UnitConfiguration(cuio);
             context = new SetupContext(configuration, cuio, new MatrixSetupContext(new MatrixConfiguration()));
         }

@@ -213,7 +213,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                     {
                         if (this.srq.Count > 0)
                         {
-                            Thread.Sleep(polling);
+                            Monitor.Wait(this.srq.SyncRoot, polling);
                             continue;
                         }
                         else if ( this.setReady.WaitOne(TimeSpan.Zero, false) )
