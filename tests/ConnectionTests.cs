@@ -37,7 +37,6 @@ namespace LormeTix.Tests
 
             rig.Cuio.ClearError();
             Assert.True(rig.Cuio.WaitForZero());
-            Assert.True(rig.Cuio.WaitForIssue(TimeSpan.FromSeconds(1)));
             rig.Cuio.Reset();
             Assert.Equal("Agilent Technologies,E5263A,0,A.02.03", rig.Cuio.QueryAsString(new IdnQ()));
             Assert.Contains("*RST", rig.Mainframe.Log);
@@ -131,6 +130,16 @@ namespace LormeTix.Tests
             rig.Cuio.Write(Dv(5, 1));
             Assert.True(error.Wait(2000));
             Assert.False(unhandled.Wait(200));
+        }
+
+        [Fact]
+        public void WaitForIssueWaitsOutPendingStatusNotices()
+        {
+            var rig = new Rig();
+            rig.Cuio.ErrorOccurred += (s, e) => Thread.Sleep(50);
+            for (int n = 0; n < 4; n++)
+                rig.Cuio.Write(Dv(5, 1));
+            Assert.True(rig.Cuio.WaitForIssue(TimeSpan.FromSeconds(1)));
         }
 
         [Fact]

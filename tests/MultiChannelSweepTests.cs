@@ -59,7 +59,9 @@ namespace LormeTix.Tests
             for (int n = 0; n < 6; n++)
             {
                 Assert.True(forced.Read(1000, row, 0) > 0 && measured.Read(1000, m, 0) > 0);
-                Assert.Equal(new[] { v1[n], new[] { 1e-4, 3e-4, 5e-4 }[Math.Min(n, 5 - n)], v3[n], n + 1 }, row.Select(x => x.Value), new Tolerance());
+                double[] expected = { v1[n], new[] { 1e-4, 3e-4, 5e-4 }[Math.Min(n, 5 - n)], v3[n], n + 1 };
+                for (int k = 0; k < expected.Length; k++)
+                    Assert.Equal(expected[k], row[k].Value, 9);
                 Assert.Equal(v1[n] / 1000, m[0].Value, 9);
             }
         }
@@ -117,12 +119,6 @@ namespace LormeTix.Tests
 
             source.Primary.StepCount = 1002;
             Assert.Throws<ArgumentOutOfRangeException>(() => source.Inspect());
-        }
-
-        private sealed class Tolerance : System.Collections.Generic.IEqualityComparer<double>
-        {
-            public bool Equals(double x, double y) { return Math.Abs(x - y) <= 1e-9 * Math.Max(1, Math.Abs(x)); }
-            public int GetHashCode(double x) { return 0; }
         }
     }
 }

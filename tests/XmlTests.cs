@@ -1,12 +1,10 @@
 // Job 14: saving and loading a configuration and a measurement's setups as XML with XmlSerializer.
-using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
 using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
-using Agilent.B1500.Instrumentation.Models.Spa.Primitives;
 using Xunit;
 
 namespace LormeTix.Tests
