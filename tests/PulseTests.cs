@@ -11,40 +11,11 @@ using Xunit;
 
 namespace LormeTix.Tests
 {
-    public class PulseTests
+    public class PulseTests : SweepRig
     {
-        private readonly Rig rig = new Rig();
-        private readonly SmuDescriptor[] smu;
-
-        public PulseTests()
-        {
-            smu = Enumerable.Range(0, 3).Select(n => rig.Configuration.Map.GetSmuDescriptor(n)).ToArray();
-            var ports = new MultiChannelPortSetup(rig.Context);
-            foreach (var d in smu) ports.Add(d);
-            ports.SetUp();
-        }
-
-        private static QualifiedDouble Q(double value) { return new QualifiedDouble(value); }
-
         private static void Time(SmuIvPulseSetup pulse, double pulseBase, double width, double period)
         {
             pulse.Pulse.PulseBase = Q(pulseBase); pulse.Pulse.Duration = Q(width); pulse.Pulse.Period = Q(period);
-        }
-
-        private List<string> Sent(Action action)
-        {
-            int from = rig.Mainframe.Log.Count;
-            action();
-            return rig.Mainframe.Log.Skip(from).ToList();
-        }
-
-        private IvSweepSourceSetup Sweep(PrimaryIvSweepSetup.SetupSwitch kind, double start, double stop, double width, double compliance)
-        {
-            var source = new IvSweepSourceSetup(rig.Context, smu[0], SmuDescriptor.CreateVirtual());
-            source.Primary.Effective = kind;
-            var p = source.Primary.Sweep;
-            p.Start = Q(start); p.Stop = Q(stop); p.StepWidth = Q(width); p.Compliance = Q(compliance);
-            return source;
         }
 
         private void Synchronize(IvSweepSourceSetup source, double offset, double ratio, double compliance)
@@ -63,7 +34,7 @@ namespace LormeTix.Tests
         [Fact]
         public void Job7_PulsedVoltageSweepWithSynchronousSweep()
         {
-            var source = Sweep(PrimaryIvSweepSetup.SetupSwitch.VSweep, 0.5, 1.5, 0.5, 0.01);
+            var source = Source(PrimaryIvSweepSetup.SetupSwitch.VSweep, 0.5, 1.5, 0.5, 0.01);
             source.Primary.Sweep.PrimaryPulsed = true;
             Synchronize(source, 0.25, 1, 0.02);
             var pulse = new SmuIvPulseSetup(rig.Context, smu[0]) { Effective = SmuIvPulseSetup.SetupSwitch.VPulse };
@@ -91,7 +62,7 @@ namespace LormeTix.Tests
         [Fact]
         public void SynchronousCurrentPulseSweepKeepsItsCompliance()
         {
-            var source = Sweep(PrimaryIvSweepSetup.SetupSwitch.ISweep, 1e-3, 2e-3, 1e-3, 5);
+            var source = Source(PrimaryIvSweepSetup.SetupSwitch.ISweep, 1e-3, 2e-3, 1e-3, 5);
             source.Primary.Sweep.SynchronousPulsed = true;
             Synchronize(source, 0, 2, 4);
             var pulse = new SmuIvPulseSetup(rig.Context, smu[1]);
@@ -105,14 +76,14 @@ namespace LormeTix.Tests
         [Fact]
         public void PulsedCurrentSweepAndSynchronousVoltagePulseSweep()
         {
-            var source = Sweep(PrimaryIvSweepSetup.SetupSwitch.ISweep, 1e-3, 3e-3, 1e-3, 4);
+            var source = Source(PrimaryIvSweepSetup.SetupSwitch.ISweep, 1e-3, 3e-3, 1e-3, 4);
             source.Primary.Sweep.PrimaryPulsed = true;
             var pulse = new SmuIvPulseSetup(rig.Context, smu[0]);
             Assert.True(source.Primary.ISweep.Associate(pulse.IPulse));
             Time(pulse, 2e-4, 0.001, 0.01);
             Assert.Equal(new[] { "PWI 1,1,0,0.0002,0.001,0.003,3,4", "WM 1,1", "PT 0,0.001,0.01" }, SetUp(source, pulse));
 
-            source = Sweep(PrimaryIvSweepSetup.SetupSwitch.VSweep, 1, 2, 0.5, 0.05);
+            source = Source(PrimaryIvSweepSetup.SetupSwitch.VSweep, 1, 2, 0.5, 0.05);
             source.Primary.Sweep.SynchronousPulsed = true;
             Synchronize(source, 0.25, 0.5, 0.03);
             pulse = new SmuIvPulseSetup(rig.Context, smu[1]) { Effective = SmuIvPulseSetup.SetupSwitch.VPulse };
@@ -158,7 +129,7 @@ namespace LormeTix.Tests
             Assert.Throws<SmuPulsePeriodOutOfRangeException>(() => pulse.Pulse.Period = Q(5.1));
 
             // not associated with a pulsed source: nothing to set up
-            var source = Sweep(PrimaryIvSweepSetup.SetupSwitch.ISweep, 1e-3, 3e-3, 1e-3, 4);
+            var source = Source(PrimaryIvSweepSetup.SetupSwitch.ISweep, 1e-3, 3e-3, 1e-3, 4);
             Assert.False(source.Primary.ISweep.Associate(pulse.IPulse));
             Assert.Empty(Sent(pulse.SetUp));
 

@@ -12,30 +12,8 @@ using V = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
 
 namespace LormeTix.Tests
 {
-    public class StaircaseSweepTests
+    public class StaircaseSweepTests : SweepRig
     {
-        private readonly Rig rig = new Rig();
-        private readonly SmuDescriptor[] smu;
-
-        public StaircaseSweepTests()
-        {
-            smu = Enumerable.Range(0, 3).Select(n => rig.Configuration.Map.GetSmuDescriptor(n)).ToArray();
-            var ports = new MultiChannelPortSetup(rig.Context);
-            foreach (var d in smu) ports.Add(d);
-            ports.SetUp();
-        }
-
-        private static QualifiedDouble Q(double value) { return new QualifiedDouble(value); }
-
-        private IvSweepSourceSetup Source(PrimaryIvSweepSetup.SetupSwitch kind, double start, double stop, double width, double compliance)
-        {
-            var source = new IvSweepSourceSetup(rig.Context, smu[0], smu[2]);
-            source.Primary.Effective = kind;
-            var p = source.Primary.Sweep;
-            p.Start = Q(start); p.Stop = Q(stop); p.StepWidth = Q(width); p.Compliance = Q(compliance);
-            return source;
-        }
-
         private static List<double[]> ReadAll(IChannelDataReader reader, int points)
         {
             var rows = new List<double[]>();
@@ -45,17 +23,10 @@ namespace LormeTix.Tests
             return rows;
         }
 
-        private List<string> Sent(Action action)
-        {
-            int from = rig.Mainframe.Log.Count;
-            action();
-            return rig.Mainframe.Log.Skip(from).ToList();
-        }
-
         [Fact]
         public void Job6_DoubleSweepWithSynchronousAndSecondarySteps()
         {
-            var source = Source(PrimaryIvSweepSetup.SetupSwitch.VSweep, 0, 2, 0.5, 0.01);
+            var source = Source(PrimaryIvSweepSetup.SetupSwitch.VSweep, 0, 2, 0.5, 0.01, smu[2]);
             var p = source.Primary.Sweep;
             p.Locus = V.SweepMode.DoubleLocus;
             p.Synchronous.Enabled = true; p.Synchronous.SmuDscr = smu[1];
@@ -92,7 +63,7 @@ namespace LormeTix.Tests
         [Fact]
         public void CurrentSweepWithNegativeRatioAndSecondaryVoltageSteps()
         {
-            var source = Source(PrimaryIvSweepSetup.SetupSwitch.ISweep, 1e-3, -1e-3, 1e-3, 5);
+            var source = Source(PrimaryIvSweepSetup.SetupSwitch.ISweep, 1e-3, -1e-3, 1e-3, 5, smu[2]);
             var sync = source.Primary.Sweep.Synchronous;
             sync.Enabled = true; sync.SmuDscr = smu[1]; sync.Ratio = Q(-0.5); sync.Compliance = Q(3);
             source.Secondary.Effective = SecondaryIvSweepSetup.SetupSwitch.VSweep;
@@ -116,7 +87,7 @@ namespace LormeTix.Tests
         [Fact]
         public void LogSweepsSendTheirModeAndGiveExponentialPoints()
         {
-            var source = Source(PrimaryIvSweepSetup.SetupSwitch.VSweep, 0.01, 1, 0, 0.01);
+            var source = Source(PrimaryIvSweepSetup.SetupSwitch.VSweep, 0.01, 1, 0, 0.01, smu[2]);
             var p = source.Primary.Sweep;
             p.Scale = new Decadal10Series();
             var data = new DatumDescriptorSet();
@@ -141,7 +112,7 @@ namespace LormeTix.Tests
         [Fact]
         public void LogSweepAcrossZeroAndHoldTimeOutOfRangeAreRefused()
         {
-            var source = Source(PrimaryIvSweepSetup.SetupSwitch.VSweep, -1, 1, 0, 0.01);
+            var source = Source(PrimaryIvSweepSetup.SetupSwitch.VSweep, -1, 1, 0, 0.01, smu[2]);
             source.Primary.Sweep.Scale = new Decadal10Series();
             Assert.Throws<SmuLogSweepPolarityException>(() => source.Inspect());
             Assert.Throws<SmuLogSweepPolarityException>(() => source.SetUp());

@@ -6,29 +6,24 @@ using Agilent.B1500.InterOpModels;
 namespace Agilent.B1500.DataModels
 {
     /// <summary>
-    /// An ordered set of descriptors: items keep the order they were added in, and are found by name.
+    /// The list both descriptor sets keep (DescriptorSet, DatumDescriptorSet): items keep the order they were
+    /// added in, a name is there at most once, and they are found by name.
     /// </summary>
     [Serializable]
-    public class DescriptorSet : AutoMarshalByRefObject, IDescriptorSet, IEnumerable
+    public abstract class DescriptorList<T> : AutoMarshalByRefObject, IEnumerable
+        where T : class, IDescriptor
     {
-        private List<IDescriptor> items;
+        private List<T> items;
 
-        public DescriptorSet()
+        protected DescriptorList()
         {
-            items = new List<IDescriptor>();
+            items = new List<T>();
         }
 
-        public DescriptorSet(params IDescriptor[] items)
-            : this()
-        {
-            if (items == null) throw new ArgumentNullException("items");
-            foreach (var item in items) Add(item);
-        }
-
-        protected DescriptorSet(DescriptorSet x)
+        protected DescriptorList(DescriptorList<T> x)
         {
             if (x == null) throw new ArgumentNullException("x");
-            items = new List<IDescriptor>(x.items);
+            items = new List<T>(x.items);
         }
 
         public int Count
@@ -36,16 +31,16 @@ namespace Agilent.B1500.DataModels
             get { return items.Count; }
         }
 
-        public IDescriptor this[int index]
+        public T this[int index]
         {
             get { return items[index]; }
         }
 
-        /// <summary>Adds an item; an item of the same name is refused.</summary>
-        public virtual void Add(IDescriptor item)
+        /// <summary>Adds an item; an item of a name already there is refused with the given message.</summary>
+        protected void Add(T item, string duplicateMessage)
         {
             if (item == null) throw new ArgumentNullException("item");
-            if (IndexOf(item.Name) >= 0) throw new ArgumentException("Duplicate name: " + item.Name, "item");
+            if (IndexOf(item.Name) >= 0) throw new ArgumentException(duplicateMessage + item.Name, "item");
             items.Add(item);
         }
 
@@ -68,21 +63,56 @@ namespace Agilent.B1500.DataModels
             return -1;
         }
 
-        public IDescriptor[] ToArray()
+        public T[] ToArray()
         {
             return items.ToArray();
         }
 
-        public virtual object Clone()
+        /// <summary>A shallow copy with its own list.</summary>
+        protected DescriptorList<T> CloneList()
         {
-            var result = (DescriptorSet)MemberwiseClone();
-            result.items = new List<IDescriptor>(items);
+            var result = (DescriptorList<T>)MemberwiseClone();
+            result.items = new List<T>(items);
             return result;
         }
 
         public IEnumerator GetEnumerator()
         {
             return items.GetEnumerator();
+        }
+    }
+
+    /// <summary>
+    /// An ordered set of descriptors: items keep the order they were added in, and are found by name.
+    /// </summary>
+    [Serializable]
+    public class DescriptorSet : DescriptorList<IDescriptor>, IDescriptorSet
+    {
+        public DescriptorSet()
+        {
+        }
+
+        public DescriptorSet(params IDescriptor[] items)
+            : this()
+        {
+            if (items == null) throw new ArgumentNullException("items");
+            foreach (var item in items) Add(item);
+        }
+
+        protected DescriptorSet(DescriptorSet x)
+            : base(x)
+        {
+        }
+
+        /// <summary>Adds an item; an item of the same name is refused.</summary>
+        public virtual void Add(IDescriptor item)
+        {
+            Add(item, "Duplicate name: ");
+        }
+
+        public virtual object Clone()
+        {
+            return CloneList();
         }
     }
 }

@@ -129,9 +129,31 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         }
     }
 
+    /// <summary>The base of the MM modes that measure one channel (MM 4, MM 5).</summary>
+    [Serializable]
+    public abstract class SingleChannelMm : Mm
+    {
+        protected SingleChannelMm(Modes mode)
+            : base(mode)
+        {
+        }
+
+        protected SingleChannelMm(SingleChannelMm x)
+            : base(x)
+        {
+        }
+
+        [XmlIgnore]
+        public Channel Channel
+        {
+            get { return Channels.Count == 0 ? Channel.Null : Channels[0]; }
+            set { Channels = new ChannelCollection(new Channel[] { Verifier.NotNull(value) }); }
+        }
+    }
+
     /// <summary>MM 4,chnum: pulsed sweep measurement of one channel.</summary>
     [Serializable]
-    public class Mm4 : Mm
+    public class Mm4 : SingleChannelMm
     {
         public Mm4()
             : base(Modes.PulsedSweep)
@@ -143,13 +165,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         {
         }
 
-        [XmlIgnore]
-        public Channel Channel
-        {
-            get { return Channels.Count == 0 ? Channel.Null : Channels[0]; }
-            set { Channels = new ChannelCollection(new Channel[] { Verifier.NotNull(value) }); }
-        }
-
         public override object Clone()
         {
             return new Mm4(this);
@@ -158,7 +173,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
 
     /// <summary>MM 5,chnum: staircase sweep with pulsed bias, one measurement channel.</summary>
     [Serializable]
-    public class Mm5 : Mm
+    public class Mm5 : SingleChannelMm
     {
         public Mm5()
             : base(Modes.StaircaseSweepWithPulsedBias)
@@ -168,13 +183,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         protected Mm5(Mm5 x)
             : base(x)
         {
-        }
-
-        [XmlIgnore]
-        public Channel Channel
-        {
-            get { return Channels.Count == 0 ? Channel.Null : Channels[0]; }
-            set { Channels = new ChannelCollection(new Channel[] { Verifier.NotNull(value) }); }
         }
 
         public override object Clone()
@@ -207,84 +215,24 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
     /// RI chnum,range: the current measurement ranging.
     /// </summary>
     [Serializable]
-    public class Ri : Command
+    public class Ri : ChannelRangingCommand<SmuImRanging>
     {
         public Ri()
-            : base("RI")
+            : base("RI", SmuImRanging.ImAuto, SmuImRanging.Decode)
         {
-            this.channel = Channel.Null;
-            this.ranging = SmuImRanging.ImAuto;
         }
-
-        [XmlIgnore]
-        public Channel Channel
-        {
-            get { return this.channel; }
-            set { this.channel = Verifier.NotNull(value); }
-        }
-
-        [XmlIgnore]
-        public SmuImRanging Ranging
-        {
-            get { return this.ranging; }
-            set { this.ranging = Verifier.NotNull(value); }
-        }
-
-        public int RangingCode
-        {
-            get { return this.ranging.Code; }
-            set { this.ranging = SmuImRanging.Decode(value); }
-        }
-
-        protected override object[] GetParameters()
-        {
-            return new object[] { this.channel, this.ranging };
-        }
-
-        private Channel channel;
-        private SmuImRanging ranging;
     }
 
     /// <summary>
     /// RV chnum,range: the voltage measurement ranging.
     /// </summary>
     [Serializable]
-    public class Rv : Command
+    public class Rv : ChannelRangingCommand<SmuVmRanging>
     {
         public Rv()
-            : base("RV")
+            : base("RV", SmuVmRanging.VmAuto, SmuVmRanging.Decode)
         {
-            this.channel = Channel.Null;
-            this.ranging = SmuVmRanging.VmAuto;
         }
-
-        [XmlIgnore]
-        public Channel Channel
-        {
-            get { return this.channel; }
-            set { this.channel = Verifier.NotNull(value); }
-        }
-
-        [XmlIgnore]
-        public SmuVmRanging Ranging
-        {
-            get { return this.ranging; }
-            set { this.ranging = Verifier.NotNull(value); }
-        }
-
-        public int RangingCode
-        {
-            get { return this.ranging.Code; }
-            set { this.ranging = SmuVmRanging.Decode(value); }
-        }
-
-        protected override object[] GetParameters()
-        {
-            return new object[] { this.channel, this.ranging };
-        }
-
-        private Channel channel;
-        private SmuVmRanging ranging;
     }
 
     /// <summary>

@@ -2,12 +2,12 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
 {
     using System;
 
-    /// <summary>ST: starts storing a program: "ST 1001".</summary>
+    /// <summary>The base of ST and SCR: "mnemonic programNumber" (1 to 2000).</summary>
     [Serializable]
-    public class St : Command
+    public abstract class ProgramNumberCommand : Command
     {
-        public St(int programNumber)
-            : base("ST")
+        protected ProgramNumberCommand(string mnemonic, int programNumber)
+            : base(mnemonic)
         {
             this.programNumber = Verifier.InRange(programNumber, ProgramMemoryTraits.ProgramNumber.All.Min, ProgramMemoryTraits.ProgramNumber.All.Max);
         }
@@ -23,6 +23,16 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         }
 
         private readonly int programNumber;
+    }
+
+    /// <summary>ST: starts storing a program: "ST 1001".</summary>
+    [Serializable]
+    public class St : ProgramNumberCommand
+    {
+        public St(int programNumber)
+            : base("ST", programNumber)
+        {
+        }
     }
 
     /// <summary>END: ends storing a program.</summary>
@@ -67,25 +77,12 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
 
     /// <summary>SCR: scratches the stored program: "SCR 1001".</summary>
     [Serializable]
-    public class Scr : Command
+    public class Scr : ProgramNumberCommand
     {
         public Scr(int programNumber)
-            : base("SCR")
+            : base("SCR", programNumber)
         {
-            this.programNumber = Verifier.InRange(programNumber, ProgramMemoryTraits.ProgramNumber.All.Min, ProgramMemoryTraits.ProgramNumber.All.Max);
         }
-
-        public int ProgramNumber
-        {
-            get { return this.programNumber; }
-        }
-
-        protected override object[] GetParameters()
-        {
-            return new object[] { this.programNumber };
-        }
-
-        private readonly int programNumber;
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
 {
     using System;
+    using System.Collections;
     using System.Globalization;
     using Agilent.B1500.DataModels;
     using Agilent.B1500.Instrumentation.Models.Generic.Intrinsics;
@@ -31,6 +32,23 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
             get { return this.boundary; }
         }
 
+        /// <summary>
+        /// Returns the first ranging of the given code in the groups, in their order.
+        /// </summary>
+        protected static T Decode<T>(int code, params IEnumerable[] groups)
+            where T : SmuRangingParameter
+        {
+            foreach (IEnumerable group in groups)
+            {
+                foreach (T ranging in group)
+                {
+                    if (ranging.Code == code)
+                        return ranging;
+                }
+            }
+            throw new ArgumentOutOfRangeException("code");
+        }
+
         private readonly IDescriptor mode;
         private readonly IDescriptor boundary;
     }
@@ -38,10 +56,43 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
     #region Ranges
 
     /// <summary>
+    /// A source range: its full scale and its setting resolution.
+    /// </summary>
+    [Serializable]
+    public abstract class SmuSourceRange
+    {
+        protected SmuSourceRange(string name, double absMaxValue, double resolution)
+        {
+            this.name = name;
+            this.absMaxValue = absMaxValue;
+            this.resolution = resolution;
+        }
+
+        public double AbsMaxValue
+        {
+            get { return this.absMaxValue; }
+        }
+
+        public double Resolution
+        {
+            get { return this.resolution; }
+        }
+
+        public override string ToString()
+        {
+            return this.name;
+        }
+
+        private readonly string name;
+        private readonly double absMaxValue;
+        private readonly double resolution;
+    }
+
+    /// <summary>
     /// A current source range: its full scale and its setting resolution.
     /// </summary>
     [Serializable]
-    public sealed class SmuIsRange
+    public sealed class SmuIsRange : SmuSourceRange
     {
         public static readonly SmuIsRange Is1pA = new SmuIsRange("1pA", 1e-12, 1e-15);
         public static readonly SmuIsRange Is10pA = new SmuIsRange("10pA", 1e-11, 1e-14);
@@ -60,37 +111,16 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         public static readonly SmuIsRange Is1AMax = new SmuIsRange("1A", 1.0, 1e-3);
 
         private SmuIsRange(string name, double absMaxValue, double resolution)
+            : base(name, absMaxValue, resolution)
         {
-            this.name = name;
-            this.absMaxValue = absMaxValue;
-            this.resolution = resolution;
         }
-
-        public double AbsMaxValue
-        {
-            get { return this.absMaxValue; }
-        }
-
-        public double Resolution
-        {
-            get { return this.resolution; }
-        }
-
-        public override string ToString()
-        {
-            return this.name;
-        }
-
-        private readonly string name;
-        private readonly double absMaxValue;
-        private readonly double resolution;
     }
 
     /// <summary>
     /// A voltage source range: its full scale and its setting resolution.
     /// </summary>
     [Serializable]
-    public sealed class SmuVsRange
+    public sealed class SmuVsRange : SmuSourceRange
     {
         public static readonly SmuVsRange Vs500mV = new SmuVsRange("0.5V", 0.5, 25e-6);
         public static readonly SmuVsRange Vs2V = new SmuVsRange("2V", 2, 100e-6);
@@ -101,30 +131,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         public static readonly SmuVsRange Vs200V = new SmuVsRange("200V", 200, 10e-3);
 
         private SmuVsRange(string name, double absMaxValue, double resolution)
+            : base(name, absMaxValue, resolution)
         {
-            this.name = name;
-            this.absMaxValue = absMaxValue;
-            this.resolution = resolution;
         }
-
-        public double AbsMaxValue
-        {
-            get { return this.absMaxValue; }
-        }
-
-        public double Resolution
-        {
-            get { return this.resolution; }
-        }
-
-        public override string ToString()
-        {
-            return this.name;
-        }
-
-        private readonly string name;
-        private readonly double absMaxValue;
-        private readonly double resolution;
     }
 
     #endregion
@@ -169,12 +178,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         /// </summary>
         public static SmuIsRanging Decode(int code)
         {
-            foreach (SmuIsRanging ranging in all)
-            {
-                if (ranging.Code == code)
-                    return ranging;
-            }
-            throw new ArgumentOutOfRangeException("code");
+            return Decode<SmuIsRanging>(code, all);
         }
     }
 
@@ -228,12 +232,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
 
         public static SmuVsRanging Decode(int code)
         {
-            foreach (SmuVsRanging ranging in all)
-            {
-                if (ranging.Code == code)
-                    return ranging;
-            }
-            throw new ArgumentOutOfRangeException("code");
+            return Decode<SmuVsRanging>(code, all);
         }
     }
 
@@ -323,15 +322,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
 
         public static SmuImRanging Decode(int code)
         {
-            foreach (SmuImRangingSet set in new SmuImRangingSet[] { Set, SetHp, SetExtend })
-            {
-                for (int n = 0; n < set.Count; n++)
-                {
-                    if (set[n].Code == code)
-                        return set[n];
-                }
-            }
-            throw new ArgumentOutOfRangeException("code");
+            return Decode<SmuImRanging>(code, Set, SetHp, SetExtend);
         }
     }
 
@@ -432,15 +423,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
 
         public static SmuVmRanging Decode(int code)
         {
-            foreach (SmuVmRangingSet set in new SmuVmRangingSet[] { Set, SetExtend })
-            {
-                for (int n = 0; n < set.Count; n++)
-                {
-                    if (set[n].Code == code)
-                        return set[n];
-                }
-            }
-            throw new ArgumentOutOfRangeException("code");
+            return Decode<SmuVmRanging>(code, Set, SetExtend);
         }
     }
 

@@ -4,19 +4,19 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
     using System.Xml.Serialization;
 
     /// <summary>
-    /// DV chnum,range,output[,Icomp[,comp_polarity,irange]]: forces a DC voltage.
+    /// The base of the commands that set a ranging of an SMU channel (the source commands, RI, RV):
+    /// "chnum,range" and the ranging's code (TRanging: the ranging type of the command).
     /// </summary>
     [Serializable]
-    public class Dv : Command
+    public abstract class ChannelRangingCommand<TRanging> : Command
+        where TRanging : SmuRangingParameter
     {
-        public Dv()
-            : base("DV")
+        protected ChannelRangingCommand(string mnemonic, TRanging ranging, Func<int, TRanging> decode)
+            : base(mnemonic)
         {
             this.channel = Channel.Null;
-            this.ranging = SmuVsRanging.VsAuto;
-            this.complianceRanging = SmuIsRanging.IsAuto;
-            this.source = 0.0;
-            this.compliance = double.NaN;
+            this.ranging = ranging;
+            this.decode = decode;
         }
 
         [XmlIgnore]
@@ -27,7 +27,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         }
 
         [XmlIgnore]
-        public SmuVsRanging Ranging
+        public TRanging Ranging
         {
             get { return this.ranging; }
             set { this.ranging = Verifier.NotNull(value); }
@@ -36,7 +36,57 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         public int RangingCode
         {
             get { return this.ranging.Code; }
-            set { this.ranging = SmuVsRanging.Decode(value); }
+            set { this.ranging = this.decode(value); }
+        }
+
+        protected override object[] GetParameters()
+        {
+            return new object[] { this.channel, this.ranging };
+        }
+
+        private readonly Func<int, TRanging> decode;
+        private Channel channel;
+        private TRanging ranging;
+    }
+
+    /// <summary>
+    /// The base of the SMU source commands: the source ranging (SmuVsRanging for a voltage source,
+    /// SmuIsRanging for a current source) and the compliance.
+    /// </summary>
+    [Serializable]
+    public abstract class SmuSourceCommand<TRanging> : ChannelRangingCommand<TRanging>
+        where TRanging : SmuRangingParameter
+    {
+        protected SmuSourceCommand(string mnemonic, TRanging ranging, Func<int, TRanging> decode)
+            : base(mnemonic, ranging, decode)
+        {
+            this.compliance = double.NaN;
+        }
+
+        /// <summary>The compliance (a current one for a voltage source, a voltage one else); NaN leaves it out.</summary>
+        public double Compliance
+        {
+            get { return this.compliance; }
+            set { this.compliance = value; }
+        }
+
+        private double compliance;
+    }
+
+    /// <summary>
+    /// The base of DV and DI: chnum,range,output[,comp[,comp_polarity,comp_range]].
+    /// </summary>
+    [Serializable]
+    public abstract class SpotSourceCommand<TRanging, TComplianceRanging> : SmuSourceCommand<TRanging>
+        where TRanging : SmuRangingParameter
+        where TComplianceRanging : SmuRangingParameter
+    {
+        protected SpotSourceCommand(string mnemonic, TRanging ranging, Func<int, TRanging> decode,
+            TComplianceRanging complianceRanging)
+            : base(mnemonic, ranging, decode)
+        {
+            this.complianceRanging = complianceRanging;
+            this.source = 0.0;
         }
 
         public double Source
@@ -45,16 +95,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
             set { this.source = value; }
         }
 
-        /// <summary>The current compliance; NaN leaves it out.</summary>
-        public double Compliance
-        {
-            get { return this.compliance; }
-            set { this.compliance = value; }
-        }
-
-        /// <summary>The current range of the compliance; auto leaves it out.</summary>
+        /// <summary>The range of the compliance; auto leaves it out.</summary>
         [XmlIgnore]
-        public SmuIsRanging ComplianceRanging
+        public TComplianceRanging ComplianceRanging
         {
             get { return this.complianceRanging; }
             set { this.complianceRanging = Verifier.NotNull(value); }
@@ -62,366 +105,212 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
 
         protected override object[] GetParameters()
         {
-            return SourceParameters.Spot(this.channel, this.ranging, this.source, this.compliance, this.complianceRanging);
+            return SourceParameters.Spot(this.Channel, this.Ranging, this.source, this.Compliance, this.complianceRanging);
         }
 
-        private Channel channel;
-        private SmuVsRanging ranging;
-        private SmuIsRanging complianceRanging;
+        private TComplianceRanging complianceRanging;
         private double source;
-        private double compliance;
+    }
+
+    /// <summary>
+    /// DV chnum,range,output[,Icomp[,comp_polarity,irange]]: forces a DC voltage.
+    /// </summary>
+    [Serializable]
+    public class Dv : SpotSourceCommand<SmuVsRanging, SmuIsRanging>
+    {
+        public Dv()
+            : base("DV", SmuVsRanging.VsAuto, SmuVsRanging.Decode, SmuIsRanging.IsAuto)
+        {
+        }
     }
 
     /// <summary>
     /// DI chnum,range,output[,Vcomp[,comp_polarity,vrange]]: forces a DC current.
     /// </summary>
     [Serializable]
-    public class Di : Command
+    public class Di : SpotSourceCommand<SmuIsRanging, SmuVsRanging>
     {
         public Di()
-            : base("DI")
+            : base("DI", SmuIsRanging.IsAuto, SmuIsRanging.Decode, SmuVsRanging.VsAuto)
         {
-            this.channel = Channel.Null;
-            this.ranging = SmuIsRanging.IsAuto;
-            this.complianceRanging = SmuVsRanging.VsAuto;
-            this.source = 0.0;
-            this.compliance = double.NaN;
+        }
+    }
+
+    /// <summary>
+    /// The base of PV and PI: chnum,range,base,pulse[,comp].
+    /// </summary>
+    [Serializable]
+    public abstract class PulseSourceCommand<TRanging> : SmuSourceCommand<TRanging>
+        where TRanging : SmuRangingParameter
+    {
+        protected PulseSourceCommand(string mnemonic, TRanging ranging, Func<int, TRanging> decode)
+            : base(mnemonic, ranging, decode)
+        {
         }
 
-        [XmlIgnore]
-        public Channel Channel
+        public double PulseBase
         {
-            get { return this.channel; }
-            set { this.channel = Verifier.NotNull(value); }
+            get { return this.pulseBase; }
+            set { this.pulseBase = value; }
         }
 
-        [XmlIgnore]
-        public SmuIsRanging Ranging
+        public double PulsePeak
         {
-            get { return this.ranging; }
-            set { this.ranging = Verifier.NotNull(value); }
-        }
-
-        public int RangingCode
-        {
-            get { return this.ranging.Code; }
-            set { this.ranging = SmuIsRanging.Decode(value); }
-        }
-
-        public double Source
-        {
-            get { return this.source; }
-            set { this.source = value; }
-        }
-
-        /// <summary>The voltage compliance; NaN leaves it out.</summary>
-        public double Compliance
-        {
-            get { return this.compliance; }
-            set { this.compliance = value; }
-        }
-
-        /// <summary>The voltage range of the compliance; auto leaves it out.</summary>
-        [XmlIgnore]
-        public SmuVsRanging ComplianceRanging
-        {
-            get { return this.complianceRanging; }
-            set { this.complianceRanging = Verifier.NotNull(value); }
+            get { return this.pulsePeak; }
+            set { this.pulsePeak = value; }
         }
 
         protected override object[] GetParameters()
         {
-            return SourceParameters.Spot(this.channel, this.ranging, this.source, this.compliance, this.complianceRanging);
+            return new object[] {
+                this.Channel, this.Ranging, this.pulseBase, this.pulsePeak, SourceParameters.Optional(this.Compliance)
+            };
         }
 
-        private Channel channel;
-        private SmuIsRanging ranging;
-        private SmuVsRanging complianceRanging;
-        private double source;
-        private double compliance;
+        private double pulseBase;
+        private double pulsePeak;
     }
 
     /// <summary>
     /// PV chnum,range,base,pulse[,Icomp]: forces a voltage pulse.
     /// </summary>
     [Serializable]
-    public class Pv : Command
+    public class Pv : PulseSourceCommand<SmuVsRanging>
     {
         public Pv()
-            : base("PV")
+            : base("PV", SmuVsRanging.VsAuto, SmuVsRanging.Decode)
         {
-            this.channel = Channel.Null;
-            this.ranging = SmuVsRanging.VsAuto;
-            this.compliance = double.NaN;
         }
-
-        [XmlIgnore]
-        public Channel Channel
-        {
-            get { return this.channel; }
-            set { this.channel = Verifier.NotNull(value); }
-        }
-
-        [XmlIgnore]
-        public SmuVsRanging Ranging
-        {
-            get { return this.ranging; }
-            set { this.ranging = Verifier.NotNull(value); }
-        }
-
-        public int RangingCode
-        {
-            get { return this.ranging.Code; }
-            set { this.ranging = SmuVsRanging.Decode(value); }
-        }
-
-        public double PulseBase
-        {
-            get { return this.pulseBase; }
-            set { this.pulseBase = value; }
-        }
-
-        public double PulsePeak
-        {
-            get { return this.pulsePeak; }
-            set { this.pulsePeak = value; }
-        }
-
-        /// <summary>The current compliance; NaN leaves it out.</summary>
-        public double Compliance
-        {
-            get { return this.compliance; }
-            set { this.compliance = value; }
-        }
-
-        protected override object[] GetParameters()
-        {
-            return new object[] {
-                this.channel, this.ranging, this.pulseBase, this.pulsePeak, SourceParameters.Optional(this.compliance)
-            };
-        }
-
-        private Channel channel;
-        private SmuVsRanging ranging;
-        private double pulseBase;
-        private double pulsePeak;
-        private double compliance;
     }
 
     /// <summary>
     /// PI chnum,range,base,pulse[,Vcomp]: forces a current pulse.
     /// </summary>
     [Serializable]
-    public class Pi : Command
+    public class Pi : PulseSourceCommand<SmuIsRanging>
     {
         public Pi()
-            : base("PI")
+            : base("PI", SmuIsRanging.IsAuto, SmuIsRanging.Decode)
         {
-            this.channel = Channel.Null;
-            this.ranging = SmuIsRanging.IsAuto;
-            this.compliance = double.NaN;
+        }
+    }
+
+    /// <summary>
+    /// The base of the primary sweep sources (WV, WI, PWV, PWI): the sweep mode and the number of steps.
+    /// </summary>
+    [Serializable]
+    public abstract class SweepSourceCommand<TRanging> : SmuSourceCommand<TRanging>
+        where TRanging : SmuRangingParameter
+    {
+        protected SweepSourceCommand(string mnemonic, TRanging ranging, Func<int, TRanging> decode)
+            : base(mnemonic, ranging, decode)
+        {
+            this.mode = SweepMode.LinearSingle;
+            this.step = 1;
         }
 
         [XmlIgnore]
-        public Channel Channel
+        public SweepMode Mode
         {
-            get { return this.channel; }
-            set { this.channel = Verifier.NotNull(value); }
+            get { return this.mode; }
+            set { this.mode = Verifier.NotNull(value); }
         }
 
-        [XmlIgnore]
-        public SmuIsRanging Ranging
+        public int ModeCode
         {
-            get { return this.ranging; }
-            set { this.ranging = Verifier.NotNull(value); }
+            get { return this.mode.Code; }
+            set { this.mode = SweepMode.Decode(value); }
         }
 
-        public int RangingCode
+        /// <summary>The number of steps, 1 to 1001.</summary>
+        public int Step
         {
-            get { return this.ranging.Code; }
-            set { this.ranging = SmuIsRanging.Decode(value); }
+            get { return this.step; }
+            set { this.step = value; }
         }
 
-        public double PulseBase
+        private SweepMode mode;
+        private int step;
+    }
+
+    /// <summary>
+    /// The base of WV and WI: chnum,mode,range,start,stop,step[,comp[,Pcomp]].
+    /// </summary>
+    [Serializable]
+    public abstract class StaircaseSweepSourceCommand<TRanging> : SweepSourceCommand<TRanging>
+        where TRanging : SmuRangingParameter
+    {
+        protected StaircaseSweepSourceCommand(string mnemonic, TRanging ranging, Func<int, TRanging> decode)
+            : base(mnemonic, ranging, decode)
         {
-            get { return this.pulseBase; }
-            set { this.pulseBase = value; }
+            this.powerCompliance = double.NaN;
         }
 
-        public double PulsePeak
+        public double Start
         {
-            get { return this.pulsePeak; }
-            set { this.pulsePeak = value; }
+            get { return this.start; }
+            set { this.start = value; }
         }
 
-        /// <summary>The voltage compliance; NaN leaves it out.</summary>
-        public double Compliance
+        public double Stop
         {
-            get { return this.compliance; }
-            set { this.compliance = value; }
+            get { return this.stop; }
+            set { this.stop = value; }
+        }
+
+        /// <summary>The power compliance; NaN or 0 (off) leaves it out.</summary>
+        public double PowerCompliance
+        {
+            get { return this.powerCompliance; }
+            set { this.powerCompliance = value; }
         }
 
         protected override object[] GetParameters()
         {
-            return new object[] {
-                this.channel, this.ranging, this.pulseBase, this.pulsePeak, SourceParameters.Optional(this.compliance)
-            };
+            return SourceParameters.Sweep(this.Channel, this.Mode, this.Ranging, this.start, this.stop, this.Step,
+                this.Compliance, this.powerCompliance);
         }
 
-        private Channel channel;
-        private SmuIsRanging ranging;
-        private double pulseBase;
-        private double pulsePeak;
-        private double compliance;
+        private double start;
+        private double stop;
+        private double powerCompliance;
     }
 
     /// <summary>
     /// WV chnum,mode,range,start,stop,step[,Icomp[,Pcomp]]: the primary voltage staircase sweep.
     /// </summary>
     [Serializable]
-    public class Wv : Command
+    public class Wv : StaircaseSweepSourceCommand<SmuVsRanging>
     {
         public Wv()
-            : base("WV")
+            : base("WV", SmuVsRanging.VsAuto, SmuVsRanging.Decode)
         {
-            this.channel = Channel.Null;
-            this.mode = SweepMode.LinearSingle;
-            this.ranging = SmuVsRanging.VsAuto;
-            this.step = 1;
-            this.compliance = double.NaN;
-            this.powerCompliance = double.NaN;
         }
-
-        [XmlIgnore]
-        public Channel Channel
-        {
-            get { return this.channel; }
-            set { this.channel = Verifier.NotNull(value); }
-        }
-
-        [XmlIgnore]
-        public SweepMode Mode
-        {
-            get { return this.mode; }
-            set { this.mode = Verifier.NotNull(value); }
-        }
-
-        public int ModeCode
-        {
-            get { return this.mode.Code; }
-            set { this.mode = SweepMode.Decode(value); }
-        }
-
-        [XmlIgnore]
-        public SmuVsRanging Ranging
-        {
-            get { return this.ranging; }
-            set { this.ranging = Verifier.NotNull(value); }
-        }
-
-        public int RangingCode
-        {
-            get { return this.ranging.Code; }
-            set { this.ranging = SmuVsRanging.Decode(value); }
-        }
-
-        public double Start
-        {
-            get { return this.start; }
-            set { this.start = value; }
-        }
-
-        public double Stop
-        {
-            get { return this.stop; }
-            set { this.stop = value; }
-        }
-
-        /// <summary>The number of steps, 1 to 1001.</summary>
-        public int Step
-        {
-            get { return this.step; }
-            set { this.step = value; }
-        }
-
-        /// <summary>The current compliance; NaN leaves it out.</summary>
-        public double Compliance
-        {
-            get { return this.compliance; }
-            set { this.compliance = value; }
-        }
-
-        /// <summary>The power compliance; NaN or 0 (off) leaves it out.</summary>
-        public double PowerCompliance
-        {
-            get { return this.powerCompliance; }
-            set { this.powerCompliance = value; }
-        }
-
-        protected override object[] GetParameters()
-        {
-            return SourceParameters.Sweep(this.channel, this.mode, this.ranging, this.start, this.stop, this.step,
-                this.compliance, this.powerCompliance);
-        }
-
-        private Channel channel;
-        private SweepMode mode;
-        private SmuVsRanging ranging;
-        private double start;
-        private double stop;
-        private int step;
-        private double compliance;
-        private double powerCompliance;
     }
 
     /// <summary>
     /// WI chnum,mode,range,start,stop,step[,Vcomp[,Pcomp]]: the primary current staircase sweep.
     /// </summary>
     [Serializable]
-    public class Wi : Command
+    public class Wi : StaircaseSweepSourceCommand<SmuIsRanging>
     {
         public Wi()
-            : base("WI")
+            : base("WI", SmuIsRanging.IsAuto, SmuIsRanging.Decode)
         {
-            this.channel = Channel.Null;
-            this.mode = SweepMode.LinearSingle;
-            this.ranging = SmuIsRanging.IsAuto;
-            this.step = 1;
-            this.compliance = double.NaN;
+        }
+    }
+
+    /// <summary>
+    /// The base of WSV and WSI: chnum,range,start,stop[,comp[,Pcomp]].
+    /// </summary>
+    [Serializable]
+    public abstract class SynchronousSweepSourceCommand<TRanging> : SmuSourceCommand<TRanging>
+        where TRanging : SmuRangingParameter
+    {
+        protected SynchronousSweepSourceCommand(string mnemonic, TRanging ranging, Func<int, TRanging> decode)
+            : base(mnemonic, ranging, decode)
+        {
             this.powerCompliance = double.NaN;
-        }
-
-        [XmlIgnore]
-        public Channel Channel
-        {
-            get { return this.channel; }
-            set { this.channel = Verifier.NotNull(value); }
-        }
-
-        [XmlIgnore]
-        public SweepMode Mode
-        {
-            get { return this.mode; }
-            set { this.mode = Verifier.NotNull(value); }
-        }
-
-        public int ModeCode
-        {
-            get { return this.mode.Code; }
-            set { this.mode = SweepMode.Decode(value); }
-        }
-
-        [XmlIgnore]
-        public SmuIsRanging Ranging
-        {
-            get { return this.ranging; }
-            set { this.ranging = Verifier.NotNull(value); }
-        }
-
-        public int RangingCode
-        {
-            get { return this.ranging.Code; }
-            set { this.ranging = SmuIsRanging.Decode(value); }
         }
 
         public double Start
@@ -436,20 +325,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
             set { this.stop = value; }
         }
 
-        /// <summary>The number of steps, 1 to 1001.</summary>
-        public int Step
-        {
-            get { return this.step; }
-            set { this.step = value; }
-        }
-
-        /// <summary>The voltage compliance; NaN leaves it out.</summary>
-        public double Compliance
-        {
-            get { return this.compliance; }
-            set { this.compliance = value; }
-        }
-
         /// <summary>The power compliance; NaN or 0 (off) leaves it out.</summary>
         public double PowerCompliance
         {
@@ -459,17 +334,12 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
 
         protected override object[] GetParameters()
         {
-            return SourceParameters.Sweep(this.channel, this.mode, this.ranging, this.start, this.stop, this.step,
-                this.compliance, this.powerCompliance);
+            return SourceParameters.SynchronousSweep(this.Channel, this.Ranging, this.start, this.stop,
+                this.Compliance, this.powerCompliance);
         }
 
-        private Channel channel;
-        private SweepMode mode;
-        private SmuIsRanging ranging;
         private double start;
         private double stop;
-        private int step;
-        private double compliance;
         private double powerCompliance;
     }
 
@@ -477,348 +347,91 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
     /// WSV chnum,range,start,stop[,Icomp[,Pcomp]]: the synchronous voltage sweep.
     /// </summary>
     [Serializable]
-    public class Wsv : Command
+    public class Wsv : SynchronousSweepSourceCommand<SmuVsRanging>
     {
         public Wsv()
-            : base("WSV")
+            : base("WSV", SmuVsRanging.VsAuto, SmuVsRanging.Decode)
         {
-            this.channel = Channel.Null;
-            this.ranging = SmuVsRanging.VsAuto;
-            this.compliance = double.NaN;
-            this.powerCompliance = double.NaN;
         }
-
-        [XmlIgnore]
-        public Channel Channel
-        {
-            get { return this.channel; }
-            set { this.channel = Verifier.NotNull(value); }
-        }
-
-        [XmlIgnore]
-        public SmuVsRanging Ranging
-        {
-            get { return this.ranging; }
-            set { this.ranging = Verifier.NotNull(value); }
-        }
-
-        public int RangingCode
-        {
-            get { return this.ranging.Code; }
-            set { this.ranging = SmuVsRanging.Decode(value); }
-        }
-
-        public double Start
-        {
-            get { return this.start; }
-            set { this.start = value; }
-        }
-
-        public double Stop
-        {
-            get { return this.stop; }
-            set { this.stop = value; }
-        }
-
-        /// <summary>The current compliance; NaN leaves it out.</summary>
-        public double Compliance
-        {
-            get { return this.compliance; }
-            set { this.compliance = value; }
-        }
-
-        /// <summary>The power compliance; NaN or 0 (off) leaves it out.</summary>
-        public double PowerCompliance
-        {
-            get { return this.powerCompliance; }
-            set { this.powerCompliance = value; }
-        }
-
-        protected override object[] GetParameters()
-        {
-            return SourceParameters.SynchronousSweep(this.channel, this.ranging, this.start, this.stop,
-                this.compliance, this.powerCompliance);
-        }
-
-        private Channel channel;
-        private SmuVsRanging ranging;
-        private double start;
-        private double stop;
-        private double compliance;
-        private double powerCompliance;
     }
 
     /// <summary>
     /// WSI chnum,range,start,stop[,Vcomp[,Pcomp]]: the synchronous current sweep.
     /// </summary>
     [Serializable]
-    public class Wsi : Command
+    public class Wsi : SynchronousSweepSourceCommand<SmuIsRanging>
     {
         public Wsi()
-            : base("WSI")
+            : base("WSI", SmuIsRanging.IsAuto, SmuIsRanging.Decode)
         {
-            this.channel = Channel.Null;
-            this.ranging = SmuIsRanging.IsAuto;
-            this.compliance = double.NaN;
-            this.powerCompliance = double.NaN;
+        }
+    }
+
+    /// <summary>
+    /// The base of PWV and PWI: chnum,mode,range,base,start,stop,step[,comp].
+    /// </summary>
+    [Serializable]
+    public abstract class PulsedSweepSourceCommand<TRanging> : SweepSourceCommand<TRanging>
+        where TRanging : SmuRangingParameter
+    {
+        protected PulsedSweepSourceCommand(string mnemonic, TRanging ranging, Func<int, TRanging> decode)
+            : base(mnemonic, ranging, decode)
+        {
         }
 
-        [XmlIgnore]
-        public Channel Channel
+        public double PulseBase
         {
-            get { return this.channel; }
-            set { this.channel = Verifier.NotNull(value); }
+            get { return this.pulseBase; }
+            set { this.pulseBase = value; }
         }
 
-        [XmlIgnore]
-        public SmuIsRanging Ranging
+        public double PulsePeakStart
         {
-            get { return this.ranging; }
-            set { this.ranging = Verifier.NotNull(value); }
+            get { return this.pulsePeakStart; }
+            set { this.pulsePeakStart = value; }
         }
 
-        public int RangingCode
+        public double PulsePeakStop
         {
-            get { return this.ranging.Code; }
-            set { this.ranging = SmuIsRanging.Decode(value); }
-        }
-
-        public double Start
-        {
-            get { return this.start; }
-            set { this.start = value; }
-        }
-
-        public double Stop
-        {
-            get { return this.stop; }
-            set { this.stop = value; }
-        }
-
-        /// <summary>The voltage compliance; NaN leaves it out.</summary>
-        public double Compliance
-        {
-            get { return this.compliance; }
-            set { this.compliance = value; }
-        }
-
-        /// <summary>The power compliance; NaN or 0 (off) leaves it out.</summary>
-        public double PowerCompliance
-        {
-            get { return this.powerCompliance; }
-            set { this.powerCompliance = value; }
+            get { return this.pulsePeakStop; }
+            set { this.pulsePeakStop = value; }
         }
 
         protected override object[] GetParameters()
         {
-            return SourceParameters.SynchronousSweep(this.channel, this.ranging, this.start, this.stop,
-                this.compliance, this.powerCompliance);
+            return new object[] {
+                this.Channel, this.Mode, this.Ranging, this.pulseBase, this.pulsePeakStart, this.pulsePeakStop,
+                this.Step, SourceParameters.Optional(this.Compliance)
+            };
         }
 
-        private Channel channel;
-        private SmuIsRanging ranging;
-        private double start;
-        private double stop;
-        private double compliance;
-        private double powerCompliance;
+        private double pulseBase;
+        private double pulsePeakStart;
+        private double pulsePeakStop;
     }
 
     /// <summary>
     /// PWV chnum,mode,range,base,start,stop,step[,Icomp]: the primary voltage pulsed sweep.
     /// </summary>
     [Serializable]
-    public class Pwv : Command
+    public class Pwv : PulsedSweepSourceCommand<SmuVsRanging>
     {
         public Pwv()
-            : base("PWV")
+            : base("PWV", SmuVsRanging.VsAuto, SmuVsRanging.Decode)
         {
-            this.channel = Channel.Null;
-            this.mode = SweepMode.LinearSingle;
-            this.ranging = SmuVsRanging.VsAuto;
-            this.step = 1;
-            this.compliance = double.NaN;
         }
-
-        [XmlIgnore]
-        public Channel Channel
-        {
-            get { return this.channel; }
-            set { this.channel = Verifier.NotNull(value); }
-        }
-
-        [XmlIgnore]
-        public SweepMode Mode
-        {
-            get { return this.mode; }
-            set { this.mode = Verifier.NotNull(value); }
-        }
-
-        public int ModeCode
-        {
-            get { return this.mode.Code; }
-            set { this.mode = SweepMode.Decode(value); }
-        }
-
-        [XmlIgnore]
-        public SmuVsRanging Ranging
-        {
-            get { return this.ranging; }
-            set { this.ranging = Verifier.NotNull(value); }
-        }
-
-        public int RangingCode
-        {
-            get { return this.ranging.Code; }
-            set { this.ranging = SmuVsRanging.Decode(value); }
-        }
-
-        public double PulseBase
-        {
-            get { return this.pulseBase; }
-            set { this.pulseBase = value; }
-        }
-
-        public double PulsePeakStart
-        {
-            get { return this.pulsePeakStart; }
-            set { this.pulsePeakStart = value; }
-        }
-
-        public double PulsePeakStop
-        {
-            get { return this.pulsePeakStop; }
-            set { this.pulsePeakStop = value; }
-        }
-
-        /// <summary>The number of steps, 1 to 1001.</summary>
-        public int Step
-        {
-            get { return this.step; }
-            set { this.step = value; }
-        }
-
-        /// <summary>The current compliance; NaN leaves it out.</summary>
-        public double Compliance
-        {
-            get { return this.compliance; }
-            set { this.compliance = value; }
-        }
-
-        protected override object[] GetParameters()
-        {
-            return new object[] {
-                this.channel, this.mode, this.ranging, this.pulseBase, this.pulsePeakStart, this.pulsePeakStop,
-                this.step, SourceParameters.Optional(this.compliance)
-            };
-        }
-
-        private Channel channel;
-        private SweepMode mode;
-        private SmuVsRanging ranging;
-        private double pulseBase;
-        private double pulsePeakStart;
-        private double pulsePeakStop;
-        private int step;
-        private double compliance;
     }
 
     /// <summary>
     /// PWI chnum,mode,range,base,start,stop,step[,Vcomp]: the primary current pulsed sweep.
     /// </summary>
     [Serializable]
-    public class Pwi : Command
+    public class Pwi : PulsedSweepSourceCommand<SmuIsRanging>
     {
         public Pwi()
-            : base("PWI")
+            : base("PWI", SmuIsRanging.IsAuto, SmuIsRanging.Decode)
         {
-            this.channel = Channel.Null;
-            this.mode = SweepMode.LinearSingle;
-            this.ranging = SmuIsRanging.IsAuto;
-            this.step = 1;
-            this.compliance = double.NaN;
         }
-
-        [XmlIgnore]
-        public Channel Channel
-        {
-            get { return this.channel; }
-            set { this.channel = Verifier.NotNull(value); }
-        }
-
-        [XmlIgnore]
-        public SweepMode Mode
-        {
-            get { return this.mode; }
-            set { this.mode = Verifier.NotNull(value); }
-        }
-
-        public int ModeCode
-        {
-            get { return this.mode.Code; }
-            set { this.mode = SweepMode.Decode(value); }
-        }
-
-        [XmlIgnore]
-        public SmuIsRanging Ranging
-        {
-            get { return this.ranging; }
-            set { this.ranging = Verifier.NotNull(value); }
-        }
-
-        public int RangingCode
-        {
-            get { return this.ranging.Code; }
-            set { this.ranging = SmuIsRanging.Decode(value); }
-        }
-
-        public double PulseBase
-        {
-            get { return this.pulseBase; }
-            set { this.pulseBase = value; }
-        }
-
-        public double PulsePeakStart
-        {
-            get { return this.pulsePeakStart; }
-            set { this.pulsePeakStart = value; }
-        }
-
-        public double PulsePeakStop
-        {
-            get { return this.pulsePeakStop; }
-            set { this.pulsePeakStop = value; }
-        }
-
-        /// <summary>The number of steps, 1 to 1001.</summary>
-        public int Step
-        {
-            get { return this.step; }
-            set { this.step = value; }
-        }
-
-        /// <summary>The voltage compliance; NaN leaves it out.</summary>
-        public double Compliance
-        {
-            get { return this.compliance; }
-            set { this.compliance = value; }
-        }
-
-        protected override object[] GetParameters()
-        {
-            return new object[] {
-                this.channel, this.mode, this.ranging, this.pulseBase, this.pulsePeakStart, this.pulsePeakStop,
-                this.step, SourceParameters.Optional(this.compliance)
-            };
-        }
-
-        private Channel channel;
-        private SweepMode mode;
-        private SmuIsRanging ranging;
-        private double pulseBase;
-        private double pulsePeakStart;
-        private double pulsePeakStop;
-        private int step;
-        private double compliance;
     }
 
     /// <summary>

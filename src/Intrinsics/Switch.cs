@@ -4,21 +4,12 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
     using Agilent.B1500.DataModels;
 
     /// <summary>
-    /// An ON/OFF parameter of a command (filter, series resistor, time stamp, LED...): OFF is 0, ON is 1.
+    /// A named parameter of a command that is sent as its integral code (Switch, PostSweepOutput).
     /// </summary>
     [Serializable]
-    public sealed class Switch : Descriptor, ICommandParameter
+    public abstract class CodedCommandParameter : Descriptor, ICommandParameter
     {
-        public static readonly Switch Off = new Switch("OFF", 0);
-        public static readonly Switch On = new Switch("ON", 1);
-
-        /// <summary>Both positions, OFF then ON.</summary>
-        public static readonly SwitchSet Set = new SwitchSet(new Switch[] { Off, On });
-
-        /// <summary>OFF only.</summary>
-        public static readonly SwitchSet OffSingleton = new SwitchSet(new Switch[] { Off });
-
-        private Switch(string name, int code)
+        protected CodedCommandParameter(string name, int code)
             : base(name)
         {
             this.code = code;
@@ -27,16 +18,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         public int Code
         {
             get { return this.code; }
-        }
-
-        public static Switch Decode(int code)
-        {
-            switch (code)
-            {
-                case 0: return Off;
-                case 1: return On;
-            }
-            throw new ArgumentOutOfRangeException("code");
         }
 
         public override object Clone()
@@ -50,6 +31,37 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         }
 
         private readonly int code;
+    }
+
+    /// <summary>
+    /// An ON/OFF parameter of a command (filter, series resistor, time stamp, LED...): OFF is 0, ON is 1.
+    /// </summary>
+    [Serializable]
+    public sealed class Switch : CodedCommandParameter
+    {
+        public static readonly Switch Off = new Switch("OFF", 0);
+        public static readonly Switch On = new Switch("ON", 1);
+
+        /// <summary>Both positions, OFF then ON.</summary>
+        public static readonly SwitchSet Set = new SwitchSet(new Switch[] { Off, On });
+
+        /// <summary>OFF only.</summary>
+        public static readonly SwitchSet OffSingleton = new SwitchSet(new Switch[] { Off });
+
+        private Switch(string name, int code)
+            : base(name, code)
+        {
+        }
+
+        public static Switch Decode(int code)
+        {
+            switch (code)
+            {
+                case 0: return Off;
+                case 1: return On;
+            }
+            throw new ArgumentOutOfRangeException("code");
+        }
     }
 
     /// <summary>

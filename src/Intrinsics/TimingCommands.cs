@@ -17,7 +17,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
     /// The output after a sweep (WM post): 1 the start value, 2 the stop value.
     /// </summary>
     [Serializable]
-    public sealed class PostSweepOutput : Descriptor, ICommandParameter
+    public sealed class PostSweepOutput : CodedCommandParameter
     {
         public static readonly PostSweepOutput StartValue = new PostSweepOutput("START", 1);
         public static readonly PostSweepOutput StopValue = new PostSweepOutput("STOP", 2);
@@ -25,27 +25,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         public static readonly PostSweepOutputSet Set = new PostSweepOutputSet(new PostSweepOutput[] { StartValue, StopValue });
 
         private PostSweepOutput(string name, int code)
-            : base(name)
+            : base(name, code)
         {
-            this.code = code;
         }
-
-        public int Code
-        {
-            get { return this.code; }
-        }
-
-        public override object Clone()
-        {
-            return this;
-        }
-
-        string ICommandParameter.ToParameterString()
-        {
-            return this.code.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        }
-
-        private readonly int code;
     }
 
     /// <summary>
