@@ -72,7 +72,7 @@ namespace LormeTix.Tests
         }
 
         [Fact]
-        public void CloneCopiesTheModulesAndRemodelKeepsTheMainFrame()
+        public void CloneAndRemodelKeepTheMainFrameAndFindMatchesByChannel()
         {
             var c = new Rig().Configuration;
             var clone = (UnitConfiguration)c.Clone();

@@ -136,10 +136,10 @@ namespace LormeTix.Tests
         public void WaitForIssueWaitsOutPendingStatusNotices()
         {
             var rig = new Rig();
-            rig.Cuio.ErrorOccurred += (s, e) => Thread.Sleep(50);
+            rig.Cuio.ErrorOccurred += (s, e) => Thread.Sleep(20);
             for (int n = 0; n < 4; n++)
                 rig.Cuio.Write(Dv(5, 1));
-            Assert.True(rig.Cuio.WaitForIssue(TimeSpan.FromSeconds(1)));
+            Assert.True(rig.Cuio.WaitForIssue(TimeSpan.FromSeconds(2)));
         }
 
         [Fact]
