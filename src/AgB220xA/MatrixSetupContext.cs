@@ -8,7 +8,6 @@ namespace Agilent.B1500.Instrumentation.Models.AgB220xA.Primitives
     /// </summary>
     public interface IMatrixSetupContext
     {
-        MatrixConfiguration Configuration { get; }
     }
 
     /// <summary>
@@ -16,16 +15,9 @@ namespace Agilent.B1500.Instrumentation.Models.AgB220xA.Primitives
     /// </summary>
     public class MatrixSetupContext : AutoMarshalByRefObject, IMatrixSetupContext
     {
-        private readonly MatrixConfiguration configuration;
-
         public MatrixSetupContext(MatrixConfiguration configuration)
         {
-            this.configuration = Verify.NotNull(configuration);
-        }
-
-        public MatrixConfiguration Configuration
-        {
-            get { return configuration; }
+            Verify.NotNull(configuration);
         }
     }
 }

@@ -9,7 +9,6 @@ namespace Agilent.B1500.DataModels
     [Serializable]
     public class DatumDescriptor : Descriptor
     {
-        private readonly PhysicalUnit unit;
         private IQualifiedDoubleRange range;
 
         public DatumDescriptor()
@@ -25,13 +24,7 @@ namespace Agilent.B1500.DataModels
         public DatumDescriptor(string name, string description, PhysicalUnit unit, IQualifiedDoubleRange range)
             : base(name, description)
         {
-            this.unit = unit;
             this.range = range ?? new QualifiedDoubleRange();
-        }
-
-        public PhysicalUnit Unit
-        {
-            get { return unit; }
         }
 
         public IQualifiedDoubleRange Range

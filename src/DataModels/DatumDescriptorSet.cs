@@ -11,8 +11,6 @@ namespace Agilent.B1500.DataModels
     public interface IDatumDescriptorSet : IDescriptorSet
     {
         new DatumDescriptor this[int index] { get; }
-
-        int IndexOf(string name);
     }
 
     /// <summary>
@@ -23,18 +21,6 @@ namespace Agilent.B1500.DataModels
     public class DatumDescriptorSet : DescriptorList<DatumDescriptor>, IDatumDescriptorSet
     {
         public DatumDescriptorSet()
-        {
-        }
-
-        public DatumDescriptorSet(params DatumDescriptor[] items)
-            : this()
-        {
-            if (items == null) throw new ArgumentNullException("items");
-            foreach (var item in items) Add(item);
-        }
-
-        protected DatumDescriptorSet(DatumDescriptorSet x)
-            : base(x)
         {
         }
 

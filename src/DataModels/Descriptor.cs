@@ -10,8 +10,6 @@ namespace Agilent.B1500.DataModels
     public class Descriptor : AutoMarshalByRefObject, IDescriptor
     {
         internal string name; // set after construction only by SmuDescriptor.Unit (XML)
-        private readonly string description;
-        private readonly string tag;
 
         public Descriptor()
             : this(string.Empty)
@@ -31,23 +29,11 @@ namespace Agilent.B1500.DataModels
         public Descriptor(string name, string description, string tag)
         {
             this.name = name ?? string.Empty;
-            this.description = description ?? string.Empty;
-            this.tag = tag;
         }
 
         public string Name
         {
             get { return name; }
-        }
-
-        public string Description
-        {
-            get { return description; }
-        }
-
-        public string Tag
-        {
-            get { return tag; }
         }
 
         /// <summary>A copy of the same kind (a descriptor's name, description and tag don't change).</summary>

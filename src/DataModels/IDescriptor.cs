@@ -8,10 +8,6 @@ namespace Agilent.B1500.DataModels
     public interface IDescriptor : ICloneable, IComparable
     {
         string Name { get; }
-
-        string Description { get; }
-
-        string Tag { get; }
     }
 
     /// <summary>
@@ -22,8 +18,6 @@ namespace Agilent.B1500.DataModels
         int Count { get; }
 
         IDescriptor this[int index] { get; }
-
-        bool Contains(IDescriptor item);
 
         int IndexOf(IDescriptor item);
 

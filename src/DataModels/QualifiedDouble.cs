@@ -8,11 +8,6 @@ namespace Agilent.B1500.DataModels
     [Serializable]
     public class QualifiedDouble : QualifiedDoubleBase
     {
-        public QualifiedDouble()
-            : this(0d)
-        {
-        }
-
         public QualifiedDouble(double value)
             : this(value, int.MaxValue, 0d, new ValidValidityQualifier())
         {

@@ -70,11 +70,5 @@ namespace Agilent.B1500.DataModels
         {
             return value.ToString(CultureInfo.InvariantCulture);
         }
-
-        public static explicit operator double(QualifiedDoubleBase x)
-        {
-            if (x == null) throw new ArgumentNullException("x");
-            return x.Value;
-        }
     }
 }

@@ -27,11 +27,6 @@ namespace Agilent.B1500.DataModels
             alias = x.alias;
         }
 
-        public string Alias
-        {
-            get { return alias; }
-        }
-
         public override object Clone()
         {
             return new QualifiedDoubleWithAlias(this);

@@ -9,8 +9,6 @@ namespace Agilent.B1500.DataModels
     /// </summary>
     public interface ISet<T> : IEnumerable<T>
     {
-        int Count { get; }
-
         T this[int index] { get; }
 
         bool Contains(T item);
@@ -39,11 +37,6 @@ namespace Agilent.B1500.DataModels
         public Set(params T[] items)
             : this((IEnumerable<T>)items)
         {
-        }
-
-        public int Count
-        {
-            get { return items.Count; }
         }
 
         public T this[int index]

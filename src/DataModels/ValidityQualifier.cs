@@ -11,11 +11,6 @@ namespace Agilent.B1500.DataModels
         private readonly bool valid;
         private readonly string reason;
 
-        public ValidityQualifier()
-            : this(true)
-        {
-        }
-
         public ValidityQualifier(bool valid)
             : this(valid, string.Empty)
         {
@@ -79,11 +74,6 @@ namespace Agilent.B1500.DataModels
     {
         public InvalidValidityQualifier()
             : base(false)
-        {
-        }
-
-        public InvalidValidityQualifier(string reason)
-            : base(false, reason)
         {
         }
     }

@@ -13,8 +13,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
     [Serializable]
     public sealed class DataFmtAscH13D
     {
-        public const int Length = 16;
-
         public static readonly DataFmtAscH13D Empty = new DataFmtAscH13D();
 
         private DataFmtAscH13D()
@@ -43,12 +41,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         public string A_Status
         {
             get { return this.aStatus; }
-        }
-
-        /// <summary>The channel letter (A = channel 1...).</summary>
-        public string B_Channel
-        {
-            get { return this.bChannel; }
         }
 
         /// <summary>The data type letter (I current, V voltage, T time...).</summary>

@@ -63,7 +63,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         {
             Spot = 1,
             StaircaseSweep = 2,
-            PulsedSpot = 3,
             PulsedSweep = 4,
             StaircaseSweepWithPulsedBias = 5,
             MultiChannelSweep = 16

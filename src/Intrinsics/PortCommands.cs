@@ -14,12 +14,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
             this.channels = new ChannelCollection(Verifier.NotNull(channels));
         }
 
-        public ChannelCollection Channels
-        {
-            get { return this.channels; }
-            set { this.channels = Verifier.NotNull(value); }
-        }
-
         public override object Clone()
         {
             ChannelListCommand x = (ChannelListCommand)base.Clone();
@@ -169,16 +163,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
             this.path = path;
         }
 
-        public Channel Channel
-        {
-            get { return this.channel; }
-        }
-
-        public Paths Path
-        {
-            get { return this.path; }
-        }
-
         protected override object[] GetParameters()
         {
             return new object[] { this.channel, this.path };
@@ -197,16 +181,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         {
             this.channel = Verifier.NotNull(channel);
             this.led = Verifier.NotNull(led);
-        }
-
-        public Channel Channel
-        {
-            get { return this.channel; }
-        }
-
-        public Switch Led
-        {
-            get { return this.led; }
         }
 
         protected override object[] GetParameters()

@@ -12,11 +12,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
             this.programNumber = Verifier.InRange(programNumber, ProgramMemoryTraits.ProgramNumber.All.Min, ProgramMemoryTraits.ProgramNumber.All.Max);
         }
 
-        public int ProgramNumber
-        {
-            get { return this.programNumber; }
-        }
-
         protected override object[] GetParameters()
         {
             return new object[] { this.programNumber };
@@ -54,16 +49,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         {
             this.start = Verifier.InRange(start, ProgramMemoryTraits.ProgramNumber.All.Min, ProgramMemoryTraits.ProgramNumber.All.Max);
             this.stop = Verifier.InRange(stop, start, ProgramMemoryTraits.ProgramNumber.All.Max);
-        }
-
-        public int Start
-        {
-            get { return this.start; }
-        }
-
-        public int Stop
-        {
-            get { return this.stop; }
         }
 
         protected override object[] GetParameters()

@@ -290,16 +290,5 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
     [Serializable]
     public class MainFrameFwRevision
     {
-        public MainFrameFwRevision(string revision)
-        {
-            this.revision = Verifier.NotNull(revision);
-        }
-
-        public override string ToString()
-        {
-            return this.revision;
-        }
-
-        private readonly string revision;
     }
 }

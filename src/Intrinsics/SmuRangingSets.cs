@@ -14,11 +14,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
             : base(Verifier.NotNull(rangings))
         {
         }
-
-        public new SmuIsRanging this[int index]
-        {
-            get { return (SmuIsRanging)base[index]; }
-        }
     }
 
     /// <summary>
@@ -30,11 +25,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
         public SmuVsRangingSet(params SmuVsRanging[] rangings)
             : base(Verifier.NotNull(rangings))
         {
-        }
-
-        public new SmuVsRanging this[int index]
-        {
-            get { return (SmuVsRanging)base[index]; }
         }
     }
 

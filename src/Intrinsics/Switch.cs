@@ -104,26 +104,18 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
     [Serializable]
     public sealed class LowStateSwitch : Descriptor
     {
-        public static readonly LowStateSwitch Grounded = new LowStateSwitch("GROUNDED", 0);
+        public static readonly LowStateSwitch Grounded = new LowStateSwitch("GROUNDED");
 
         public static readonly IDescriptorSet GroundedSingleton = new DescriptorSet(Grounded);
 
-        private LowStateSwitch(string name, int code)
+        private LowStateSwitch(string name)
             : base(name)
         {
-            this.code = code;
-        }
-
-        public int Code
-        {
-            get { return this.code; }
         }
 
         public override object Clone()
         {
             return this;
         }
-
-        private readonly int code;
     }
 }

@@ -65,12 +65,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
             this.mode = mode;
         }
 
-        public Modes Mode
-        {
-            get { return this.mode; }
-            set { this.mode = value; }
-        }
-
         protected override object[] GetParameters()
         {
             return new object[] { this.mode == Modes.Clear ? null : (object)this.mode };
@@ -103,13 +97,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
             : this()
         {
             this.timeout = timeout;
-        }
-
-        /// <summary>The timeout in seconds; NaN leaves it out (instrument's default).</summary>
-        public double Timeout
-        {
-            get { return this.timeout; }
-            set { this.timeout = value; }
         }
 
         protected override object[] GetParameters()

@@ -7,12 +7,5 @@ namespace Agilent.B1500.Nls.ServiceInterface
     /// </summary>
     public interface INationalLanguageSupport
     {
-        CultureInfo Culture { get; }
-
-        /// <summary>The text of the message <paramref name="key"/>, a format string for <see cref="string.Format(string, object[])"/>.</summary>
-        string GetString(string key);
-
-        /// <summary>The text of the message <paramref name="key"/> with its arguments filled in.</summary>
-        string Format(string key, params object[] args);
     }
 }

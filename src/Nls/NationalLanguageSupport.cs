@@ -20,11 +20,6 @@ namespace Agilent.B1500.Nls
             this.culture = culture;
         }
 
-        public CultureInfo Culture
-        {
-            get { return culture; }
-        }
-
         /// <summary>The text of the message <paramref name="key"/>.</summary>
         /// <exception cref="ArgumentException">There is no message of that key.</exception>
         public string GetString(string key)

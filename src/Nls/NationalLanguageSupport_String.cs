@@ -72,9 +72,6 @@ namespace Agilent.B1500.Nls
         public const string MainFrameReset = "MainFrameReset";
         public const string FailedUnitSetup = "FailedUnitSetup";
         public const string OfflineOperation = "OfflineOperation";
-        public const string Instrument = "Instrument";
-        public const string InstrumentError = "InstrumentError";
-        public const string InstrumentTimeout = "InstrumentTimeout";
         public const string InvalidResourceDescriptor = "InvalidResourceDescriptor";
         public const string IvStaircaseSweepMonitoring = "IvStaircaseSweepMonitoring";
         public const string IvPulseSweepMonitoring = "IvPulseSweepMonitoring";
@@ -149,9 +146,6 @@ namespace Agilent.B1500.Nls
             { MainFrameReset, "The mainframe was reset." },
             { FailedUnitSetup, "A unit failed its setup." },
             { OfflineOperation, "The operation needs an instrument online." },
-            { Instrument, "An error occurred in the instrument." },
-            { InstrumentError, "The instrument reported an error." },
-            { InstrumentTimeout, "The instrument did not answer in time." },
             { InvalidResourceDescriptor, "The resource '{0}' is not valid here." },
             { IvStaircaseSweepMonitoring, "The staircase sweep measurement can not monitor as set up." },
             { IvPulseSweepMonitoring, "The pulsed sweep measurement can not monitor as set up." },

@@ -7,11 +7,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     /// </summary>
     public interface IHsAdcAveragingSetup
     {
-        IDescriptor Mode { get; }
-
-        IQualifiedDouble Coeff { get; set; }
-
-        double EquivalentApertureTime { get; }
     }
 
     public interface IHsAdcAutoAveragingSetup : IHsAdcAveragingSetup
@@ -35,20 +30,5 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     /// </summary>
     public interface IWaitTimeSetup
     {
-        IQualifiedDouble SourceCoeff { get; set; }
-
-        IQualifiedDouble SourceOffset { get; set; }
-
-        IDescriptor SourceStat { get; set; }
-
-        IDescriptorSet SourceStats { get; }
-
-        IQualifiedDouble MonitorCoeff { get; set; }
-
-        IQualifiedDouble MonitorOffset { get; set; }
-
-        IDescriptor MonitorStat { get; set; }
-
-        IDescriptorSet MonitorStats { get; }
     }
 }

@@ -39,14 +39,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
         }
 
         /// <summary>
-        /// The number of the SMU (1, 2, ... in slot order; 0 for the GNDU and an unnumbered virtual SMU).
-        /// </summary>
-        public int Number
-        {
-            get { return number; }
-        }
-
-        /// <summary>
         /// The unit string ("SMU1:HP"), as a descriptor is written to XML and read back through <see cref="Parse"/>.
         /// </summary>
         [XmlText]

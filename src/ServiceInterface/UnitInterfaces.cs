@@ -8,15 +8,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterf
     /// </summary>
     public interface IMainFrame
     {
-        string Model { get; }
-
-        string RomRevision { get; }
-
-        string LicensingHostId { get; }
-
-        IDescriptor LineFrequency { get; set; }
-
-        IDescriptorSet LineFrequencies { get; }
     }
 
     /// <summary>

@@ -7,11 +7,6 @@ namespace Agilent.B1500.Instrumentation.Bus.ServiceInterface
     [Serializable]
     public class TimeoutException : ApplicationException
     {
-        public TimeoutException()
-            : base("I/O timeout.")
-        {
-        }
-
         public TimeoutException(int timeout)
             : base(string.Format("I/O timeout ({0} ms).", timeout))
         {

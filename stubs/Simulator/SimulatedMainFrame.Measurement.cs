@@ -70,11 +70,9 @@ namespace LormeTix.Simulator
                     this.InstalledChannel(a, 0).MonitorMode = Int(a, 1, 0, 3);
                     break;
                 case "FMT":
-                    int format = Int(a, 0, 1, 25);
-                    if (Array.IndexOf(AsciiFormats, format) < 0)
+                    // Only the format the library writes: ASCII, 13 digits, 3-letter header (11), data only (mode 0).
+                    if (Int(a, 0, 1, 25) != 11 || (a.Length > 1 && Int(a, 1, 0, 10) != 0))
                         throw new Refusal(IncorrectParameterValue);
-                    this.format = format;
-                    this.formatMode = a.Length > 1 ? Int(a, 1, 0, 10) : 0;
                     break;
                 case "TSC":
                     this.timeStamp = Int(a, 0, 0, 1) == 1;
@@ -135,8 +133,6 @@ namespace LormeTix.Simulator
             this.extraSweeps.Clear();
             this.measurementMode = 0;
             this.measured = new List<int>();
-            this.format = 1;
-            this.formatMode = 0;
             this.timeStamp = false;
             this.hold = this.delay = this.pulseHold = this.pulsePeriod = 0.0;
             this.settings.Clear();
@@ -223,7 +219,7 @@ namespace LormeTix.Simulator
         {
             int mode = this.measurementMode;
             bool sweeping = mode == 2 || mode == 4 || mode == 5 || mode == 16;
-            bool pulsedModes = mode == 3 || mode == 4 || mode == 5;
+            bool pulsedModes = mode == 4 || mode == 5;
             if (mode == 0)
                 throw new Refusal(IncorrectParameterValue);
 
@@ -294,24 +290,15 @@ namespace LormeTix.Simulator
                     char status = limited[n] ? 'C' : anyLimited ? 'T' : 'N';
                     records.Add(this.Record(status, letter, type, type == 'V' ? v[n] : i[n]));
                 }
-
-                Sweep source = !sweeping ? null : this.formatMode == 1 ? this.primary
-                    : this.formatMode == 2 && mode != 16 ? this.synchronous : null;
-                if (source != null)
-                {
-                    records.Add(this.Record(k == points - 1 ? 'E' : 'W', (char)('A' + source.Channel - 1),
-                        char.ToLowerInvariant(source.Kind), source.ValueAt(k, this.primary)));
-                }
             }
             this.Respond(string.Join(",", records.ToArray()));
         }
 
-        /// <summary>One data record: 3-letter header (status, channel, data type; not with FMT 2, 12, 22) and
-        /// 13 characters of data.</summary>
+        /// <summary>One data record: 3-letter header (status, channel, data type) and 13 characters of data.</summary>
         private string Record(char status, char channel, char type, double value)
         {
             string data = value.ToString("+0.000000E+00;-0.000000E+00;+0.000000E+00", CultureInfo.InvariantCulture);
-            return this.format % 10 == 2 ? data : new string(new char[] { status, channel, type }) + data;
+            return new string(new char[] { status, channel, type }) + data;
         }
 
         private sealed class Sweep
@@ -338,8 +325,7 @@ namespace LormeTix.Simulator
             }
         }
 
-        private static readonly int[] MeasurementModes = { 1, 2, 3, 4, 5, 16 };
-        private static readonly int[] AsciiFormats = { 1, 2, 5, 11, 12, 15, 21, 22, 25 };
+        private static readonly int[] MeasurementModes = { 1, 2, 4, 5, 16 };
 
         private readonly System.Diagnostics.Stopwatch timer = System.Diagnostics.Stopwatch.StartNew();
         private readonly SortedDictionary<int, Sweep> extraSweeps = new SortedDictionary<int, Sweep>();
@@ -347,8 +333,6 @@ namespace LormeTix.Simulator
         private Sweep synchronous;
         private int measurementMode;
         private List<int> measured;
-        private int format;
-        private int formatMode;
         private bool timeStamp;
         private double hold;
         private double delay;

@@ -1,8 +1,8 @@
 // Stand-in for the LormeTix (E5270B-class) mainframe on its GPIB bus, which can't be had here: a simulated instrument
 // behind IDeviceIO. It takes the FLEX command texts (one or several per Write, separated by ';' and/or CR/LF), keeps
-// the instrument's state and answers from it: *IDN?, UNT?, ERR?, *OPC?, WZ?, *SRE?, *STB?, the line frequency; the
+// the instrument's state and answers from it: *IDN?, UNT?, ERR?, *OPC?, WZ?, the line frequency; the
 // status byte (bit 0 data ready, 3 interlock open, 4 set ready, 5 error, 6 RQS) through ReadStatusByte, and
-// SrqAsserted for the bits *SRE enables; program memory (ST/END, RU, DO, SCR). Sources, sweeps and XE are in
+// SrqAsserted for the bits *SRE enables; program memory (ST/END, RU, SCR). Sources, sweeps and XE are in
 // SimulatedMainFrame.Measurement.cs; each channel's module and resistor to ground in SimulatedChannel.cs.
 namespace LormeTix.Simulator
 {
@@ -17,9 +17,6 @@ namespace LormeTix.Simulator
     {
         /// <summary>Module slots of the mainframe; channel n is the module in slot n.</summary>
         public const int SlotCount = 8;
-
-        /// <summary>Resistance (ohm) from each channel to ground when none is given.</summary>
-        public const double DefaultResistance = 1e+6;
 
         // Error codes queued for ERR? (E5270B programming guide).
         private const int UndefinedCommand = 100;
@@ -37,14 +34,8 @@ namespace LormeTix.Simulator
         private const int ErrorBit = 0x20;
         private const int RqsBit = 0x40;
 
-        /// <summary>A mainframe with the given modules (model per slot, e.g. "E5280B", "E5281B", "E5287A";
-        /// "0", null or a missing entry for an empty slot) and <see cref="DefaultResistance"/> on every channel.</summary>
-        public SimulatedMainFrame(params string[] modules)
-            : this(DefaultResistance, modules)
-        {
-        }
-
-        /// <summary>A mainframe with the given modules and <paramref name="resistance"/> ohm from each channel to ground.</summary>
+        /// <summary>A mainframe with the given modules (model per slot, e.g. "E5280B", "E5281B", "E5287A"; "0", null or
+        /// a missing entry for an empty slot) and <paramref name="resistance"/> ohm from each channel to ground.</summary>
         public SimulatedMainFrame(double resistance, params string[] modules)
         {
             if (modules == null)
@@ -111,17 +102,6 @@ namespace LormeTix.Simulator
         public bool IsOutputOn(int channel)
         {
             lock (this.sync) return this.GetChannel(channel).On;
-        }
-
-        public double GetResistance(int channel)
-        {
-            lock (this.sync) return this.GetChannel(channel).Resistance;
-        }
-
-        public void SetResistance(int channel, double resistance)
-        {
-            SimulatedChannel.CheckResistance(resistance);
-            lock (this.sync) this.GetChannel(channel).Resistance = resistance;
         }
 
         /// <summary>The parameters last sent with a command that is only kept (AV, AZ, WM, FL, ...; per channel
@@ -271,12 +251,6 @@ namespace LormeTix.Simulator
                 case "*SRE":
                     this.sre = Int(a, 0, 0, 255) & ~RqsBit;
                     break;
-                case "*SRE?":
-                    this.Respond(this.sre.ToString(CultureInfo.InvariantCulture));
-                    break;
-                case "*STB?":
-                    this.Respond(this.StatusByte().ToString(CultureInfo.InvariantCulture));
-                    break;
                 case "*RST":
                     this.ResetMeasurement();
                     break;
@@ -330,17 +304,8 @@ namespace LormeTix.Simulator
                     for (int p = Int(a, 0, 1, last); p <= last; p++)
                         this.Run(p);
                     break;
-                case "DO":
-                    if (a.Length == 0)
-                        throw new Refusal(IncorrectParameterCount);
-                    for (int i = 0; i < a.Length; i++)
-                        this.Run(Int(a, i, 1, 2000));
-                    break;
                 case "SCR":
-                    if (a.Length == 0)
-                        this.programs.Clear();
-                    else
-                        this.programs.Remove(Int(a, 0, 1, 2000));
+                    this.programs.Remove(Int(a, 0, 1, 2000));
                     break;
                 default:
                     throw new Refusal(UndefinedCommand);

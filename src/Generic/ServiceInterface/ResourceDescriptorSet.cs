@@ -35,12 +35,6 @@ namespace Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterfa
             foreach (var item in items) Add(item);
         }
 
-        protected ResourceDescriptorSet(ResourceDescriptorSet x)
-        {
-            if (x == null) throw new ArgumentNullException("x");
-            items = new List<ResourceDescriptor>(x.items);
-        }
-
         public int Count
         {
             get { return items.Count; }
@@ -77,11 +71,6 @@ namespace Agilent.B1500.Instrumentation.Models.Generic.Primitives.ServiceInterfa
                 if (items[i].Equals(item)) return i;
             }
             return -1;
-        }
-
-        public ResourceDescriptor[] ToArray()
-        {
-            return items.ToArray();
         }
 
         public ResourceDescriptorSet Clone()

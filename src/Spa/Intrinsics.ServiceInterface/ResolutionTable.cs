@@ -34,14 +34,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface
         }
 
         /// <summary>
-        /// The number of ranges.
-        /// </summary>
-        public int Count
-        {
-            get { return this.absMaxValues.Length; }
-        }
-
-        /// <summary>
         /// The resolution of the smallest range that takes <paramref name="value"/>; beyond every range, that
         /// of the largest range.
         /// </summary>

@@ -7,23 +7,13 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Intrinsics
     {
         public static readonly SelectorChannel Null = new SelectorChannel(0);
         public static readonly SelectorChannel Ch1 = new SelectorChannel(1);
-        public static readonly SelectorChannel Ch2 = new SelectorChannel(2);
         public static readonly SelectorChannel Ch3 = new SelectorChannel(3);
-        public static readonly SelectorChannel Ch4 = new SelectorChannel(4);
 
         private readonly int number;
 
         private SelectorChannel(int number)
         {
             this.number = number;
-        }
-
-        /// <summary>
-        /// The number of the channel (0 for none).
-        /// </summary>
-        public int Number
-        {
-            get { return this.number; }
         }
 
         public override string ToString()

@@ -26,11 +26,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Intrinsics
                 set.Add(Fixed = new Descriptor("Fixed"));
                 Set = set;
             }
-
-            public static IDescriptor FindInSet(string value)
-            {
-                return DescriptorFinder.Find(value, Set);
-            }
         }
 
         /// <summary>

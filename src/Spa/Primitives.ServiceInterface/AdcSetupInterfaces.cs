@@ -18,12 +18,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     /// </summary>
     public interface IHsAdcSetup
     {
-        IDescriptor Mode { get; set; }
-
-        IDescriptorSet Modes { get; }
-
-        SI.IHsAdcAveragingSetup Averaging { get; set; }
-
         SI.IHsAdcAutoAveragingSetup Auto { get; }
 
         SI.IHsAdcManualAveragingSetup Manual { get; }
@@ -42,12 +36,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
 
         IDescriptorSet AutoZeroSwitches { get; }
 
-        IDescriptor Mode { get; set; }
-
-        IDescriptorSet Modes { get; }
-
-        IHrAdcIntegTimeSetup IntegTime { get; set; }
-
         IHrAdcAutoIntegTimeSetup Auto { get; }
 
         IHrAdcManualIntegTimeSetup Manual { get; }
@@ -60,7 +48,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     /// </summary>
     public interface IHrAdcIntegTimeSetup
     {
-        IQualifiedDouble Coeff { get; set; }
     }
 
     public interface IHrAdcAutoIntegTimeSetup : IHrAdcIntegTimeSetup

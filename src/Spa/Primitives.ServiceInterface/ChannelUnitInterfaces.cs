@@ -12,10 +12,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
         ISlot Slot { get; }
 
         IChannel Channel { get; }
-
-        string Model { get; }
-
-        string Revision { get; }
     }
 
     /// <summary>
@@ -24,8 +20,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     public interface IChannelUnitCollection : ICollection
     {
         IChannelUnit this[int index] { get; }
-
-        int IndexOf(IChannelUnit unit);
     }
 
     /// <summary>

@@ -9,11 +9,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     [Serializable]
     public class InstrumentException : System.Exception
     {
-        public InstrumentException()
-            : this(NationalLanguageSupport.Message(NationalLanguageSupport_String.Instrument))
-        {
-        }
-
         public InstrumentException(string message)
             : base(message)
         {
@@ -21,30 +16,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
 
         public InstrumentException(string message, System.Exception innerException)
             : base(message, innerException)
-        {
-        }
-    }
-
-    /// <summary>
-    /// The instrument reported an error.
-    /// </summary>
-    [Serializable]
-    public class InstrumentErrorException : InstrumentException
-    {
-        public InstrumentErrorException()
-            : base(NationalLanguageSupport.Message(NationalLanguageSupport_String.InstrumentError))
-        {
-        }
-    }
-
-    /// <summary>
-    /// The instrument did not answer in time.
-    /// </summary>
-    [Serializable]
-    public class InstrumentTimeoutException : InstrumentException
-    {
-        public InstrumentTimeoutException()
-            : base(NationalLanguageSupport.Message(NationalLanguageSupport_String.InstrumentTimeout))
         {
         }
     }

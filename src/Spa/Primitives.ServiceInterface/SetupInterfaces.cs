@@ -31,8 +31,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     /// </summary>
     public interface IPortSetupSequence
     {
-        int Count { get; }
-
         IChannelUnitPortSetup this[int index] { get; }
     }
 
@@ -59,8 +57,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     /// </summary>
     public interface IBiasSetupSequence
     {
-        int Count { get; }
-
         IChannelUnitBiasSetup this[int index] { get; }
     }
 
@@ -87,8 +83,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     /// </summary>
     public interface IMonitorSetupSequence
     {
-        int Count { get; }
-
         IChannelUnitMonitorSetup this[int index] { get; }
     }
 

@@ -103,8 +103,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     /// </summary>
     public interface ISmuIvSweepRangeSetupSequence
     {
-        int Count { get; }
-
         ISmuIvSweepRangeSetup this[int index] { get; }
     }
 
@@ -113,8 +111,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     /// </summary>
     public interface ISmuIvListSweepSetupSequence
     {
-        int Count { get; }
-
         LormeTix.Primitives.ServiceInterface.ISmuIvListSweepSetup this[int index] { get; }
     }
 
@@ -164,8 +160,6 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface
     /// </summary>
     public interface ISmuIvPulseChannelSetupSequence
     {
-        int Count { get; }
-
         LormeTix.Primitives.ServiceInterface.ISmuIvPulseChannelSetup this[int index] { get; }
     }
 }

@@ -13,23 +13,11 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives
     {
         private readonly List<ChannelDataGenerator> generators;
         private readonly DatumDescriptorSet datumDscrs;
-        private bool dataEnded;
 
         public ChannelDataGeneratorSet()
         {
             this.generators = new List<ChannelDataGenerator>();
             this.datumDscrs = new DatumDescriptorSet();
-            this.dataEnded = false;
-        }
-
-        public int Count
-        {
-            get { return this.generators.Count; }
-        }
-
-        public ChannelDataGenerator this[int index]
-        {
-            get { return this.generators[index]; }
         }
 
         /// <summary>
@@ -49,37 +37,12 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives
             get { return this.datumDscrs; }
         }
 
-        public bool DataEnded
-        {
-            get { return this.dataEnded; }
-        }
-
-        public void ClearDataEnded()
-        {
-            this.dataEnded = false;
-        }
-
-        public DatumDescriptorSet CloneDatumDscrs()
-        {
-            return this.datumDscrs.Clone();
-        }
-
         public int Read(int timeout, IQualifiedDouble[] buffer, int offset)
         {
             if (buffer == null) throw new ArgumentNullException("buffer");
             for (int i = 0; i != this.generators.Count; ++i)
             {
                 buffer[offset + i] = this.generators[i].Generate();
-            }
-            return this.generators.Count;
-        }
-
-        public int Read(int timeout, IQualifiedDouble[][] buffer, int offset)
-        {
-            if (buffer == null) throw new ArgumentNullException("buffer");
-            for (int i = 0; i != buffer.Length; ++i)
-            {
-                Read(timeout, buffer[i], offset);
             }
             return this.generators.Count;
         }

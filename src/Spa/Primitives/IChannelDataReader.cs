@@ -11,23 +11,10 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives
         /// <summary>The data read, in the order their values are written to the buffers.</summary>
         IDatumDescriptorSet DatumDscrs { get; }
 
-        /// <summary>True when the last read found no more data.</summary>
-        bool DataEnded { get; }
-
-        void ClearDataEnded();
-
-        DatumDescriptorSet CloneDatumDscrs();
-
         /// <summary>
         /// Reads one sample of every datum into <paramref name="buffer"/> from <paramref name="offset"/> on.
         /// </summary>
         /// <returns>The number of values read, or -1 when the data have ended.</returns>
         int Read(int timeout, IQualifiedDouble[] buffer, int offset);
-
-        /// <summary>
-        /// Reads one sample of every datum into each row of <paramref name="buffer"/>, from <paramref name="offset"/> on.
-        /// </summary>
-        /// <returns>The number of values read per row, or -1 when the data have ended.</returns>
-        int Read(int timeout, IQualifiedDouble[][] buffer, int offset);
     }
 }

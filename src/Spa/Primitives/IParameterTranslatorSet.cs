@@ -5,8 +5,5 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives
     /// </summary>
     public interface IParameterTranslatorSet
     {
-        IUnitTranslator Unit { get; }
-
-        ISmuMonitorSetupTranslator SmuMonitorSetup { get; }
     }
 }

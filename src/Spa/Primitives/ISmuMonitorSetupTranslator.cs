@@ -7,8 +7,5 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives
     /// </summary>
     public interface ISmuMonitorSetupTranslator
     {
-        IDescriptor TranslateVmRange(string value);
-
-        IDescriptor TranslateImRange(string value);
     }
 }

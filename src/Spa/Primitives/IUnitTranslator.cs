@@ -7,6 +7,5 @@ namespace Agilent.B1500.Instrumentation.Models.Spa.Primitives
     /// </summary>
     public interface IUnitTranslator
     {
-        ResourceDescriptor Translate(string unit);
     }
 }
