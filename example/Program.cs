@@ -64,11 +64,11 @@ static class Program
         monitor.SetUp();
         new InternalTrigger(context).Trigger();
 
-        Console.WriteLine("{0,12} {1,14}", first.VName + " [V]", first.IName + " [A]");
+        Console.WriteLine("{0,12} {1,14}", first.VName + " [V]", first.IName + " [mA]");
         var v = new IQualifiedDouble[forced.DatumDscrs.Count];
         var i = new IQualifiedDouble[measured.DatumDscrs.Count];
         for (int n = 0; n < source.Primary.VSweep.SampleCount && forced.Read(10000, v, 0) > 0 && measured.Read(10000, i, 0) > 0; n++)
-            Console.WriteLine("{0,12:G6} {1,14:G6}", v[0].Value, i[0].Value);
+            Console.WriteLine("{0,12:G6} {1,14:G6}", v[0].Value, i[0].Value * 1e3);
         ports.SetDown();
     }
 }
