@@ -5,6 +5,7 @@ using System.Linq;
 using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives;
+using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
 using Agilent.B1500.Instrumentation.Models.Spa.Primitives.ServiceInterface;
 using Xunit;
 
@@ -106,6 +107,36 @@ namespace LormeTix.Tests
             v.VBias.Compliance = Q(0.01);
             v.SmuDscr = rig.Configuration.Map.GetSmuDescriptor(2);
             Assert.Empty(Run(() => Assert.Throws<SmuVSrcOutOfRangeException>(bias.SetUp)));
+        }
+
+        [Fact]
+        public void MpSmu9AForcesAbove100mAAndItsVoltageIsMeasured()
+        {
+            var rig = new Rig(ControlUnitIO.ResponseWaiting.Synchronous, 50, "E5280B", "E5291A");
+            SmuDescriptor a = rig.Configuration.Map.GetSmuDescriptor(0), b = rig.Configuration.Map.GetSmuDescriptor(1);
+            var ports = new MultiChannelPortSetup(rig.Context);
+            ports.Add(a);
+            ports.Add(b);
+            var bias = new MultiChannelBiasSetup(rig.Context);
+            var ib = (SmuIvBiasSetup)bias.Sequence.Add(b);
+            ib.IBias.Source = Q(0.15);
+            ib.IBias.Compliance = Q(10);
+            var source = new IvSweepSourceSetup(rig.Context, a, SmuDescriptor.CreateVirtual());
+            source.Primary.Effective = PrimaryIvSweepSetup.SetupSwitch.VSweep;
+            source.Primary.VSweep.Compliance = Q(0.1);
+            var monitor = new IvSweepMonitorSetup(rig.Context);
+            ((SmuIvMonitorSetup)monitor.Sequence.Add(b)).Effective = SmuIvMonitorSetup.SetupSwitch.VMonitor;
+            var measured = monitor.SelectData(new DatumDescriptorSet { new DatumDescriptor(b.VName) });
+            ports.SetUp();
+            bias.SetUp();
+            source.SetUp();
+            monitor.SetUp();
+            new InternalTrigger(rig.Context).Trigger();
+
+            Assert.Contains("DI 2,0,0.15,10", rig.Mainframe.Log);
+            var row = new IQualifiedDouble[1];
+            Assert.Equal(1, measured.Read(1000, row, 0));
+            Assert.Equal(7.5, row[0].Value, 6);
         }
 
         [Fact]

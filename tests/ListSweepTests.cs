@@ -110,6 +110,7 @@ namespace LormeTix.Tests
             vBase.Effective = SmuIvPulseChannelSetup.SetupSwitch.VPulse;
             Assert.True(v.VSweep.Associate(vBase.VPulse));
             vBase.VPulse.PulseBase = new QualifiedDouble(0.5);
+            vBase.VPulse.Duration = new QualifiedDouble(0.002);
             // The pulsed current source first in the sequence.
             var iPulsed = new IvListSweepSourceSetup(rig.Context, SmuDescriptor.CreateVirtual());
             SmuIvListSweepSetup i = Sweep(iPulsed, smus[1], false, 2, 1e-4, 2e-4, 3e-4);
@@ -127,7 +128,7 @@ namespace LormeTix.Tests
 
             var row = new IQualifiedDouble[forced.DatumDscrs.Count];
             double[] currents = { 1e-4, 2e-4, 3e-4 };
-            string[] pt = { "PT 0.12,0.001,0.02,0.005", "PT 0.02,0.001,0.02,0.005", "PT 0.04,0.001,0.02,0.005" };
+            string[] pt = { "PT 0.12,0.002,0.02,0.005", "PT 0.02,0.002,0.02,0.005", "PT 0.04,0.002,0.02,0.005" };
             for (int n = 0; n < 3; n++)
             {
                 string value = (n + 1).ToString(), current = FormattableString.Invariant($"{currents[n]}");

@@ -108,17 +108,18 @@ namespace LormeTix.Tests
         }
 
         [Fact]
-        public void DoubleSweepBeyond2002Points_IsRefused()
+        public void StepCountBeyond1001_IsRefusedAndNoSweepIsSentWithIt()
         {
             var rig = new Rig();
             var source = new MultiChannelIvSweepSourceSetup(rig.Context, SmuDescriptor.CreateVirtual());
             Sweep(source, rig.Configuration.Map.GetSmuDescriptor(0), true, 0, 1, 0.01);
             source.Primary.Locus = SweepMode.DoubleLocus;
             source.Primary.StepCount = 1001;
-            source.Inspect();
 
-            source.Primary.StepCount = 1002;
-            Assert.Throws<ArgumentOutOfRangeException>(() => source.Inspect());
+            Assert.Throws<ArgumentOutOfRangeException>(() => source.Primary.StepCount = 1500);
+            source.Inspect();
+            source.SetUp();
+            Assert.Equal(new[] { "WV 1,3,0,0,1,1001,0.01" }, rig.Mainframe.Log.Where(l => l.StartsWith("WV")));
         }
     }
 }

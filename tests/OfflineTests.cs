@@ -84,6 +84,37 @@ namespace LormeTix.Tests
         }
 
         [Fact]
+        public void ListSweepReadsEachListedStepThroughTheDummyResistor()
+        {
+            var context = Offline();
+            SmuDescriptor a = context.Configuration.Map.GetSmuDescriptor(0);
+            var source = new IvListSweepSourceSetup(context, SmuDescriptor.CreateVirtual());
+            SmuIvListSweepSetup s = source.Primary.Sequence.Add(a);
+            s.Effective = SmuIvListSweepSetup.SetupSwitch.VSweep;
+            s.Sweep.Sources = new QualifiedDoubleTable(new[] { 0.5, -1.2, 2.0 }, new QualifiedDouble(0));
+            s.Sweep.Compliance = new QualifiedDouble(0.01);
+            var timing = new IvListSweepTimingSetup(context);
+            var monitor = new IvListSweepMonitorSetup(context);
+            monitor.Sequence.Add(a);
+            var data = new DatumDescriptorSet();
+            source.CollectData(data);
+            source.Inspect();
+            var measured = monitor.SelectData(data);
+            source.SetUp();
+            timing.SetUp();
+            monitor.SetUp();
+
+            var cuio = (ICommandWriter)context.Cuio;
+            for (int i = 0; i < 3; i++)
+            {
+                cuio.Enqueue(source.Primary.Step(i));
+                cuio.Enqueue(timing.Step(i));
+                new InternalTrigger(context).Trigger();
+                Near(new[] { new[] { 0.5, -1.2, 2.0 }[i] / 1000 }, ReadAll(measured)[0][0]);
+            }
+        }
+
+        [Fact]
         public void MockUpsReportTheModelAskedForWithTheirModules()
         {
             var mockUps = new[]

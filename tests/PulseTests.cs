@@ -158,6 +158,9 @@ namespace LormeTix.Tests
             pulse.Pulse.Duration = Q(0.03);
             pulse.Pulse.Period = Q(0.05);
             SmuPulseApertureTimingInspector.Inspect(rig.Context, adc, pulse);
+
+            // on auto (the default) the instrument fits the aperture in the pulse
+            SmuPulseApertureTimingInspector.Inspect(rig.Context, new HsAdcSetup(rig.Context), pulse);
         }
     }
 }

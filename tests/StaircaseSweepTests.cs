@@ -131,6 +131,13 @@ namespace LormeTix.Tests
             Assert.Equal(new[] { "WT 655.35,65.535" }, Sent(timing.SetUp));
         }
 
+        [Fact]
+        public void StepCountBeyond1001_IsRefusedAndNoSweepIsSent()
+        {
+            Assert.Throws<ArgumentOutOfRangeException>(() => Source(PrimaryIvSweepSetup.SetupSwitch.VSweep, 0, 1.5, 0.001, 0.01).SetUp());
+            Assert.DoesNotContain(rig.Mainframe.Log, c => c.StartsWith("W"));
+        }
+
         private sealed class Tolerance : IEqualityComparer<double>
         {
             private readonly double tolerance;

@@ -134,11 +134,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
 
         /// <summary>
         /// The automatic measurement delay: the measurement ends with the pulse (NaN when the aperture does not
-        /// fit in the pulse).
+        /// fit in the pulse; an auto aperture, NaN, is the instrument's to fit).
         /// </summary>
         public IQualifiedDouble GetAutoMeasurementDelay(double pulseDelay, double duration, double aperture)
         {
-            double value = pulseDelay + duration - aperture;
+            double value = pulseDelay + duration - (double.IsNaN(aperture) ? 0.0 : aperture);
             return this.measurementDelay.QualifyDown(value < this.measurementDelay.MinValue ? double.NaN : value);
         }
 

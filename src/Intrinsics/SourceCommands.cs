@@ -222,11 +222,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics
             set { this.mode = SweepMode.Decode(value); }
         }
 
-        /// <summary>The number of steps, 1 to 1001.</summary>
+        /// <summary>The number of steps, 1 to 1001; more are refused (a log sweep across zero sets -1, which its Inspect refuses).</summary>
         public int Step
         {
             get { return this.step; }
-            set { this.step = value; }
+            set { this.step = Verifier.InRange(value, int.MinValue, 1001); }
         }
 
         private SweepMode mode;

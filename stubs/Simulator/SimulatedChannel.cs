@@ -14,7 +14,7 @@ namespace LormeTix.Simulator
             this.Resistance = resistance;
             bool highPower = model.StartsWith("E5280") || model.StartsWith("E5290");
             this.MaxVoltage = highPower ? 200.0 : 100.0;
-            this.MaxCurrent = highPower ? 1.0 : 0.1;
+            this.MaxCurrent = highPower ? 1.0 : model.StartsWith("E5291") ? 0.2 : 0.1;
             this.Reset();
         }
 

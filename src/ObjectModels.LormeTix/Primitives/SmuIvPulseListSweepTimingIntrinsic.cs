@@ -216,6 +216,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                 return new Lex.Pt()
                 {
                     HoldTimeValue = this.CalcHoldTime().Value,                
+                    DurationValue = pulse.Sequence[0].Pulse.Duration.Value,
                     PeriodValue = double.IsNaN(pulse.Period.Value) ? 0.0 : pulse.Period.Value,
                     TriggerDelayTimeValue = pulse.MeasurementDelayTime.Value
                 };
@@ -231,6 +232,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             return new Lex.Pt()
             {
                 HoldTimeValue = CreateHoldTime(RoundUp(GetValue(delayTimes, index), 2)).Value,
+                DurationValue = pulse.Sequence[0].Pulse.Duration.Value,
                 PeriodValue = double.IsNaN(pulse.Period.Value) ? 0.0 : pulse.Period.Value,
                 TriggerDelayTimeValue = pulse.MeasurementDelayTime.Value
             };

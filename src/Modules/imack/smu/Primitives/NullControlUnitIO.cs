@@ -373,7 +373,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 			dVTick = dVRange / 1000000;
 			dVStart = start;
-			dVStep = (stop - start) / (steps - 1);
+			dVStep = (steps > 1) ? ((stop - start) / (steps - 1)) : (0);
 		}
 
 
@@ -449,7 +449,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 			dITick = dIRange / 1000000;
 			dIStart = start;
-			dIStep = (stop - start) / (steps - 1);
+			dIStep = (steps > 1) ? ((stop - start) / (steps - 1)) : (0);
 		}
 
 
