@@ -102,8 +102,10 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         protected static IQualifiedDouble AbsClip(IQualifiedDouble value, double maximum)
         {
-            if (AbsLessThan(maximum, value.Value)) value.Value = maximum;
-            return value;
+            if (!AbsLessThan(maximum, value.Value)) return value;
+            IQualifiedDouble result = (IQualifiedDouble)((ICloneable)value).Clone();
+            result.Value = maximum;
+            return result;
         }
         protected static IQualifiedDouble PredicateCompliance(IQualifiedDouble source, IQualifiedDouble compliance, IQualifiedDouble powerCompliance)
         {
