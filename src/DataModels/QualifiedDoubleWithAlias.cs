@@ -36,5 +36,20 @@ namespace Agilent.B1500.DataModels
         {
             return alias ?? base.ToString();
         }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as QualifiedDoubleWithAlias;
+            if (other != null && !string.Equals(alias, other.alias))
+            {
+                return false;
+            }
+            return base.Equals(obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
     }
 }
