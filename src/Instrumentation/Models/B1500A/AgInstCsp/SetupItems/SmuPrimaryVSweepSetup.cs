@@ -72,6 +72,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 			this.smuDscr = x.smuDscr.Clone();
 			this.intrinsic = (SmuVSweepIntrinsic)x.intrinsic.Clone();
 			this.synchronous = (SmuSynchronousVSweepSetup)x.synchronous.Clone();
+			this.synchronous.Associate(this.intrinsic);
 			this.bias = null;
 		}
 
