@@ -125,6 +125,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                 ResourceMap.UseNullSmus = value;
                 ClearMap();
                 ClearMasklessMap();
+                ClearPorts();
             }
         }
 
