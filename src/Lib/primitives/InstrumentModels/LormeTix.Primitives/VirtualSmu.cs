@@ -48,17 +48,17 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         }
 
         public VirtualSmu(VirtualSmuTraits traits)
-            : this(defaultTraits)
+            : this((SmuTraits)traits)
         {
         }
 
         public VirtualSmu(VirtualSmuAgE5270BTraits traits)
-            : this(defaultTraits)
+            : this((SmuTraits)traits)
         {
         }
 
         public VirtualSmu(VirtualSmuQuavaRixTraits traits)
-            : this(defaultTraits)
+            : this((SmuTraits)traits)
         {
         }
         private VirtualSmu(SmuTraits traits)
