@@ -138,6 +138,7 @@ namespace LormeTix.Tests
                 Assert.True(forced.Read(0, row, 0) > 0);
                 Assert.Equal(new[] { currents[n], n + 1 }, row.Select(x => x.Value));
             }
+            Assert.Equal(pt[1], ((IvListSweepTimingSetup)timing.Clone()).Step(1).ToCommandString());
         }
 
         [Fact]

@@ -86,7 +86,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 			x.delayTimes.CopyTo(this.delayTimes, 0);
 
             // Take over pulse setup.
-            this.pulse = null;
+            this.pulse = x.pulse;
         }
 
         #endregion
