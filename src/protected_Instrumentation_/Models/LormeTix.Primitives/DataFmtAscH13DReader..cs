@@ -86,6 +86,8 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 				return -1;
 			}
 			dataEnded = false;
+			if (block.Count < decoders.Length)
+				return 0;
 			for (int i=0; i != decoders.Length; ++i)
 			{
 				var qd = decoders[i].Decode(block[i]);
