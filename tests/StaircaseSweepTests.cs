@@ -138,6 +138,21 @@ namespace LormeTix.Tests
             Assert.DoesNotContain(rig.Mainframe.Log, c => c.StartsWith("W"));
         }
 
+        [Fact]
+        public void ClonedSweepSendsItsOwnSynchronousOutput()
+        {
+            foreach (var v in new[] { true, false })
+            {
+                var source = Source(v ? PrimaryIvSweepSetup.SetupSwitch.VSweep : PrimaryIvSweepSetup.SetupSwitch.ISweep, 0, 1e-3, 5e-4, v ? 0.01 : 5);
+                var sync = source.Primary.Sweep.Synchronous;
+                sync.Enabled = true; sync.SmuDscr = smu[1]; sync.Compliance = Q(v ? 0.02 : 3);
+                var clone = (IvSweepSourceSetup)source.Clone();
+                clone.Primary.Sweep.Synchronous.Ratio = Q(2);
+                clone.Inspect();
+                Assert.Equal(v ? "WSV 2,0,0,0.002,0.02" : "WSI 2,0,0,0.002,3", Sent(clone.SetUp)[1]);
+            }
+        }
+
         private sealed class Tolerance : IEqualityComparer<double>
         {
             private readonly double tolerance;

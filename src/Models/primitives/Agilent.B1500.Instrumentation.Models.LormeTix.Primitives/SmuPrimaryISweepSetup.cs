@@ -54,6 +54,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 			smuDscr = x.smuDscr.Clone();
 			intrinsic = ( SmuISweepIntrinsic )x.intrinsic.Clone();
 			synchronous = ( SmuSynchronousISweepSetup )x.synchronous.Clone();
+			synchronous.Associate( intrinsic );
 			bias = null;
 		}
 
