@@ -1,4 +1,4 @@
-// Job 11: ADC averaging and integration times (AdcSetup, HsAdcSetup, HrAdcSetup) and wait times (WaitTimeSetup).
+// ADC averaging and integration times (AdcSetup, HsAdcSetup, HrAdcSetup) and wait times (WaitTimeSetup).
 using System.Linq;
 using Agilent.B1500.DataModels;
 using Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics;

@@ -1,4 +1,4 @@
-// Job 5: force a DC or pulsed spot bias (MultiChannelBiasSetup with SmuIvBiasSetup).
+// Force a DC or pulsed spot bias (MultiChannelBiasSetup with SmuIvBiasSetup).
 using System;
 using System.Collections.Generic;
 using System.Linq;

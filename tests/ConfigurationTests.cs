@@ -8,7 +8,7 @@ using Waiting = Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.Control
 
 namespace LormeTix.Tests
 {
-    /// <summary>Job 2: find the installed modules.</summary>
+    /// <summary>Find the installed modules.</summary>
     public class ConfigurationTests
     {
         private static string Describe(UnitConfiguration configuration)
@@ -17,7 +17,7 @@ namespace LormeTix.Tests
         }
 
         [Fact]
-        public void Job2_FindsOneSmuPerModuleInChannelOrder()
+        public void FindsOneSmuPerModuleInChannelOrder()
         {
             var rig = new Rig(Waiting.Synchronous, 1000, "E5287A", "0", "E5287A/E5288A", "E5281B", "E5280B");
             var c = rig.Configuration;

@@ -8,7 +8,7 @@ using Waiting = Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.Control
 
 namespace LormeTix.Tests
 {
-    /// <summary>Job 1: connect to and identify the mainframe.</summary>
+    /// <summary>Connect to and identify the mainframe.</summary>
     public class ConnectionTests
     {
         // A DC voltage on a channel, through the library's command.
@@ -20,7 +20,7 @@ namespace LormeTix.Tests
         [Theory]
         [InlineData(Waiting.Synchronous)]
         [InlineData(Waiting.Asynchronous)]
-        public void Job1_IdentifiesTheMainframeAndSetsTheLineFrequency(Waiting waiting)
+        public void IdentifiesTheMainframeAndSetsTheLineFrequency(Waiting waiting)
         {
             var rig = new Rig(waiting, 1000, "E5280B", "E5281B");
             rig.Mainframe.Model = "E5263A";

@@ -9,11 +9,11 @@ using Waiting = Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.Control
 
 namespace LormeTix.Tests
 {
-    /// <summary>Job 12: report the instrument's errors.</summary>
+    /// <summary>Report the instrument's errors.</summary>
     public class InstrumentErrorTests
     {
         [Fact]
-        public void Job12_AnErrorTheInstrumentReportsComesBackAsTheMatchingSetupException()
+        public void AnErrorTheInstrumentReportsComesBackAsTheMatchingSetupException()
         {
             var rig = new Rig(Waiting.Synchronous, 1000, "E5280B", "0");
             var setup = new MultiChannelPortSetup(rig.Context);

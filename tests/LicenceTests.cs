@@ -1,4 +1,4 @@
-// Job 15: the licence check stays in force. The first XE enqueued arms ControlUnitIO's licence timer; when it runs
+// The licence check stays in force. The first XE enqueued arms ControlUnitIO's licence timer; when it runs
 // out, AssertOnline claims the licence features and the licence stand-in refuses every claim.
 using System;
 using System.Linq;

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace LormeTix.Tests
 {
-    /// <summary>Job 9: list sweeps, one step per listed value (WV/WI/PWV/PWI then WNX, WT/PT per step).</summary>
+    /// <summary>List sweeps, one step per listed value (WV/WI/PWV/PWI then WNX, WT/PT per step).</summary>
     public class ListSweepTests
     {
         private static QualifiedDoubleTable List(params double[] values)

@@ -1,4 +1,4 @@
-// Job 10: monitor setups, InternalTrigger (XE) and DataFmtAscH13DReader on the simulated mainframe.
+// Monitor setups, InternalTrigger (XE) and DataFmtAscH13DReader on the simulated mainframe.
 using System;
 using System.Linq;
 using Agilent.B1500.DataModels;

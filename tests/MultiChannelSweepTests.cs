@@ -8,7 +8,7 @@ using Xunit;
 
 namespace LormeTix.Tests
 {
-    /// <summary>Job 8: multi-channel sweeps (WV/WI, then WNX per further channel, MM 16).</summary>
+    /// <summary>Multi-channel sweeps (WV/WI, then WNX per further channel, MM 16).</summary>
     public class MultiChannelSweepTests
     {
         private static void Sweep(MultiChannelIvSweepSourceSetup source, SmuDescriptor smu, bool voltage, double start, double stop, double compliance)

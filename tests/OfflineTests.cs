@@ -1,4 +1,4 @@
-// Job 13: working offline, as example/Program.cs --offline joins it: NullControlUnitIO, a mock-up configuration,
+// Working offline, as example/Program.cs --offline joins it: NullControlUnitIO, a mock-up configuration,
 // NullSetupContext; measured data come from the library's dummy resistor (EE_SMU_DUMMY_R).
 using System;
 using System.Linq;

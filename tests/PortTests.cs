@@ -1,4 +1,4 @@
-// Job 4: connect, disconnect and retain channel outputs (MultiChannelPortSetup, SmuPortSetup, ASU path, ASU LEDs).
+// Connect, disconnect and retain channel outputs (MultiChannelPortSetup, SmuPortSetup, ASU path, ASU LEDs).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,11 +6,11 @@ using static LormeTix.Tests.ConnectionTests;
 
 namespace LormeTix.Tests
 {
-    /// <summary>Job 3: store commands in program memory.</summary>
+    /// <summary>Store commands in program memory.</summary>
     public class ProgramMemoryTests
     {
         [Fact]
-        public void Job3_QueuedCommandsAreStoredThenRunScratchedOrSentAtOnce()
+        public void QueuedCommandsAreStoredThenRunScratchedOrSentAtOnce()
         {
             var rig = new Rig();
             int sent = rig.Mainframe.Log.Count;

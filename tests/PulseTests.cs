@@ -1,4 +1,4 @@
-// Job 7: pulsed spot and pulsed sweeps (SmuIvPulseSetup, pulsed primary/synchronous sweeps, the pulse timing
+// Pulsed spot and pulsed sweeps (SmuIvPulseSetup, pulsed primary/synchronous sweeps, the pulse timing
 // inspectors), through the Rig wiring.
 using System;
 using System.Collections.Generic;
@@ -32,7 +32,7 @@ namespace LormeTix.Tests
         }
 
         [Fact]
-        public void Job7_PulsedVoltageSweepWithSynchronousSweep()
+        public void PulsedVoltageSweepWithSynchronousSweep()
         {
             var source = Source(PrimaryIvSweepSetup.SetupSwitch.VSweep, 0.5, 1.5, 0.5, 0.01);
             source.Primary.Sweep.PrimaryPulsed = true;

@@ -1,4 +1,4 @@
-// Job 6: staircase sweeps (linear/log, single/double) with synchronous and secondary sweeps, through the Rig wiring.
+// Staircase sweeps (linear/log, single/double) with synchronous and secondary sweeps, through the Rig wiring.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,7 +24,7 @@ namespace LormeTix.Tests
         }
 
         [Fact]
-        public void Job6_DoubleSweepWithSynchronousAndSecondarySteps()
+        public void DoubleSweepWithSynchronousAndSecondarySteps()
         {
             var source = Source(PrimaryIvSweepSetup.SetupSwitch.VSweep, 0, 2, 0.5, 0.01, smu[2]);
             var p = source.Primary.Sweep;

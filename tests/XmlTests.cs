@@ -1,4 +1,4 @@
-// Job 14: saving and loading a configuration and a measurement's setups as XML with XmlSerializer.
+// Saving and loading a configuration and a measurement's setups as XML with XmlSerializer.
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
