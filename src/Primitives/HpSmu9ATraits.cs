@@ -255,13 +255,13 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
         public override HW.Cmm.Modes GetDefaultMonitorable() {
             return HW.Cmm.Modes.ComplianceSide;
         }
-        public override HW.SmuImRanging GetDefaultImRanging() {  // per #64653
+        public override HW.SmuImRanging GetDefaultImRanging() {
             return HW.SmuImRanging.Im100nALimitedAuto;
         }
         public override HW.SwitchSet GetSeriesResistorSwitches() {
             return HW.Switch.Set;
         }
-		public override HW.Switch GetDefaultPulseFilterSwitch() {  // per #64653
+		public override HW.Switch GetDefaultPulseFilterSwitch() {
             return HW.Switch.On;
         }
         public override HW.SmuImRanging GetImFixedRanging(double source) {

@@ -8,7 +8,6 @@ using Agilent.B1500.DataModels;
 
 namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 {
-    // [3703][TRANS-B1500-00816]
     public class VirtualSmuTraits : SmuTraits
     {
         private const double Vs63VOfVs100V1ppm = 63;
