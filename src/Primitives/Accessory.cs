@@ -21,7 +21,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
         private SelectorPortWrapperProviderCollector selectorPortProviderCollector;
 
         public Accessory()
-            : this(new NullControlUnitIO() as IControlUnitIO, new AsHrSmuCollection()) {
+            : this(new NullControlUnitIO(), new AsHrSmuCollection()) {
         }
 
         public Accessory(IControlUnitIO cuio)
@@ -89,7 +89,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
         }
 
         private IDescriptorSet GetLedSwitches() {
-            return IsLedSwitchOperable() ? Switch.Set as IDescriptorSet : new SwitchSet(new Switch[0]);
+            return IsLedSwitchOperable() ? Switch.Set : new SwitchSet(new Switch[0]);
         }
 
         private void SwitchAsuLeds() {

@@ -259,17 +259,17 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 		public override SmuIsRange GetIsRange(SmuIsRanging ranging, double source)
 		{
-			return SmuTraits.SearchIsRange(isRangings, ranging, (double)source, isRangeMap);
+			return SmuTraits.SearchIsRange(isRangings, ranging, source, isRangeMap);
 		}
 
 		public override SmuIsRange GetPulsedIsRange(SmuIsRanging ranging, double source)
 		{
-			return SmuTraits.SearchIsRange(pulsedIsRangings, ranging, (double)source, isRangeMap);
+			return SmuTraits.SearchIsRange(pulsedIsRangings, ranging, source, isRangeMap);
 		}
 
 		public override SmuVsRange GetVsRange(SmuVsRanging ranging, double source)
 		{
-			return SmuTraits.SearchVsRange(vsRangings, ranging, (double)source, vsRangeMap);
+			return SmuTraits.SearchVsRange(vsRangings, ranging, source, vsRangeMap);
 		}
 
 		public override double GetMaxVsFor(double isrc)

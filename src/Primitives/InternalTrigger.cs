@@ -59,7 +59,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                 try
                 {
                     this.Context.Cuio.ClearBuffer();
-                    ((ICommandWriter)this.Context.Cuio).Enqueue(this.xe);
+                    this.Context.Cuio.Enqueue(this.xe);
                 }
                 finally
                 {

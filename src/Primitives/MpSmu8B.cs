@@ -32,7 +32,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		public override SmuMonitorDataDecoder CreateImDataDecoder(DatumDescriptor datumDscr, SmuImRanging ranging, Ait ait)
 		{
 			SmuIOffsetInfo info = QueryIOffsetInfo(ranging, ait);
-			return (null != info) ? new MpSmuImAdjustedDataDecoder(datumDscr, info) : (SmuMonitorDataDecoder)new MpSmuImDataDecoder(datumDscr);
+			return (null != info) ? new MpSmuImAdjustedDataDecoder(datumDscr, info) : new MpSmuImDataDecoder(datumDscr);
 		}
 
 		public override SmuMonitorDataDecoder CreateVmDataDecoder(DatumDescriptor datumDscr)

@@ -20,7 +20,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 
 		public MultiChannelBiasSetup() :
-      this((ISetupContext)(new NullSetupContext()))
+      this(new NullSetupContext())
 		{
 		}
 
@@ -171,7 +171,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         }
 
         ChannelUnitBiasSetup lastchunitbs = seq[n];
-        ((ICommandWriter)Context.Cuio).Enqueue((ICommand)(new Tsr()));
+        Context.Cuio.Enqueue(new Tsr());
 
         lastchunitbs.WrapUp();
         lastchunitbs.ThrowOnError();
@@ -212,7 +212,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         }
 
         ChannelUnitBiasSetup lastchunitbs = seq[n];
-        ((ICommandWriter)Context.Cuio).Enqueue((ICommand)(new Tsr()));
+        Context.Cuio.Enqueue(new Tsr());
         SmuIvBiasSetup lastsmubs = lastchunitbs as SmuIvBiasSetup;
         if (lastsmubs != null)
         {
@@ -307,7 +307,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 
     public MultiChannelIvPulseSetup() :
-      this((ISetupContext)(new NullSetupContext()))
+      this(new NullSetupContext())
 		{
 		}
 
@@ -491,7 +491,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
       pt.HoldTimeValue		        = holdTime;
       pt.PeriodValue                = double.IsNaN(period) ? 0.0 : period;
       pt.TriggerDelayTimeValue      = SmuPulseTimingTraits.VirtualSmu.MeasurementDelay.CreateAutoMeasurementDelay().Value;
-      ((ICommandWriter)Context.Cuio).Write(pt);
+      Context.Cuio.Write(pt);
 
 			SetUpSequenceForSingleChannel();
     }
@@ -619,7 +619,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 
 		public MultiChannelIvSweepMonitorSetup() :
-      this((ISetupContext)(new NullSetupContext()))
+      this(new NullSetupContext())
 		{
 		}
 
@@ -765,10 +765,10 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         chunitms.SetUp();
 			}
 
-      ((ICommandWriter)Context.Cuio).Write(mm);
-      ((ICommandWriter)Context.Cuio).Write(DataFmtAscH13DReader.GetFmt());
-      ((ICommandWriter)Context.Cuio).Write(tsc);
-      ((ICommandWriter)Context.Cuio).Write(new Tsr());
+      Context.Cuio.Write(mm);
+      Context.Cuio.Write(DataFmtAscH13DReader.GetFmt());
+      Context.Cuio.Write(tsc);
+      Context.Cuio.Write(new Tsr());
     }
 
 		private void PresetMm(ChannelCollection monitored)

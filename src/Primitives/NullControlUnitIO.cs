@@ -240,7 +240,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		{
 			String keyWord;
 
-			keyWord = ((IAsciiCommand)command).PeekMnemonic();
+			keyWord = command.PeekMnemonic();
 
 			if(keyWord.Contains("?"))
 			{

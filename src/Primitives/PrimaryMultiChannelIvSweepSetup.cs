@@ -316,10 +316,10 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
             }
 
             if ( mode is LinearSweepMode ) {
-                mode = LinearSweepMode.Double.Locus.Equals( value ) ? (SweepMode)LinearSweepMode.Double : (SweepMode)LinearSweepMode.Single;
+                mode = LinearSweepMode.Double.Locus.Equals( value ) ? LinearSweepMode.Double : LinearSweepMode.Single;
             }
             else if ( mode is LogSweepMode ) {
-                mode = LogSweepMode.Double.Locus.Equals( value ) ? (SweepMode)LogSweepMode.Double : (SweepMode)LogSweepMode.Single;
+                mode = LogSweepMode.Double.Locus.Equals( value ) ? LogSweepMode.Double : LogSweepMode.Single;
             }
         }
 
@@ -341,11 +341,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 
         private void SetScale( IDescriptor value ) {
             if ( value is LinearSeries ) {
-                mode = LinearSweepMode.Double.Locus.Equals( mode.Locus ) ? (SweepMode)LinearSweepMode.Double : (SweepMode)LinearSweepMode.Single;
+                mode = LinearSweepMode.Double.Locus.Equals( mode.Locus ) ? LinearSweepMode.Double : LinearSweepMode.Single;
                 SetScale( value as Series );
             }
             else if ( value is ExponentialSeries ) {
-                mode = LogSweepMode.Double.Locus.Equals( mode.Locus ) ? (SweepMode)LogSweepMode.Double : (SweepMode)LogSweepMode.Single;
+                mode = LogSweepMode.Double.Locus.Equals( mode.Locus ) ? LogSweepMode.Double : LogSweepMode.Single;
                 SetScale( value as Series );
             }
             else {

@@ -103,14 +103,14 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         protected static IQualifiedDouble AbsClip(IQualifiedDouble value, double maximum)
         {
             if (!AbsLessThan(maximum, value.Value)) return value;
-            IQualifiedDouble result = (IQualifiedDouble)((ICloneable)value).Clone();
+            IQualifiedDouble result = (IQualifiedDouble)value.Clone();
             result.Value = maximum;
             return result;
         }
         protected static IQualifiedDouble PredicateCompliance(IQualifiedDouble source, IQualifiedDouble compliance, IQualifiedDouble powerCompliance)
         {
             if (IsPowerComplianceOff(powerCompliance.Value) || AbsLessThan(compliance.Value, powerCompliance.Value / source.Value)) return compliance;
-            IQualifiedDouble result = (IQualifiedDouble)((ICloneable)compliance).Clone();
+            IQualifiedDouble result = (IQualifiedDouble)compliance.Clone();
             result.Value = Math.Abs(powerCompliance.Value / source.Value);
             return result;
         }

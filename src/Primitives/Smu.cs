@@ -125,7 +125,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		/// <returns>作成されたデコード情報。</returns>
 		public SmuMonitorDataDecoder CreateImDataDecoder()
 		{
-			return (this.CreateImDataDecoder(new DatumDescriptor(((Spa.Primitives.ServiceInterface.SpaSmuDescriptor)this.CreateDescriptor(0)).IName)));
+			return (this.CreateImDataDecoder(new DatumDescriptor(this.CreateDescriptor(0).IName)));
 		}
 
 		/// <summary>
@@ -144,7 +144,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		/// <returns>作成されたデコード情報。</returns>
 		public SmuMonitorDataDecoder CreateVmDataDecoder()
 		{
-			return (this.CreateVmDataDecoder(new DatumDescriptor(((Spa.Primitives.ServiceInterface.SpaSmuDescriptor)this.CreateDescriptor(0)).VName)));
+			return (this.CreateVmDataDecoder(new DatumDescriptor(this.CreateDescriptor(0).VName)));
 		}
 
 		/// <summary>

@@ -93,7 +93,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 				OutputNumber = outputOrder,
 				Channel = Smu.Channel,
 				OutputMode = Wnx.OutputModes.Current,
-				RangingCode = ((MbrIntegralAsciiCommandParameter)ranging).Code,
+				RangingCode = ranging.Code,
 				Start = target,
 				Stop = target,
 				Compliance = SecureCompliance(),

@@ -29,7 +29,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		protected SmuIOffsetInfo(SmuIOffsetInfo x)
 		{
 			this.plc = x.plc;
-			this.aitPlc = (AitHrPlc)((Ait)x.aitPlc).Clone();
+			this.aitPlc = (AitHrPlc)x.aitPlc.Clone();
 			this.im1nARange = x.im1nARange;
 			this.im100pARange = x.im100pARange;
 			this.im10pARange = x.im10pARange;

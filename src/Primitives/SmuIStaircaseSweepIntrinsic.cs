@@ -151,13 +151,13 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (this.wi.Mode is LinearSweepMode)
             {
-                this.wi.Mode = LinearSweepMode.Double.Locus.Equals(value) ? LinearSweepMode.Double : (SweepMode)LinearSweepMode.Single;
+                this.wi.Mode = LinearSweepMode.Double.Locus.Equals(value) ? LinearSweepMode.Double : LinearSweepMode.Single;
                 return;
             }
 
             if (this.wi.Mode is LogSweepMode)
             {
-                this.wi.Mode = LogSweepMode.Double.Locus.Equals(value) ? LogSweepMode.Double : (SweepMode)LogSweepMode.Single;
+                this.wi.Mode = LogSweepMode.Double.Locus.Equals(value) ? LogSweepMode.Double : LogSweepMode.Single;
                 return;
             }
         }
@@ -171,12 +171,12 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         {
             if (value is LinearSeries)
             {
-                this.wi.Mode = LinearSweepMode.Double.Locus.Equals(this.wi.Mode.Locus) ? LinearSweepMode.Double : (SweepMode)LinearSweepMode.Single;
+                this.wi.Mode = LinearSweepMode.Double.Locus.Equals(this.wi.Mode.Locus) ? LinearSweepMode.Double : LinearSweepMode.Single;
                 this.scale = value;
             }
             else if (value is ExponentialSeries)
             {
-                this.wi.Mode = LogSweepMode.Double.Locus.Equals(this.wi.Mode.Locus) ? LogSweepMode.Double : (SweepMode)LogSweepMode.Single;
+                this.wi.Mode = LogSweepMode.Double.Locus.Equals(this.wi.Mode.Locus) ? LogSweepMode.Double : LogSweepMode.Single;
                 this.scale = value;
             }
             else
@@ -476,7 +476,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (Math.Abs(value) > max)
             {
-                throw new SmuISrcOutOfRangeException(((ResourceQualifier)this.PrimTraits.Qualifier).Name, max);
+                throw new SmuISrcOutOfRangeException(this.PrimTraits.Qualifier.Name, max);
             }
 
             return value;
@@ -488,7 +488,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (Math.Abs(value) > max)
             {
-                throw new SmuVCmpOutOfRangeException(((ResourceQualifier)this.PrimTraits.Qualifier).Name, max);
+                throw new SmuVCmpOutOfRangeException(this.PrimTraits.Qualifier.Name, max);
             }
 
             return value;
@@ -611,7 +611,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (Math.Abs(value) > max)
             {
-                throw new SmuISrcOutOfRangeException(((ResourceQualifier)this.SyncTraits.Qualifier).Name, max);
+                throw new SmuISrcOutOfRangeException(this.SyncTraits.Qualifier.Name, max);
             }
 
             return value;
@@ -623,7 +623,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (Math.Abs(value) > max)
             {
-                throw new SmuVCmpOutOfRangeException(((ResourceQualifier)this.SyncTraits.Qualifier).Name, max);
+                throw new SmuVCmpOutOfRangeException(this.SyncTraits.Qualifier.Name, max);
             }
 
             return value;
@@ -645,7 +645,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (Math.Abs(this.wi.Compliance) > max)
             {
-                throw new SmuVCmpOutOfPowerRangeException(((ResourceQualifier)this.PrimTraits.Qualifier).Name, max);
+                throw new SmuVCmpOutOfPowerRangeException(this.PrimTraits.Qualifier.Name, max);
             }
 
             return;
@@ -662,7 +662,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (Math.Abs(this.wsi.Compliance) > max)
             {
-                throw new SmuVCmpOutOfPowerRangeException(((ResourceQualifier)this.SyncTraits.Qualifier).Name, max);
+                throw new SmuVCmpOutOfPowerRangeException(this.SyncTraits.Qualifier.Name, max);
             }
 
             return;

@@ -272,7 +272,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
     public SmuBiasSetup Bias
     {
       get {return this.GetEffectiveBias();}
-      set {this.SetEffectiveBias((ISmuBiasSetup) value);}
+      set {this.SetEffectiveBias(value);}
     }
 
     /// <summary>
@@ -314,7 +314,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
     public virtual SmuIBiasSetup IBiasIO
     {
       get {return this.iBias;}
-      set {this.iBias= (SmuIBiasSetup) ((SmuIBiasSetup) Verify.NotNull(value)).Clone();}
+      set {this.iBias= (SmuIBiasSetup) Verify.NotNull(value).Clone();}
     }
 
     /// <summary>
@@ -346,7 +346,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
     public virtual SmuVBiasSetup VBiasIO
     {
       get {return this.vBias;}
-      set {this.vBias= (SmuVBiasSetup) ((SmuVBiasSetup) Verify.NotNull(value)).Clone();}
+      set {this.vBias= (SmuVBiasSetup) Verify.NotNull(value).Clone();}
     }
 
     /// <summary>

@@ -103,7 +103,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 				VerifyHoldTime(value);
 
 				// Take over value.
-				this.holdTime = (double)value.Value;
+				this.holdTime = value.Value;
 			}
 		}
 

@@ -36,7 +36,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             throw new System.ArgumentOutOfRangeException();
          var setup = this.Create(Context, resDscr);
          if (setup != null)
-            base.Insert(index, (Setup) setup);
+            base.Insert(index, setup);
          return setup;
       }
 

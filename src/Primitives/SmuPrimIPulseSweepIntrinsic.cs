@@ -274,11 +274,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (pwi.Mode is LinearSweepMode)
             {
-                pwi.Mode = (SweepMode)(((SweepMode)LinearSweepMode.Double).Locus.Equals(value) ? LinearSweepMode.Double : LinearSweepMode.Single);
+                pwi.Mode = LinearSweepMode.Double.Locus.Equals(value) ? LinearSweepMode.Double : LinearSweepMode.Single;
             }
             else if (pwi.Mode is LogSweepMode)
             {
-                pwi.Mode = (SweepMode)(((SweepMode)LogSweepMode.Double).Locus.Equals(value) ? LogSweepMode.Double : LogSweepMode.Single);
+                pwi.Mode = LogSweepMode.Double.Locus.Equals(value) ? LogSweepMode.Double : LogSweepMode.Single;
             }
         }
 
@@ -291,17 +291,17 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         {
             if (value is LinearSeries)
             {
-                pwi.Mode = (SweepMode)(((SweepMode)LinearSweepMode.Double).Locus.Equals(pwi.Mode.Locus) ? LinearSweepMode.Double : LinearSweepMode.Single);
+                pwi.Mode = LinearSweepMode.Double.Locus.Equals(pwi.Mode.Locus) ? LinearSweepMode.Double : LinearSweepMode.Single;
                 scale = value;
             }
             else if (value is ExponentialSeries)
             {
-                pwi.Mode = (SweepMode)(((SweepMode)LogSweepMode.Double).Locus.Equals(pwi.Mode.Locus) ? LogSweepMode.Double : LogSweepMode.Single);
+                pwi.Mode = LogSweepMode.Double.Locus.Equals(pwi.Mode.Locus) ? LogSweepMode.Double : LogSweepMode.Single;
                 scale = value;
             }
             else
             {
-                pwi.Mode = (SweepMode)LinearSweepMode.Single;
+                pwi.Mode = LinearSweepMode.Single;
                 scale = SweepScale.Linear;
             }
             RecalcStep();

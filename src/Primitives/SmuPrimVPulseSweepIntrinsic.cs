@@ -382,12 +382,12 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
                         if (_pwv.Mode is LinearSweepMode)
                         {
-                                _pwv.Mode = ((SweepMode)LinearSweepMode.Double).Locus.Equals(value)
+                                _pwv.Mode = LinearSweepMode.Double.Locus.Equals(value)
                                                     ? LinearSweepMode.Double : LinearSweepMode.Single;
                         }
                         else if (_pwv.Mode is LogSweepMode)
                         {
-                                _pwv.Mode = ((SweepMode)LogSweepMode.Double).Locus.Equals(value)
+                                _pwv.Mode = LogSweepMode.Double.Locus.Equals(value)
                                                     ? LogSweepMode.Double : LogSweepMode.Single;
                         }
                 }
@@ -403,13 +403,13 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                 {
                         if (value is LinearSeries)
                         {
-                                _pwv.Mode = ((SweepMode)LinearSweepMode.Double).Locus.Equals(_pwv.Mode.Locus)
+                                _pwv.Mode = LinearSweepMode.Double.Locus.Equals(_pwv.Mode.Locus)
                                                     ? LinearSweepMode.Double : LinearSweepMode.Single;
                                 _scale = value;
                         }
                         else if (value is ExponentialSeries)
                         {
-                                _pwv.Mode = ((SweepMode)LogSweepMode.Double).Locus.Equals(_pwv.Mode.Locus)
+                                _pwv.Mode = LogSweepMode.Double.Locus.Equals(_pwv.Mode.Locus)
                                                     ? LogSweepMode.Double : LogSweepMode.Single;
                                 _scale = value;
                         }

@@ -108,7 +108,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		/// このシーケンスで作られる固有データが持つデータ名を取得します。
 		/// </summary>
 		[XmlIgnore]
-		public override string DatumName => ((SpaSmuDescriptor)SmuDscr).IName;
+		public override string DatumName => SmuDscr.IName;
 
 		/// <summary>
 		/// IModelConverter インスタンスが持つ固有データを表すデータモデルを取得、設定します。
@@ -583,7 +583,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		/// <returns>ステップ幅。</returns>
 		protected IQualifiedDouble CalcStepWidthForLinearSeries()
 		{
-			return CalcStepWidthForLinearSeries( ( ISmuPrimISweepIntrinsic )intrinsic );
+			return CalcStepWidthForLinearSeries( intrinsic );
 		}
 
 		/// <summary>
@@ -592,7 +592,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		/// <param name="value">ステップ幅。</param>
 		protected void SetStepWidthForLinearSeries( IQualifiedDouble value )
 		{
-			SetStepWidthForLinearSeries( ( ISmuPrimISweepIntrinsic )intrinsic, value );
+			SetStepWidthForLinearSeries( intrinsic, value );
 		}
 
 		#region 非公開メソッド

@@ -402,15 +402,15 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             }
 
             DM.QualifiedDouble candidate = (DM.QualifiedDouble)
-                ( (DM.QualifiedDoubleBase)current ).Clone();
+                current.Clone();
 
-            ( (DM.QualifiedDoubleBase)candidate ).Value = width.Value;
+            candidate.Value = width.Value;
 
-            if ( Math.Abs( ( (DM.QualifiedDoubleBase)candidate ).Value ) <
+            if ( Math.Abs( candidate.Value ) <
                 Math.Abs( ( (DM.QualifiedDoubleBase)current ).Value ) ) {
                 step = ++candidateStep;
             }
-            else if ( Math.Abs( ( (DM.QualifiedDoubleBase)candidate ).Value ) >
+            else if ( Math.Abs( candidate.Value ) >
                 Math.Abs( ( (DM.QualifiedDoubleBase)current ).Value ) ) {
                 step = 1 < candidateStep ? --candidateStep : 1;
             }

@@ -123,7 +123,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		{
 			get
 			{
-				return ((SpaSmuDescriptor)SmuDscr).VName;
+				return SmuDscr.VName;
 			}
 		}
 
@@ -715,7 +715,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 			range.MinValue.Value = -1.0 * comply;
 			range.MaxValue.Value = comply;
 
-			return new DatumDescriptor(((SpaSmuDescriptor)SmuDscr).IName, null, PhysicalUnit.Current, range);
+			return new DatumDescriptor(SmuDscr.IName, null, PhysicalUnit.Current, range);
 		}
 
 		private SmuSourceDataGenerator CreateDataGenerator(DatumDescriptor datum)

@@ -637,7 +637,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 			if (bias == null) return;
 			intrinsic.Source = GetStart();
 			intrinsic.Compliance = GetCompliance();
-			bias.Reset((SmuIBiasIntrinsic) intrinsic.CreateLeadBias().ConformToPowerCompliance(GetPowerCompliance()));
+			bias.Reset(intrinsic.CreateLeadBias().ConformToPowerCompliance(GetPowerCompliance()));
 		}
 
 		//

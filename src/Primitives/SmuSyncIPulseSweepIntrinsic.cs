@@ -181,9 +181,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         {
             if (pwi.Mode.Locus.Equals(value)) return;
             if (pwi.Mode is LinearSweepMode)
-                pwi.Mode = ((SweepMode)LinearSweepMode.Double).Locus.Equals(value) ? (SweepMode)LinearSweepMode.Double : LinearSweepMode.Single;
+                pwi.Mode = LinearSweepMode.Double.Locus.Equals(value) ? LinearSweepMode.Double : LinearSweepMode.Single;
             else if (pwi.Mode is LogSweepMode)
-                pwi.Mode = ((SweepMode)LogSweepMode.Double).Locus.Equals(value) ? (SweepMode)LogSweepMode.Double : LogSweepMode.Single;
+                pwi.Mode = LogSweepMode.Double.Locus.Equals(value) ? LogSweepMode.Double : LogSweepMode.Single;
         }
 
         protected override Series GetScale() { return scale; }
@@ -191,17 +191,17 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         {
             if (value is LinearSeries)
             {
-                pwi.Mode = ((SweepMode)LinearSweepMode.Double).Locus.Equals(pwi.Mode.Locus) ? LinearSweepMode.Double : LinearSweepMode.Single;
+                pwi.Mode = LinearSweepMode.Double.Locus.Equals(pwi.Mode.Locus) ? LinearSweepMode.Double : LinearSweepMode.Single;
                 scale = value;
             }
             else if (value is ExponentialSeries)
             {
-                pwi.Mode = ((SweepMode)LogSweepMode.Double).Locus.Equals(pwi.Mode.Locus) ? LogSweepMode.Double : LogSweepMode.Single;
+                pwi.Mode = LogSweepMode.Double.Locus.Equals(pwi.Mode.Locus) ? LogSweepMode.Double : LogSweepMode.Single;
                 scale = value;
             }
             else    //  Decadal scale series is deemed to be linear in staircase sweep measurement.
             {
-                pwi.Mode = (SweepMode)LinearSweepMode.Single;
+                pwi.Mode = LinearSweepMode.Single;
                 scale = SweepScale.Linear;
             }
             RecalcStep();

@@ -327,7 +327,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         protected override ISmuVsRangePredicate CreateSyncRangePredicate()
         {
             return new SmuVPulseSweepRangePredicate(this.SyncTraits, this.GetSyncRanging(), 
-                this.SecureSyncBase(), this.SecureSyncStart(), this.SecureSyncStop()) as ISmuVsRangePredicate;
+                this.SecureSyncBase(), this.SecureSyncStart(), this.SecureSyncStop());
         }
 
         protected override void SetSyncDomain()

@@ -185,7 +185,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
     protected double VerifySource(double value) // MaxVs
     {
       var max = Traits.GetMaxVsFor(0.0);
-      if (Math.Abs(value) > max) throw new SmuVSrcOutOfRangeException(((ResourceQualifier)Traits.Qualifier).Name, max);
+      if (Math.Abs(value) > max) throw new SmuVSrcOutOfRangeException(Traits.Qualifier.Name, max);
       return value;
     }
 
@@ -198,14 +198,14 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
     protected double VerifyCompliance(double value) // MaxIs
     {
       var max = Traits.GetMaxIsFor(0.0);
-      if (Math.Abs(value) > max) throw new SmuICmpOutOfRangeException(((ResourceQualifier)Traits.Qualifier).Name, max);
+      if (Math.Abs(value) > max) throw new SmuICmpOutOfRangeException(Traits.Qualifier.Name, max);
       return value;
     }
 
     protected void AssertPowerInRange(double source, double compliance) // MaxIs
     {
       var max = Traits.GetMaxIsFor(source);
-      if (Math.Abs(compliance) > max) throw new SmuICmpOutOfPowerRangeException(((ResourceQualifier)Traits.Qualifier).Name, max);
+      if (Math.Abs(compliance) > max) throw new SmuICmpOutOfPowerRangeException(Traits.Qualifier.Name, max);
     }
 
     protected double SecurePulseBase(double value, double fallback) // MaxVPulseBaseForICompliance
@@ -217,7 +217,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
     protected double VerifyPulseBase(double value) // MaxVPulseBaseForICompliance
     {
       var max = Traits.GetMaxVPulseBaseForICompliance(0.0);
-      if (Math.Abs(value) > max) throw new SmuVPulseOutOfRangeException(((ResourceQualifier)Traits.Qualifier).Name, -max, max);
+      if (Math.Abs(value) > max) throw new SmuVPulseOutOfRangeException(Traits.Qualifier.Name, -max, max);
       return value;
     }
 
@@ -230,7 +230,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
     protected double VerifyPulsePeak(double value) // MaxVPulsePeakForICompliance
     {
       var max = Traits.GetMaxVPulsePeakForICompliance(0.0);
-      if (Math.Abs(value) > max) throw new SmuVPulseOutOfRangeException(((ResourceQualifier)Traits.Qualifier).Name, -max, max);
+      if (Math.Abs(value) > max) throw new SmuVPulseOutOfRangeException(Traits.Qualifier.Name, -max, max);
       return value;
     }
 
@@ -243,7 +243,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
     protected double VerifyPulseCompliance(double value) // MaxIComplianceForVPulsePeak
     {
       var max = Traits.GetMaxIComplianceForVPulsePeak(0.0);
-      if (Math.Abs(value) > max) throw new SmuVPulsePeakICmpOutOfRangeException(((ResourceQualifier)Traits.Qualifier).Name, -max, max);
+      if (Math.Abs(value) > max) throw new SmuVPulsePeakICmpOutOfRangeException(Traits.Qualifier.Name, -max, max);
       return value;
     }
 
@@ -252,20 +252,20 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
       if (pulseBase * pulsePeak < 0.0)
       {
         var max = Traits.MaxBipolarPulsedVs;
-        if (Math.Max(Math.Abs(pulseBase), Math.Abs(pulsePeak)) > max) throw new SmuPulsedVSrcPolarityException(((ResourceQualifier)Traits.Qualifier).Name, max);
+        if (Math.Max(Math.Abs(pulseBase), Math.Abs(pulsePeak)) > max) throw new SmuPulsedVSrcPolarityException(Traits.Qualifier.Name, max);
       }
     }
 
     protected void AssertPowerInRangeForPulseBase(double pulseBase, double compliance)
     {
       var max = Traits.GetMaxVPulseBaseForICompliance(compliance);
-      if (Math.Abs(pulseBase) > max) { var limit = Traits.GetMaxIComplianceForVPulseBase(pulseBase); throw new SmuICmpOutOfPowerRangeException(((ResourceQualifier)Traits.Qualifier).Name, limit); }
+      if (Math.Abs(pulseBase) > max) { var limit = Traits.GetMaxIComplianceForVPulseBase(pulseBase); throw new SmuICmpOutOfPowerRangeException(Traits.Qualifier.Name, limit); }
     }
 
     protected void AssertPowerInRangeForPulsePeak(double pulsePeak, double compliance)
     {
       var max = Traits.GetMaxIComplianceForVPulsePeak(pulsePeak);
-      if (Math.Abs(compliance) > max) throw new SmuVPulsePeakICmpOutOfPowerRangeException(((ResourceQualifier)Traits.Qualifier).Name, -max, max);
+      if (Math.Abs(compliance) > max) throw new SmuVPulsePeakICmpOutOfPowerRangeException(Traits.Qualifier.Name, -max, max);
     }
     #endregion
   }

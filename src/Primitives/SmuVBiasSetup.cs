@@ -112,17 +112,17 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
     /// </summary>
     /// <value>データ名。</value>
     [XmlIgnore]
-    public override string DatumName { get { return ((SpaSmuDescriptor)SmuDscr).VName; } }
+    public override string DatumName { get { return SmuDscr.VName; } }
     #endregion
 
     #region prop:IName
     [XmlIgnore]
-    public override string IName { get { return maskingComplianceSide ? string.Empty : ((SpaSmuDescriptor)SmuDscr).IName; } }
+    public override string IName { get { return maskingComplianceSide ? string.Empty : SmuDscr.IName; } }
     #endregion
 
     #region prop:VName
     [XmlIgnore]
-    public override string VName { get { return ((SpaSmuDescriptor)SmuDscr).VName; } }
+    public override string VName { get { return SmuDscr.VName; } }
     #endregion
     #endregion
 
@@ -393,7 +393,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
       catch (ArgumentOutOfRangeException) { }
       vinfo.MinValue.Value = -1.0 * absMaxV;
       vinfo.MaxValue.Value = absMaxV;
-      return new DatumDescriptor(DatumName, (string)null, PhysicalUnit.Voltage, vinfo);
+      return new DatumDescriptor(DatumName, null, PhysicalUnit.Voltage, vinfo);
     }
 
     /// <summary>
@@ -406,7 +406,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
       double absI = Math.Abs(intrinsic.Compliance.Value);
       iinfo.MinValue.Value = -1.0 * absI;
       iinfo.MaxValue.Value = absI;
-      return new DatumDescriptor(((SpaSmuDescriptor)SmuDscr).IName, (string)null, PhysicalUnit.Current, iinfo);
+      return new DatumDescriptor(SmuDscr.IName, null, PhysicalUnit.Current, iinfo);
     }
 
     #region method:SetToCommonMode

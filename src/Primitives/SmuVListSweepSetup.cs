@@ -42,7 +42,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 
     [XmlIgnore]
     public override string DatumName {
-      get { return ((SpaSmuDescriptor)smuDscr_).VName; }
+      get { return smuDscr_.VName; }
     }
 
     [XmlIgnore]
@@ -225,7 +225,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
       double bound = Math.Abs(intrinsic_.Compliance.Value);
       range.MinValue.Value = -1.0 * bound;
       range.MaxValue.Value = bound;
-      return new DatumDescriptor(((SpaSmuDescriptor)SmuDscr).IName, null, PhysicalUnit.Current, range);
+      return new DatumDescriptor(SmuDscr.IName, null, PhysicalUnit.Current, range);
     }
 
     private SmuSourceDataGenerator CreateDataGenerator(DatumDescriptor datum, int sampleCountPerStep) {

@@ -38,7 +38,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 
     [XmlIgnore]
     public override string DatumName {
-      get { return ((SpaSmuDescriptor)SmuDscr).VName; }
+      get { return SmuDscr.VName; }
     }
 
     [XmlIgnore]
@@ -54,7 +54,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     }
 
     public int RangingCode {
-      get { return ((MbrIntegralAsciiCommandParameter)SecureRanging()).Code; }
+      get { return SecureRanging().Code; }
       set { SetRanging(SmuVmRanging.Decode(value), new VirtualSmuTraits()); }
     }
 

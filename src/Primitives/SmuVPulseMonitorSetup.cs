@@ -60,7 +60,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     /// </summary>
     [XmlIgnore]
     public override String DatumName {
-      get { return ((Spa.Primitives.ServiceInterface.SpaSmuDescriptor)this.SmuDscr).VName; }
+      get { return this.SmuDscr.VName; }
     }
 
     #region implements ISmuVMonitorSetup

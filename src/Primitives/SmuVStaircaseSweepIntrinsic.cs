@@ -127,7 +127,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             wv.Mode = x.Mode;
             wv.Step = x.Step;
 
-            ISmuPrimVSweepIntrinsic pViSweep = (ISmuPrimVSweepIntrinsic)x;
+            ISmuPrimVSweepIntrinsic pViSweep = x;
 
             try
             {
@@ -176,7 +176,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                 wv.PowerCompliance = double.NaN;
             }
 
-            ISmuSyncVSweepIntrinsic sViSweep = (ISmuSyncVSweepIntrinsic)x;
+            ISmuSyncVSweepIntrinsic sViSweep = x;
 
             try
             {
@@ -1061,7 +1061,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (System.Math.Abs(value) > max)
             {
-                throw new RS::SmuVSrcOutOfRangeException(((RT::ResourceQualifier)this.PrimTraits.Qualifier).Name, max);
+                throw new RS::SmuVSrcOutOfRangeException(this.PrimTraits.Qualifier.Name, max);
             }
 
             return value;
@@ -1076,7 +1076,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (System.Math.Abs(value) > max)
             {
-                throw new RS::SmuICmpOutOfRangeException(((RT::ResourceQualifier)this.PrimTraits.Qualifier).Name, max);
+                throw new RS::SmuICmpOutOfRangeException(this.PrimTraits.Qualifier.Name, max);
             }
 
             return value;
@@ -1096,7 +1096,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (System.Math.Abs(value) > max)
             {
-                throw new RS::SmuVSrcOutOfRangeException(((RT::ResourceQualifier)this.SyncTraits.Qualifier).Name, max);
+                throw new RS::SmuVSrcOutOfRangeException(this.SyncTraits.Qualifier.Name, max);
             }
 
             return value;
@@ -1111,7 +1111,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (System.Math.Abs(value) > max)
             {
-                throw new RS::SmuICmpOutOfRangeException(((RT::ResourceQualifier)this.SyncTraits.Qualifier).Name, max);
+                throw new RS::SmuICmpOutOfRangeException(this.SyncTraits.Qualifier.Name, max);
             }
 
             return value;
@@ -1133,7 +1133,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (System.Math.Abs(wv.Compliance) > maxWv)
             {
-                throw new RS::SmuICmpOutOfPowerRangeException(((RT::ResourceQualifier)this.PrimTraits.Qualifier).Name, maxWv);
+                throw new RS::SmuICmpOutOfPowerRangeException(this.PrimTraits.Qualifier.Name, maxWv);
             }
         }
 
@@ -1148,7 +1148,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (System.Math.Abs(wsv.Compliance) > maxWsv)
             {
-                throw new RS::SmuICmpOutOfPowerRangeException(((RT::ResourceQualifier)this.SyncTraits.Qualifier).Name, maxWsv);
+                throw new RS::SmuICmpOutOfPowerRangeException(this.SyncTraits.Qualifier.Name, maxWsv);
             }
         }
 

@@ -27,7 +27,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         private double powerCompliance;
 
         public SmuVSweepRangeIntrinsic()
-            : this((Smu)new VirtualSmu())
+            : this(new VirtualSmu())
         {
         }
 
@@ -248,7 +248,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             {
                 OutputNumber = outputNumber,
                 Channel = Smu.Channel,
-                RangingCode = ((MbrIntegralAsciiCommandParameter)ranging).Code,
+                RangingCode = ranging.Code,
                 Start = SecureStart(),
                 Stop = SecureStop(),
                 Compliance = SecureCompliance(),
@@ -315,7 +315,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private int GetRangingCode()
         {
-            return ((MbrIntegralAsciiCommandParameter)ranging).Code;
+            return ranging.Code;
         }
 
         private void SetRangingCode(int value)
