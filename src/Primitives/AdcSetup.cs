@@ -95,8 +95,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 
         protected IHrAdcSetup GetNullableHrAdc() {
             if(nullHrAdc != null) {
-                IHrAdcSetup h = GetNullHrAdc();
-                return h;
+                return GetNullHrAdc();
             }
 
             return hrAdc;

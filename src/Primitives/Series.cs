@@ -98,10 +98,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 			if (start * stop <= 0) return Double.NaN;
 			
 			int denom = count - 1;
-			double result = Math.Pow (Math.Abs (start), ((double)(denom - index) / (double)denom))
+			return Math.Pow (Math.Abs (start), ((double)(denom - index) / (double)denom))
 						* Math.Pow (Math.Abs (stop), (double)index / denom)
 						* Math.Sign (start);
-			return result;
 		}
 
 		public static int CalcSampleCount (double start, double stop, int stepPerDecade)

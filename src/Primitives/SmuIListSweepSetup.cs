@@ -207,8 +207,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                 return false;
             }
 
-            SmuDescriptor smuDscr = setup.SmuDscr;
-            if (!smuDscr.Equals(this.smuDscr))
+            if (!setup.SmuDscr.Equals(this.smuDscr))
             {
                 return false;
             }

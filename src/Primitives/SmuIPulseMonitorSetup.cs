@@ -170,9 +170,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 		}
 
 		public override SmuMonitorSetup CloneForPulsed() {
-			SmuIPulseMonitorSetup result = new SmuIPulseMonitorSetup(this);
-
-			return result;
+			return new SmuIPulseMonitorSetup(this);
 		}
 
 		public override void SetUp() {

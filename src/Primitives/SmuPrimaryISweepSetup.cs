@@ -768,9 +768,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 				specification.MinValue.Value = ip.Start.Value;
 				specification.MaxValue.Value = ip.Stop.Value;
 
-				var datum = new DatumDescriptor( DatumName, null, PhysicalUnit.Current, specification );
-
-				return datum;
+				return new DatumDescriptor( DatumName, null, PhysicalUnit.Current, specification );
 			}
 
 			private DatumDescriptor CreateVCmpDatum()
@@ -782,9 +780,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 				specification.MinValue.Value = -1.0 * absValue;
 				specification.MaxValue.Value = absValue;
 
-				var datum = new DatumDescriptor( ( (SpaSmuDescriptor)SmuDscr ).VName, null, PhysicalUnit.Voltage, specification );
-
-				return datum;
+				return new DatumDescriptor( SmuDscr.VName, null, PhysicalUnit.Voltage, specification );
 			}
 
 			private SmuSourceDataGenerator CreateDataGenerator( DatumDescriptor datum )

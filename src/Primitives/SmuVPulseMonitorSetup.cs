@@ -93,8 +93,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     [XmlIgnore]
     ISmuVmRangingSet ISmuVMonitorSetup.Rangings {
       get {
-        SmuVmRangingSet rangings = new SmuVmRangingSet(new SmuVmRanging[]{ SmuVmRanging.VmAuto });
-        return rangings;
+        return new SmuVmRangingSet(new SmuVmRanging[]{ SmuVmRanging.VmAuto });
       }
     }
 
@@ -167,8 +166,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     /// </summary>
     /// <returns>created object</returns>
     public override SmuMonitorSetup CloneForPulsed() {
-      SmuVPulseMonitorSetup monitor = new SmuVPulseMonitorSetup(this);
-      return monitor;
+      return new SmuVPulseMonitorSetup(this);
     }
 
     /// <summary>
@@ -223,8 +221,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     /// </summary>
     /// <returns>original object</returns>
     protected override AdcTypeSet GetAdcTypes() {
-      AdcTypeSet sides = new AdcTypeSet(new AdcType[]{ AdcType.HsAdc });
-      return sides;
+      return new AdcTypeSet(new AdcType[]{ AdcType.HsAdc });
     }
 
     /// <summary>

@@ -19,9 +19,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         protected override bool TestType(DataFmtAscH13D data)
         {
-            bool value = data.C_DataType.Equals("T");
-
-            return value;
+            return data.C_DataType.Equals("T");
         }
 
 

@@ -436,13 +436,12 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         // The order of untQRs depends only on the slot number
         private IChannelUnitCollectable[] EnumerateConcretes()
         {
-            IChannelUnitCollectable[] list = {
+            return new IChannelUnitCollectable[] {
 				hpSmu8As, hpSmu8Bs, hpSmu9As,
 				mpSmu8As, mpSmu8Bs, mpSmu9As,
 				hrSmu6As, hrSmus,
 				asHrSmus
 			};
-            return list;
 
         }
 

@@ -145,8 +145,7 @@ namespace LormeTix.Simulator
         {
             lock (this.sync)
             {
-                string line = this.Take(int.MaxValue);
-                return line.TrimEnd('\r', '\n');
+                return this.Take(int.MaxValue).TrimEnd('\r', '\n');
             }
         }
 
