@@ -342,9 +342,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             this.ioMutex.WaitOne();
             try
             {
-                for (int command = 1001; command <= this.maxQueueIndex; command++)
+                for (int programNumber = 1001; programNumber <= this.maxQueueIndex; programNumber++)
                 {
-                    Write(new E5270B.Scr(command).ToCommandString());
+                    Write(new E5270B.Scr(programNumber).ToCommandString());
                 }
                 this.queueIndex = QueueIndex.Closing;
                 this.maxQueueIndex = 1000;
@@ -1031,9 +1031,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private void Preset()
         {
-            E5270B.Cm command4 = new E5270B.Cm();
-            command4.Mode = E5270B.Switch.Off;
-            this.io.Write(command4.ToCommandString());
+            E5270B.Cm cm = new E5270B.Cm();
+            cm.Mode = E5270B.Switch.Off;
+            this.io.Write(cm.ToCommandString());
             this.io.Write(new E5270B.Ach().ToCommandString());
 
             E5270B.Sre command = new E5270B.Sre();

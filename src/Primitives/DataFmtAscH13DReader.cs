@@ -121,8 +121,8 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		{
 			block.Clear();
 			int dataSize = decoders.Length;
-			int blockSize = dataSize * buffer.Length;
-			if (dataEnded = reader.Read(block, blockSize, timeout) < blockSize)
+			int recordCount = dataSize * buffer.Length;
+			if (dataEnded = reader.Read(block, recordCount, timeout) < recordCount)
 			{
 				block.Clear();
 				return -1;
@@ -140,11 +140,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 					}
 					else
 					{
-						var converter = decoders[j] as IConvertableDataDecoder;
-						if (converter != null)
+						var convertableDecoder = decoders[j] as IConvertableDataDecoder;
+						if (convertableDecoder != null)
 						{
-							IChannelDataConverter ccv = converter.Converter;
-							IQualifiedDouble[] values = ccv.Convert();
+							IChannelDataConverter converter = convertableDecoder.Converter;
+							IQualifiedDouble[] values = converter.Convert();
 							if (values != null)
 							{
 								for (int k=0; k != values.Length; ++k)

@@ -3,12 +3,6 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     using Agilent.B1500.Instrumentation.Models.Spa.Intrinsics.ServiceInterface;
     using Agilent.B1500.DataModels;
     using Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface;
-    using HrIsRanging = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuIsRanging;
-    using HrMeasRange = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuIsRange;
-    using HrSrcRange = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuVsRanging;
-    using HrVMeasRange = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuVsRange;
-    using HrImMeasRanging = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuImRanging;
-    using HrVmMeasRanging = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.SmuVmRanging;
     using Switch = Agilent.B1500.Instrumentation.Models.LormeTix.Intrinsics.Switch;
 
 
@@ -242,15 +236,15 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
         public override SmuPulseTimingTraits PulseTiming { get { return SmuPulseTimingTraits.AfSmu; } }
 
 
-        public override HrMeasRange GetIsRange(HrIsRanging ranging, double source) {
+        public override SmuIsRange GetIsRange(SmuIsRanging ranging, double source) {
             return SearchIsRange(isRangings, ranging, source, isRangeMap);
         }
 
-        public override HrMeasRange GetPulsedIsRange(HrIsRanging ranging, double source) {
+        public override SmuIsRange GetPulsedIsRange(SmuIsRanging ranging, double source) {
             return SearchIsRange(pulsedIsRangings, ranging, source, isRangeMap);
         }
 
-        public override HrVMeasRange GetVsRange(HrSrcRange ranging, double source) {
+        public override SmuVsRange GetVsRange(SmuVsRanging ranging, double source) {
             return SearchVsRange(vsRangings, ranging, source, vsRangeMap);
         }
 
@@ -309,8 +303,8 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
             return Cmm.Modes.ComplianceSide;
         }
 
-        public override HrImMeasRanging GetDefaultImRanging() {
-            return HrImMeasRanging.Im1nALimitedAuto;
+        public override SmuImRanging GetDefaultImRanging() {
+            return SmuImRanging.Im1nALimitedAuto;
         }
 
         public override SwitchSet GetSeriesResistorSwitches() {
@@ -321,11 +315,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
             return Switch.On;
         }
 
-        public override HrImMeasRanging GetImFixedRanging(double source) {
+        public override SmuImRanging GetImFixedRanging(double source) {
             return SearchImFixedRanging(isRangeMap, source, false);
         }
 
-        public override HrVmMeasRanging GetVmFixedRanging(double source) {
+        public override SmuVmRanging GetVmFixedRanging(double source) {
             return SearchVmFixedRanging(vsRangeMap, source);
         }
 

@@ -179,12 +179,12 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (secondary.Sweep.Enabled)
             {
-                ChannelDataGenerator descr = secondary.Sweep.SelectDatum(selection, primary.SampleCount);
+                ChannelDataGenerator secondaryGenerator = secondary.Sweep.SelectDatum(selection, primary.SampleCount);
 
-                if (descr != null)
+                if (secondaryGenerator != null)
                 {
-                    try { generators.Add(descr); }
-                    catch (ArgumentException) { throw new DuplicateDataNameException(descr.DatumDscr.Name); }
+                    try { generators.Add(secondaryGenerator); }
+                    catch (ArgumentException) { throw new DuplicateDataNameException(secondaryGenerator.DatumDscr.Name); }
                 }
             }
 

@@ -623,43 +623,43 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
 				for(Int32 iCount = 0; iCount < cc.Count; iCount++)
 				{
-					String sCommand;
+					String sDatum;
 					if(bTimeStamp)
 					{
-						sCommand = "N" + (char)('A' + iCount);
-						sCommand += "T";
-						sCommand += string.Format("{0,0:+0.000000E+00;-0.000000E+00;+0.000000E+00}", 0.001 * iReaded);
-						buffer.Add(new DataFmtAscH13D(sCommand));
+						sDatum = "N" + (char)('A' + iCount);
+						sDatum += "T";
+						sDatum += string.Format("{0,0:+0.000000E+00;-0.000000E+00;+0.000000E+00}", 0.001 * iReaded);
+						buffer.Add(new DataFmtAscH13D(sDatum));
 						iWrited++;
 					}
-					String sVCommand;
-					String sICommand;
+					String sVDatum;
+					String sIDatum;
 
 
-					sICommand = buildTargetValue(cc[iCount].Number, false, iReaded);
-					sVCommand = buildTargetValue(cc[iCount].Number, true, iReaded);
+					sIDatum = buildTargetValue(cc[iCount].Number, false, iReaded);
+					sVDatum = buildTargetValue(cc[iCount].Number, true, iReaded);
 
 
 					if(cmmMode[cc[iCount].Number] == Cmm.Modes.Voltage)
 					{
-						buffer.Add(new DataFmtAscH13D(sVCommand));
+						buffer.Add(new DataFmtAscH13D(sVDatum));
 						iWrited++;
 					}
 					else if(cmmMode[cc[iCount].Number] == Cmm.Modes.Current)
 					{
-						buffer.Add(new DataFmtAscH13D(sICommand));
+						buffer.Add(new DataFmtAscH13D(sIDatum));
 						iWrited++;
 					}
 					else
 					{
 						if(bCurrentSource[cc[iCount].Number])
 						{
-							buffer.Add(new DataFmtAscH13D(sVCommand));
+							buffer.Add(new DataFmtAscH13D(sVDatum));
 							iWrited++;
 						}
 						else
 						{
-							buffer.Add(new DataFmtAscH13D(sICommand));
+							buffer.Add(new DataFmtAscH13D(sIDatum));
 							iWrited++;
 						}
 					}
@@ -672,11 +672,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		}
 
 
-		private String buildTargetValue(int num, bool bVoltage, int count)
+		private String buildTargetValue(int channelNumber, bool bVoltage, int count)
 		{
-			String sCommand;
+			String sDatum;
 
-			sCommand = "N" + (char)('A' + num);
+			sDatum = "N" + (char)('A' + channelNumber);
 
 			if(count >= iTargetPoints)
 			{
@@ -701,10 +701,10 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 				{
 					dValue = addNoise(dVRange, dValue);
 				}
-				sCommand += "V";
-				sCommand += string.Format(saFormat[iVRangeFormatID], dValue * Math.Pow(10, iVRangeFormatFactor));
-				sCommand += "E";
-				sCommand += string.Format(sFormatExponential, -iVRangeFormatFactor);
+				sDatum += "V";
+				sDatum += string.Format(saFormat[iVRangeFormatID], dValue * Math.Pow(10, iVRangeFormatFactor));
+				sDatum += "E";
+				sDatum += string.Format(sFormatExponential, -iVRangeFormatFactor);
 			}
 			else
 			{
@@ -723,12 +723,12 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 					dValue = addNoise(dIRange, dValue);
 				}
 
-				sCommand += "I";
-				sCommand += string.Format(saFormat[iIRangeFormatID], dValue * Math.Pow(10, iIRangeFormatFactor));
-				sCommand += "E";
-				sCommand += string.Format(sFormatExponential, -iIRangeFormatFactor);
+				sDatum += "I";
+				sDatum += string.Format(saFormat[iIRangeFormatID], dValue * Math.Pow(10, iIRangeFormatFactor));
+				sDatum += "E";
+				sDatum += string.Format(sFormatExponential, -iIRangeFormatFactor);
 			}
-			return sCommand;
+			return sDatum;
 		}
 
 

@@ -390,9 +390,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
         }
 
         private void SetStep( int value ) {
-            Wi a = new Wi();
-            a.Step = value;
-            step = a.Step;
+            Wi wi = new Wi();
+            wi.Step = value;
+            step = wi.Step;
         }
 
         private IDescriptor GetPostOutput() {

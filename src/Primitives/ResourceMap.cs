@@ -185,18 +185,18 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             list.Sort(delegate(Smu x, Smu y) { return ChannelUnitComparer.CompareChannel(x, y); });
 
             // extract smus
-            List<Smu> ll = new List<Smu>();
+            List<Smu> extracted = new List<Smu>();
             for (int i = 0; i < list.Count; i ++)
             {
                 if (Array.IndexOf(mask, (Intrinsics.Slot)list[i].Slot) >= 0) { continue; }
                 Smu current = list[i];
                 if (list.FindIndex(delegate(Smu x) { return current.Slot.Equals(x.Slot); }) != i) { continue; }
-                ll.Add(current);
+                extracted.Add(current);
                 SmuDescriptor dsc = current.CreateDescriptor(i + 1);
                 map[dsc] = current;
                 smuDescriptors.Add(dsc);
             }
-            smus = ll.ToArray();
+            smus = extracted.ToArray();
         }
 
 

@@ -234,24 +234,24 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
         }
 
         private static void ThrowSetupException(int code) {
-            string in1 = string.Empty;
+            string note = string.Empty;
             switch(code) {
                 case 0:
                     return;
                 case 202:
                     throw new InterlockOpenException(42.0);
                 case 152:
-                    throw new FailedUnitSetupException(new GenericSetupException(code, in1));
+                    throw new FailedUnitSetupException(new GenericSetupException(code, note));
                 case 303:
-                    throw new OvervoltageException(new GenericSetupException(code, in1));
+                    throw new OvervoltageException(new GenericSetupException(code, note));
                 case 305:
-                    throw new OvercurrentException(new GenericSetupException(code, in1));
+                    throw new OvercurrentException(new GenericSetupException(code, note));
                 case 310:
-                    throw new MainFrameResetException(new GenericSetupException(code, in1));
+                    throw new MainFrameResetException(new GenericSetupException(code, note));
                 case 656:
-                    throw new SmuSeriesResistorIn1ARangeException(new GenericSetupException(code, in1));
+                    throw new SmuSeriesResistorIn1ARangeException(new GenericSetupException(code, note));
                 default:
-                    throw new GenericSetupException(code, in1);
+                    throw new GenericSetupException(code, note);
             }
         }
 

@@ -252,22 +252,22 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		private Agilent.B1500.DataModels.DatumDescriptor CreateISrcDatum()
 		{
 			Agilent.B1500.DataModels.QualifiedDoubleRange range = new Agilent.B1500.DataModels.QualifiedDoubleRange();
-			double num = this.intrinsic.Traits.GetMaxIsFor(0d);
+			double absMaxI = this.intrinsic.Traits.GetMaxIsFor(0d);
 			try {
-				num = this.intrinsic.Traits.GetIsRange(this.intrinsic.Ranging, this.intrinsic.Source.Value).AbsMaxValue;
+				absMaxI = this.intrinsic.Traits.GetIsRange(this.intrinsic.Ranging, this.intrinsic.Source.Value).AbsMaxValue;
 			} catch (ArgumentOutOfRangeException) {
 			}
-			range.MinValue.Value = -1.0 * num;
-			range.MaxValue.Value = num;
+			range.MinValue.Value = -1.0 * absMaxI;
+			range.MaxValue.Value = absMaxI;
 			return new Agilent.B1500.DataModels.DatumDescriptor(DatumName, null, Agilent.B1500.DataModels.PhysicalUnit.Current, range);
 		}
 
 		private Agilent.B1500.DataModels.DatumDescriptor CreateVCmpDatum()
 		{
 			Agilent.B1500.DataModels.QualifiedDoubleRange range = new Agilent.B1500.DataModels.QualifiedDoubleRange();
-			double num = Math.Abs(this.intrinsic.Compliance.Value);
-			range.MinValue.Value = -1.0 * num;
-			range.MaxValue.Value = num;
+			double absV = Math.Abs(this.intrinsic.Compliance.Value);
+			range.MinValue.Value = -1.0 * absV;
+			range.MaxValue.Value = absV;
 			return new Agilent.B1500.DataModels.DatumDescriptor(base.SmuDscr.VName, null, Agilent.B1500.DataModels.PhysicalUnit.Voltage, range);
 		}
 

@@ -271,10 +271,10 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 		}
 
 		Double VerifyPulseBase(Double value) {
-			Double iPeakMax = Traits.GetMaxIPulseBaseForVCompliance(0.0);
+			Double iBaseMax = Traits.GetMaxIPulseBaseForVCompliance(0.0);
 
-			if (Math.Abs(value) > iPeakMax) {
-				throw new SmuIPulseBaseOutOfRangeException(Traits.Qualifier.Name, -iPeakMax, iPeakMax);
+			if (Math.Abs(value) > iBaseMax) {
+				throw new SmuIPulseBaseOutOfRangeException(Traits.Qualifier.Name, -iBaseMax, iBaseMax);
 			}
 
 			return value;

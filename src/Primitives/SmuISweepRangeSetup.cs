@@ -1202,9 +1202,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 				return new SmuIBiasDataGenerator(datum, intrinsic.Traits, intrinsic.CreateRangePredicate(), intrinsic.Start.Value);
 
 			bool logarithmic = mode is LogSweepMode;
-			bool linearDouble = mode is LinearDoubleSweepMode || mode is LogDoubleSweepMode;
+			bool isDouble = mode is LinearDoubleSweepMode || mode is LogDoubleSweepMode;
 			return new SmuISweepDataGenerator(datum, intrinsic.Traits, intrinsic.CreateRangePredicate(),
-				logarithmic, linearDouble, intrinsic.Start.Value, intrinsic.Stop.Value, step);
+				logarithmic, isDouble, intrinsic.Start.Value, intrinsic.Stop.Value, step);
 		}
 
 		#endregion

@@ -155,9 +155,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 				VerifyDelayTime(value);
 
 				// Take over value.
-				double[] post   = value[0];
-				this.delayTimes = new double[post.Length];
-				post.CopyTo(this.delayTimes, 0);
+				double[] values   = value[0];
+				this.delayTimes = new double[values.Length];
+				values.CopyTo(this.delayTimes, 0);
 			}
 		}
 
@@ -242,8 +242,8 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		private void VerifyHoldTime()
 		{
 			// Create and verify the first hold time.
-            IQualifiedDouble post = CreateHoldTime(RoundUp(GetValue(delayTimes, 0), 2) + holdTime);
-			if (post.Value > HoldTimeTraits.MaxValue)
+            IQualifiedDouble firstHoldTime = CreateHoldTime(RoundUp(GetValue(delayTimes, 0), 2) + holdTime);
+			if (firstHoldTime.Value > HoldTimeTraits.MaxValue)
 			{
 				throw new SmuIvPulseListSweepHoldTimeOutOfRangeException(
 							HoldTimeTraits.MinValue, HoldTimeTraits.MaxValue);
@@ -254,16 +254,16 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         private IQualifiedDouble CalcHoldTime()
 		{
 			// Create the first hold time.
-			IQualifiedDouble post = CreateHoldTime(RoundUp(GetValue(delayTimes, 0), 2) + holdTime);
+			IQualifiedDouble firstHoldTime = CreateHoldTime(RoundUp(GetValue(delayTimes, 0), 2) + holdTime);
 
 			// Clip the first hold time.
-			if(post.Value > HoldTimeTraits.MaxValue)
+			if(firstHoldTime.Value > HoldTimeTraits.MaxValue)
 			{
-				post.Value = HoldTimeTraits.MaxValue;
+				firstHoldTime.Value = HoldTimeTraits.MaxValue;
 			}
 		
 			// Return the cliped hold time.
-			return post;
+			return firstHoldTime;
         }
 
 		// Create duration.

@@ -213,11 +213,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         // Overridden.
         public override void SetUp()
         {
-            SmuPulseSetup post = GetEffectivePulse();
-            if (post.Enabled)
+            SmuPulseSetup pulse = GetEffectivePulse();
+            if (pulse.Enabled)
             {
-                post.Preset(this.Context);
-                post.SetUp();
+                pulse.Preset(this.Context);
+                pulse.SetUp();
             }
         }
 		#endregion

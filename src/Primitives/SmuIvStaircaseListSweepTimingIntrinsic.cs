@@ -130,9 +130,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 				VerifyDelayTime(value);
 
 				// Take over value.
-				double[] post   = value[0];
-				this.delayTimes = new double[post.Length];
-				post.CopyTo(this.delayTimes, 0);
+				double[] values   = value[0];
+				this.delayTimes = new double[values.Length];
+				values.CopyTo(this.delayTimes, 0);
 			}
 		}
 

@@ -56,16 +56,16 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
          Throw.ForNull(resDscrs);
          if (maxCount < resDscrs.Count)
             throw new System.ArgumentOutOfRangeException();
-         var generator = new SmuIvSweepRangeSetup[resDscrs.Count];
-         for (int i = 0; i < generator.Length; i++)
+         var setups = new SmuIvSweepRangeSetup[resDscrs.Count];
+         for (int i = 0; i < setups.Length; i++)
          {
-            generator[i] = this.Create(Context, resDscrs[i]);
-            if (generator[i] == null)
+            setups[i] = this.Create(Context, resDscrs[i]);
+            if (setups[i] == null)
                return;
          }
-         if (maxCount < generator.Length + Count)
+         if (maxCount < setups.Length + Count)
             throw new System.ArgumentOutOfRangeException();
-         base.AddRange(generator);
+         base.AddRange(setups);
       }
 
       public int Move(Spa.ISmuIvSweepRangeSetup setup, int step)

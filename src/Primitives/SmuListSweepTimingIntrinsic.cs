@@ -405,9 +405,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         /// <see cref="DelayTimeTraits.MaxValue"/>.</returns>
         protected static bool InDelayTimeRange(QualifiedDoubleTable value)
         {
-            foreach (double post in value[0])
+            foreach (double delayTime in value[0])
             {
-                if (!InDelayTimeRange(post))
+                if (!InDelayTimeRange(delayTime))
                 {
                     return false;
                 }

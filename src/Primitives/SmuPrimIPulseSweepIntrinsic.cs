@@ -815,9 +815,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             if (Math.Abs(pwi.PulseBase) > maxValue)
             {
                 KeyValuePair<double, SmuPulseTimingTraits>
-                    x = PrimTraits.GetPulseTimingForIPulsePeak(Math.Max(pwi.PulsePeakStart, pwi.PulsePeakStop));
+                    timing = PrimTraits.GetPulseTimingForIPulsePeak(Math.Max(pwi.PulsePeakStart, pwi.PulsePeakStop));
 
-                throw new SmuIPulsePeakIPulseBaseOutOfRangeException(PrimTraits.Qualifier.Name, x.Key, -maxValue, maxValue);
+                throw new SmuIPulsePeakIPulseBaseOutOfRangeException(PrimTraits.Qualifier.Name, timing.Key, -maxValue, maxValue);
             }
         }
 

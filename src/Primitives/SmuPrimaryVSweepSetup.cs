@@ -360,18 +360,18 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 			// temporal variable should be provided for avoiding this issue.
 
 			ISmuPrimVSweepIntrinsic prim = this.intrinsic;
-			double minV = Math.Abs(prim.Start.Value);
-			double maxV = Math.Abs(prim.Stop.Value);
+			double absStart = Math.Abs(prim.Start.Value);
+			double absStop = Math.Abs(prim.Stop.Value);
 
-			this.intrinsic.PrimSmu.ConfineVsRange(prim.Ranging, Math.Max(minV, maxV) );
+			this.intrinsic.PrimSmu.ConfineVsRange(prim.Ranging, Math.Max(absStart, absStop) );
 
 			if (this.synchronous.Enabled)
 			{
 				ISmuSyncVSweepIntrinsic sync = this.intrinsic;
-				double minS = Math.Abs(sync.Start.Value);
-				double maxS = Math.Abs(sync.Stop.Value);
+				double absSyncStart = Math.Abs(sync.Start.Value);
+				double absSyncStop = Math.Abs(sync.Stop.Value);
 
-				this.intrinsic.SyncSmu.ConfineVsRange(sync.Ranging, Math.Max(minS, maxS));
+				this.intrinsic.SyncSmu.ConfineVsRange(sync.Ranging, Math.Max(absSyncStart, absSyncStop));
 			}
 		}
 

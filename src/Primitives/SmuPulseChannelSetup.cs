@@ -197,9 +197,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         private double VerifyDelayTime(double value) {
             SmuPulseTimingTraits smuPulse = GetSmu().Traits.PulseTiming;
             SmuPulseTimingTraits.PulseDelayTraits pulseDelay = smuPulse.PulseDelay;
-            double value1 = smuPulse.QualifyPulseDelay(double.IsNaN(value)?pulseDelay.DefaultValue:value).Value;
+            double qualifiedDelay = smuPulse.QualifyPulseDelay(double.IsNaN(value)?pulseDelay.DefaultValue:value).Value;
 
-            if ((value1<pulseDelay.MinValue)||(pulseDelay.MaxValue<value1)) {
+            if ((qualifiedDelay<pulseDelay.MinValue)||(pulseDelay.MaxValue<qualifiedDelay)) {
                 if (pulseDelay.MinValue == pulseDelay.MaxValue) {
                     throw new SmuPulseDelayTimeNotSupportedException(GetSmu().Traits.Qualifier.Name);
                 } else {
@@ -207,7 +207,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                 }
             }
 
-            return value1;
+            return qualifiedDelay;
         }
 
         private IQualifiedDouble GetDuration() {

@@ -27,9 +27,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 			for(var i = 0; i < sequence.Count; i++)
 			{
 				var channel = sequence[i].Pulse;
-				var d = channel.DelayTime.Value;
-				var l = channel.Duration.Value;
-				AssertConformity(context, channel.SmuDscr, d, l, period);
+				var delay = channel.DelayTime.Value;
+				var duration = channel.Duration.Value;
+				AssertConformity(context, channel.SmuDscr, delay, duration, period);
 			}
 		}
 

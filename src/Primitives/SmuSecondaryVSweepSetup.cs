@@ -392,9 +392,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private IQualifiedDouble GetStepWidth()
         {
-            var stop = (IQualifiedDouble) intrinsic.Source.Clone();
-            stop.Value = Math.Max(Math.Abs(start), Math.Abs(CalcStop()));
-            return new QualifiedDouble(stepWidth, stop.SignificantDigits, stop.Resolution,
+            var peak = (IQualifiedDouble) intrinsic.Source.Clone();
+            peak.Value = Math.Max(Math.Abs(start), Math.Abs(CalcStop()));
+            return new QualifiedDouble(stepWidth, peak.SignificantDigits, peak.Resolution,
                 new ValidValidityQualifier());
         }
 

@@ -382,8 +382,8 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         {
             try
             {
-                double primMax = Math.Max(Math.Abs(SecureSyncStart()), Math.Abs(SecureSyncStop()));
-                return SyncTraits.GetPulsedIsRange(pwi.Ranging, Math.Max(primMax, Math.Abs(SecureSyncBase())));
+                double syncMax = Math.Max(Math.Abs(SecureSyncStart()), Math.Abs(SecureSyncStop()));
+                return SyncTraits.GetPulsedIsRange(pwi.Ranging, Math.Max(syncMax, Math.Abs(SecureSyncBase())));
             }
             catch { return SyncTraits.GetPulsedIsRange(SmuIsRanging.IsAuto, SyncTraits.GetMaxIsFor(0)); }
         }

@@ -340,11 +340,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         { 
             try
             {
-                double x1 = this.SecureSyncStart();
-                double x2 = this.SecureSyncStop();
-                double y = Math.Max(Math.Abs(x1), Math.Abs(x2));
-                double v = Math.Max(y, Math.Abs(this.SecureSyncBase()));
-                return this.SyncTraits.GetVsRange(this.pwv.Ranging, v);
+                double start = this.SecureSyncStart();
+                double stop = this.SecureSyncStop();
+                double peak = Math.Max(Math.Abs(start), Math.Abs(stop));
+                double target = Math.Max(peak, Math.Abs(this.SecureSyncBase()));
+                return this.SyncTraits.GetVsRange(this.pwv.Ranging, target);
             }
             catch
             {
@@ -502,11 +502,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         {
             try
             {
-                double x1 = this.SecureSyncStart();
-                double x2 = this.SecureSyncStop();
-                double y = Math.Max(Math.Abs(x1), Math.Abs(x2));
-                double v = Math.Max(y, Math.Abs(this.SecureSyncBase()));
-                return this.SyncTraits.GetVsRange(this.pwv.Ranging, v);
+                double start = this.SecureSyncStart();
+                double stop = this.SecureSyncStop();
+                double peak = Math.Max(Math.Abs(start), Math.Abs(stop));
+                double target = Math.Max(peak, Math.Abs(this.SecureSyncBase()));
+                return this.SyncTraits.GetVsRange(this.pwv.Ranging, target);
             }
             catch
             {
@@ -573,14 +573,14 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private double SecureSyncStart()
         {
-            double w = this.offset + this.ratio * SecurePrimStart();
-            return this.SecureSyncPeak(this.pwv.PulsePeakStart, w);
+            double fallback = this.offset + this.ratio * SecurePrimStart();
+            return this.SecureSyncPeak(this.pwv.PulsePeakStart, fallback);
         }
 
         private double SecureSyncStop()
         {
-            double w = this.offset + this.ratio * SecurePrimStop();
-            return this.SecureSyncPeak(this.pwv.PulsePeakStop, w);
+            double fallback = this.offset + this.ratio * SecurePrimStop();
+            return this.SecureSyncPeak(this.pwv.PulsePeakStop, fallback);
         }
 
         private double SecureSyncCompliance()
@@ -625,17 +625,17 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private double VerifyPrimSource(double value)
         {
-            double y = this.PrimTraits.GetMaxVsFor(0.0);
-            if (Math.Abs(value) > y)
-            { throw new Spa.Primitives.ServiceInterface.SmuVSrcOutOfRangeException(this.PrimTraits.Qualifier.Name, y); }
+            double max = this.PrimTraits.GetMaxVsFor(0.0);
+            if (Math.Abs(value) > max)
+            { throw new Spa.Primitives.ServiceInterface.SmuVSrcOutOfRangeException(this.PrimTraits.Qualifier.Name, max); }
             return value;
         }
 
         private double VerifyPrimCompliance(double value)
         {
-            double y = this.PrimTraits.GetMaxIsFor(0.0);
-            if (Math.Abs(value) > y)
-            { throw new Spa.Primitives.ServiceInterface.SmuICmpOutOfRangeException(this.PrimTraits.Qualifier.Name, y); }
+            double max = this.PrimTraits.GetMaxIsFor(0.0);
+            if (Math.Abs(value) > max)
+            { throw new Spa.Primitives.ServiceInterface.SmuICmpOutOfRangeException(this.PrimTraits.Qualifier.Name, max); }
             return value;
         }
 
@@ -646,25 +646,25 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private double VerifySyncBase(double value)
         {
-            double y = this.SyncTraits.GetMaxVPulseBaseForICompliance(0.0);
-            if (Math.Abs(value) > y)
-            { throw new Spa.Primitives.ServiceInterface.SmuVPulseOutOfRangeException(this.SyncTraits.Qualifier.Name, -y, y); }
+            double max = this.SyncTraits.GetMaxVPulseBaseForICompliance(0.0);
+            if (Math.Abs(value) > max)
+            { throw new Spa.Primitives.ServiceInterface.SmuVPulseOutOfRangeException(this.SyncTraits.Qualifier.Name, -max, max); }
             return value;
         }
 
         private double VerifySyncPeak(double value)
         {
-            double y = this.SyncTraits.GetMaxVPulsePeakForICompliance(0.0);
-            if (Math.Abs(value) > y)
-            { throw new Spa.Primitives.ServiceInterface.SmuVPulseOutOfRangeException(this.SyncTraits.Qualifier.Name, -y, y); }
+            double max = this.SyncTraits.GetMaxVPulsePeakForICompliance(0.0);
+            if (Math.Abs(value) > max)
+            { throw new Spa.Primitives.ServiceInterface.SmuVPulseOutOfRangeException(this.SyncTraits.Qualifier.Name, -max, max); }
             return value;
         }
 
         private double VerifySyncCompliance(double value)
         {
-            double y = this.SyncTraits.GetMaxIComplianceForVPulsePeak(0.0);
-            if (Math.Abs(value) > y)
-            { throw new Spa.Primitives.ServiceInterface.SmuVPulsePeakICmpOutOfRangeException(this.SyncTraits.Qualifier.Name, -y, y); }
+            double max = this.SyncTraits.GetMaxIComplianceForVPulsePeak(0.0);
+            if (Math.Abs(value) > max)
+            { throw new Spa.Primitives.ServiceInterface.SmuVPulsePeakICmpOutOfRangeException(this.SyncTraits.Qualifier.Name, -max, max); }
             return value;
         }
 
@@ -676,37 +676,37 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         private void AssertPrimPowerInRange()
         {
             if (this.wsv.PowerCompliance > 0.0) { return; }
-            double y = Math.Min(this.PrimTraits.GetMaxIsFor(this.wsv.Start), this.PrimTraits.GetMaxIsFor(this.wsv.Stop));
-            if (Math.Abs(this.wsv.Compliance) > y)
-            { throw new Spa.Primitives.ServiceInterface.SmuICmpOutOfPowerRangeException(this.PrimTraits.Qualifier.Name, y); }
+            double max = Math.Min(this.PrimTraits.GetMaxIsFor(this.wsv.Start), this.PrimTraits.GetMaxIsFor(this.wsv.Stop));
+            if (Math.Abs(this.wsv.Compliance) > max)
+            { throw new Spa.Primitives.ServiceInterface.SmuICmpOutOfPowerRangeException(this.PrimTraits.Qualifier.Name, max); }
         }
 
         private void AssertSyncVPulsePolarityConsistency()
         {
             if (this.pwv.PulseBase * this.pwv.PulsePeakStart < 0 || this.pwv.PulseBase * this.pwv.PulsePeakStop < 0)
             {
-                double y = this.SyncTraits.MaxBipolarPulsedVs;
-                double mv = Math.Max(Math.Abs(this.pwv.PulseBase), Math.Max(Math.Abs(this.pwv.PulsePeakStart), Math.Abs(this.pwv.PulsePeakStop)));
-                if (mv > y)
-                { throw new Spa.Primitives.ServiceInterface.SmuPulsedVSrcPolarityException(this.SyncTraits.Qualifier.Name, y); }
+                double max = this.SyncTraits.MaxBipolarPulsedVs;
+                double peak = Math.Max(Math.Abs(this.pwv.PulseBase), Math.Max(Math.Abs(this.pwv.PulsePeakStart), Math.Abs(this.pwv.PulsePeakStop)));
+                if (peak > max)
+                { throw new Spa.Primitives.ServiceInterface.SmuPulsedVSrcPolarityException(this.SyncTraits.Qualifier.Name, max); }
             }
         }
 
         private void AssertSyncPowerInRangeForBase()
         {
-            double y = this.SyncTraits.GetMaxVPulseBaseForICompliance(this.pwv.Compliance);
-            if (Math.Abs(this.pwv.PulseBase) > y)
+            double max = this.SyncTraits.GetMaxVPulseBaseForICompliance(this.pwv.Compliance);
+            if (Math.Abs(this.pwv.PulseBase) > max)
             {
-                double z = this.SyncTraits.GetMaxIComplianceForVPulseBase(this.pwv.PulseBase);
-                throw new Spa.Primitives.ServiceInterface.SmuICmpOutOfPowerRangeException(this.SyncTraits.Qualifier.Name, z);
+                double maxCompliance = this.SyncTraits.GetMaxIComplianceForVPulseBase(this.pwv.PulseBase);
+                throw new Spa.Primitives.ServiceInterface.SmuICmpOutOfPowerRangeException(this.SyncTraits.Qualifier.Name, maxCompliance);
             }
         }
 
         private void AssertSyncPowerInRangeForPeak()
         {
-            double y = Math.Min(this.SyncTraits.GetMaxIComplianceForVPulsePeak(this.pwv.PulsePeakStart), this.SyncTraits.GetMaxIComplianceForVPulsePeak(this.pwv.PulsePeakStop));
-            if (Math.Abs(this.pwv.Compliance) > y)
-            { throw new Spa.Primitives.ServiceInterface.SmuVPulsePeakICmpOutOfPowerRangeException(this.SyncTraits.Qualifier.Name, -y, y); }
+            double max = Math.Min(this.SyncTraits.GetMaxIComplianceForVPulsePeak(this.pwv.PulsePeakStart), this.SyncTraits.GetMaxIComplianceForVPulsePeak(this.pwv.PulsePeakStop));
+            if (Math.Abs(this.pwv.Compliance) > max)
+            { throw new Spa.Primitives.ServiceInterface.SmuVPulsePeakICmpOutOfPowerRangeException(this.SyncTraits.Qualifier.Name, -max, max); }
         }
 
         private void AssertLogSweepPolarityConsistency()

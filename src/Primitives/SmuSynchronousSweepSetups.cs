@@ -358,14 +358,14 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                                                  receptor.CreateRangePredicate(),
                                                  receptor.Start.Value);
             }
-            bool isLogModel =
+            bool isLogMode =
                 intrinsic.Mode is Intrins.LogSweepMode;
-            bool isDoubleModel =
+            bool isDoubleMode =
                 intrinsic.Mode is Intrins.LinearDoubleSweepMode ||
                 intrinsic.Mode is Intrins.LogDoubleSweepMode;
             return new SmuISweepDataGenerator(datum, intrinsic.SyncTraits,
                                               receptor.CreateRangePredicate(),
-                                              isLogModel, isDoubleModel,
+                                              isLogMode, isDoubleMode,
                                               receptor.Start.Value, receptor.Stop.Value,
                                               intrinsic.Step);
         }
@@ -736,14 +736,14 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                                                  receptor.CreateRangePredicate(),
                                                  receptor.Start.Value);
             }
-            bool isLogModel =
+            bool isLogMode =
                 intrinsic.Mode is Intrins.LogSweepMode;
-            bool isDoubleModel =
+            bool isDoubleMode =
                 intrinsic.Mode is Intrins.LinearDoubleSweepMode ||
                 intrinsic.Mode is Intrins.LogDoubleSweepMode;
             return new SmuVSweepDataGenerator(datum, intrinsic.SyncTraits,
                                               receptor.CreateRangePredicate(),
-                                              isLogModel, isDoubleModel,
+                                              isLogMode, isDoubleMode,
                                               receptor.Start.Value, receptor.Stop.Value,
                                               intrinsic.Step);
         }

@@ -429,10 +429,10 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             if (powerCompliance > 0d)
                 return;
 
-            double se = Math.Min(Traits.GetMaxIsFor(start), Traits.GetMaxIsFor(stop));
+            double maxIs = Math.Min(Traits.GetMaxIsFor(start), Traits.GetMaxIsFor(stop));
 
-            if (Math.Abs(compliance) > se)
-                throw new SmuICmpOutOfPowerRangeException(Traits.Qualifier.Name, se);
+            if (Math.Abs(compliance) > maxIs)
+                throw new SmuICmpOutOfPowerRangeException(Traits.Qualifier.Name, maxIs);
         }
 
         private void AssertLogSweepPolarityConsistency (SweepMode mode)

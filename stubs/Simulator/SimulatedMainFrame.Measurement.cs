@@ -40,10 +40,10 @@ namespace LormeTix.Simulator
                 case "PWV":
                 case "PWI":
                     bool pulsed = mnemonic[0] == 'P';
-                    int o = pulsed ? 1 : 0;
-                    Sweep primary = this.SweepSource(mnemonic[mnemonic.Length - 1], a, 0, 3 + o, 6 + o);
+                    int pulseBaseShift = pulsed ? 1 : 0;
+                    Sweep primary = this.SweepSource(mnemonic[mnemonic.Length - 1], a, 0, 3 + pulseBaseShift, 6 + pulseBaseShift);
                     primary.Mode = Int(a, 1, 1, 4);
-                    primary.Steps = Int(a, 5 + o, 1, 1001);
+                    primary.Steps = Int(a, 5 + pulseBaseShift, 1, 1001);
                     primary.Pulsed = pulsed;
                     this.primary = primary;
                     this.synchronous = null;
