@@ -41,7 +41,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             this.xxLfqQR = null;
             this.queueIndex = QueueIndex.Closing;
-            this.maxQueueIndex = 1000;
+            this.maxQueueIndex = QueueIndex.Opening;
 
             this.io.SrqAsserted += new SrqEventHandler(HandleSrq);
 
@@ -347,7 +347,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                     Write(new E5270B.Scr(programNumber).ToCommandString());
                 }
                 this.queueIndex = QueueIndex.Closing;
-                this.maxQueueIndex = 1000;
+                this.maxQueueIndex = QueueIndex.Opening;
             }
             finally
             {

@@ -231,7 +231,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         }
         public override Cmm.Modes GetDefaultMonitorable()
         {
-            return 0;
+            return Cmm.Modes.ComplianceSide;
         }
         public override SmuImRanging GetDefaultImRanging()
         {

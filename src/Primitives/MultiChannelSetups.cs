@@ -230,7 +230,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
     public override void ThrowOnError()
 		{
-			ThrowOnError(10000 * ((sequence.Count == 0) ? 1 : sequence.Count));
+			ThrowOnError(DefaultErrorQueryTimeout * ((sequence.Count == 0) ? 1 : sequence.Count));
 		}
 
 
@@ -318,7 +318,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
       holdTime              = Default.HoldTime;
       period                = Default.Period;
       measurementDelayTime  = Default.MeasurementDelayTime;
-      pulseAveragingCount   = 1;
+      pulseAveragingCount   = Default.PulseAveragingCount;
 		}
 
     protected MultiChannelIvPulseSetup(ISetupContext context, SmuIvPulseChannelSetupSequence sequence)
@@ -330,7 +330,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
       holdTime              = Default.HoldTime;
       period                = Default.Period;
       measurementDelayTime  = Default.MeasurementDelayTime;
-      pulseAveragingCount   = 1;
+      pulseAveragingCount   = Default.PulseAveragingCount;
     }
 
     protected MultiChannelIvPulseSetup(MultiChannelIvPulseSetup x)

@@ -63,7 +63,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		[XmlIgnore]
 		public IQualifiedDoubleRange SourcesRange
 		{
-			get { return new QualifiedDoubleRange(new QualifiedDouble(1d, System.Int32.MaxValue, 1d, new ValidValidityQualifier()), new QualifiedDouble(1001d, System.Int32.MaxValue, 1d, new ValidValidityQualifier())); }
+			get { return new QualifiedDoubleRange(new QualifiedDouble(MinCount, System.Int32.MaxValue, 1d, new ValidValidityQualifier()), new QualifiedDouble(MaxCount, System.Int32.MaxValue, 1d, new ValidValidityQualifier())); }
 		}
 
 		[XmlIgnore]

@@ -121,8 +121,8 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 			if (value == null) sources = VerifySources(Clone(SecureDefaultSources()));
 			else
 			{
-				if ((value.Depth < 1) || (value.Depth > MaxCount))
-					throw new IvListSweepPrimaryListLengthOutOfRangeException(value.Depth, 1, MaxCount);
+				if ((value.Depth < MinCount) || (value.Depth > MaxCount))
+					throw new IvListSweepPrimaryListLengthOutOfRangeException(value.Depth, MinCount, MaxCount);
 				sources = VerifySources(Clone(value[0]));
 			}
 		}
@@ -220,20 +220,20 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		private double[] SecureDefaultSources()
 		{
 			double[] values = new double[Default.Sources.Length];
-			for (int i = 0; i < values.Length; i++) values[i] = SecureSource(Double.NaN, 0);
+			for (int i = 0; i < values.Length; i++) values[i] = SecureSource(Double.NaN, Default.Source);
 			return values;
 		}
 		private double[] SecureSources()
 		{
-			return SecureSources(sources, 0);
+			return SecureSources(sources, Default.Source);
 		}
 		private double SecureCompliance()
 		{
-			return SecureCompliance(compliance, 1);
+			return SecureCompliance(compliance, Default.Compliance);
 		}
 		private double SecurePowerCompliance()
 		{
-			return SecurePowerCompliance(powerCompliance, 0);
+			return SecurePowerCompliance(powerCompliance, Default.PowerCompliance);
 		}
 		private double[] SecureSources(double[] value, double fallback)
 		{

@@ -226,15 +226,15 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         }
 
         private double SecurePulseBase() {
-            return SecurePulseBase(this.pulseBase, 0.0);
+            return SecurePulseBase(this.pulseBase, Default.PulseBase);
         }
 
         private double SecurePulsePeak() {
-            return SecurePulsePeak(this.pulsePeak, 0.0001);
+            return SecurePulsePeak(this.pulsePeak, Default.PulsePeak);
         }
 
         private double SecureCompliance() {
-            return SecurePulseCompliance(this.compliance, 0.1);
+            return SecurePulseCompliance(this.compliance, Default.Compliance);
         }
     }
 }

@@ -305,14 +305,14 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 		}
 
 		Double SecurePulseBase() {
-			return SecurePulseBase(pulseBase, 0.0);
+			return SecurePulseBase(pulseBase, Default.PulseBase);
 		}
 
 		Double[] SecureDefaultSources() {
 			Double[] result = new Double[SmuIListSweepIntrinsic.Default.Sources.Length];
 
 			for (int index = 0; index < result.Length; index++) {
-				result[index] = SecurePulsePeak(double.NaN, 0.0);
+				result[index] = SecurePulsePeak(double.NaN, Default.Source);
 			}
 
 			return result;
@@ -322,18 +322,18 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 			Double[] result = new Double[sources.Length];
 
 			for (int index = 0; index < result.Length; index++) {
-				result[index] = SecurePulsePeak(sources[index], 0.0);
+				result[index] = SecurePulsePeak(sources[index], Default.Source);
 			}
 
 			return result;
 		}
 
 		Double SecureCompliance() {
-			return SecureCompliance(compliance, 1.0);
+			return SecureCompliance(compliance, Default.Compliance);
 		}
 
 		Double SecurePowerCompliance() {
-			return SecurePowerCompliance(powerCompliance, 0.0);
+			return SecurePowerCompliance(powerCompliance, Default.PowerCompliance);
 		}
 
 		Double SecurePulseBase(Double value, Double fallback) {

@@ -300,7 +300,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             Double[] sources = new Double[Default.Sources.Length];
 
             for (int i = 0; i < sources.Length; i++) {
-                sources[i] = SecureSource (Double.NaN, 0.0);
+                sources[i] = SecureSource (Double.NaN, Default.Source);
             }
 
             return sources;
@@ -308,17 +308,17 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 	
         private Double[] SecureSources ()
         {
-            return SecureSources (sources, 0.0);
+            return SecureSources (sources, Default.Source);
         }
 
         private Double SecureCompliance ()
         {
-            return this.SecureCompliance (this.compliance, 1.0);
+            return this.SecureCompliance (this.compliance, Default.Compliance);
         }
 
         private Double SecurePowerCompliance ()
         {
-            return this.SecurePowerCompliance (this.powerCompliance, 0.0);
+            return this.SecurePowerCompliance (this.powerCompliance, Default.PowerCompliance);
         }
 		
 		private Double[] SecureSources (Double[] value, Double fallback)

@@ -29,7 +29,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             this.wi = new Wi();
             this.wsi = new Wsi();
             this.wi.Mode = Default.Mode;
-            this.wi.Step = 101;
+            this.wi.Step = Default.Step;
             this.wi.Ranging = this.wsi.Ranging = Default.Ranging;
             this.wi.Start = this.wsi.Start = Double.NaN;
             this.wi.Stop = this.wsi.Stop = Double.NaN;
@@ -537,42 +537,42 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private Double SecurePrimStart()
         {
-            return this.SecurePrimSource(this.wi.Start, 0.0);
+            return this.SecurePrimSource(this.wi.Start, Default.Start);
         }
 
         private Double SecurePrimStop()
         {
-            return this.SecurePrimSource(this.wi.Stop, 1E-4);
+            return this.SecurePrimSource(this.wi.Stop, Default.Stop);
         }
 
         private Double SecurePrimCompliance()
         {
-            return this.SecurePrimCompliance(this.wi.Compliance, 1.0);
+            return this.SecurePrimCompliance(this.wi.Compliance, Default.Compliance);
         }
 
         private Double SecurePrimPowerCompliance()
         {
-            return this.SecurePrimPowerCompliance(this.wi.PowerCompliance, 0.0);
+            return this.SecurePrimPowerCompliance(this.wi.PowerCompliance, Default.PowerCompliance);
         }
 
         private Double SecureSyncStart()
         {
-            return this.SecureSyncSource(this.wsi.Start, 0.0);
+            return this.SecureSyncSource(this.wsi.Start, Default.Start);
         }
 
         private Double SecureSyncStop()
         {
-            return this.SecureSyncSource(this.wsi.Stop, 1E-4);
+            return this.SecureSyncSource(this.wsi.Stop, Default.Stop);
         }
 
         private Double SecureSyncCompliance()
         {
-            return this.SecureSyncCompliance(this.wsi.Compliance, 1.0);
+            return this.SecureSyncCompliance(this.wsi.Compliance, Default.Compliance);
         }
 
         private Double SecureSyncPowerCompliance()
         {
-            return this.SecureSyncPowerCompliance(this.wsi.PowerCompliance, 0.0);
+            return this.SecureSyncPowerCompliance(this.wsi.PowerCompliance, Default.PowerCompliance);
         }
 
         private Double SecurePrimSource(Double value, Double fallback)

@@ -95,8 +95,8 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             this.primSmu = primSmu;
             this.syncSmu = ((object)syncSmu == null) ? new VirtualSmu() : syncSmu;
-            this.offset = 0.0;
-            this.ratio = 1.0;
+            this.offset = Default.Offset;
+            this.ratio = Default.Ratio;
         }
 
         protected SmuISweepIntrinsic(SmuISweepIntrinsic x)
@@ -439,7 +439,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private void SetSyncOffset(IQualifiedDouble value)
         {
-            this.offset = ((object)value == null) ? 0.0 : value.Value;
+            this.offset = ((object)value == null) ? Default.Offset : value.Value;
             SetSyncDomain();
             this.offset = CreateQualifiedDouble(offset, GetMinimumSyncSourceRange().Resolution).Value;
             SetSyncDomain();
@@ -455,7 +455,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private void SetSyncRatio(IQualifiedDouble value)
         {
-            this.ratio = CreateQualifiedDouble((object)value == null ? 1.0 : value.Value, ratioResolution).Value;
+            this.ratio = CreateQualifiedDouble((object)value == null ? Default.Ratio : value.Value, ratioResolution).Value;
             SetSyncDomain();
         }
         

@@ -47,7 +47,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             //(setter-side) default setup
             pwi.Mode = Default.Mode;
-            pwi.Step = 101;
+            pwi.Step = Default.Step;
 
             pwi.Ranging = wsi.Ranging = Default.Ranging;
             pwi.PulseBase = Double.NaN;
@@ -464,7 +464,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         protected override void SetSyncCompliance(IQualifiedDouble value)
         {
-            wsi.Compliance = VerifySyncCompliance(value == null ? 1.0 : value.Value);
+            wsi.Compliance = VerifySyncCompliance(value == null ? Default.Compliance : value.Value);
         }
 
         protected override IQualifiedDouble GetSyncPowerCompliance()
@@ -659,42 +659,42 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private double SecurePrimBase()
         {
-            return SecurePrimBase(pwi.PulseBase, 0);
+            return SecurePrimBase(pwi.PulseBase, Default.PulseBase);
         }
 
         private double SecurePrimStart()
         {
-            return SecurePrimPeak(pwi.PulsePeakStart, 0);
+            return SecurePrimPeak(pwi.PulsePeakStart, Default.Start);
         }
 
         private double SecurePrimStop()
         {
-            return SecurePrimPeak(pwi.PulsePeakStop, 1e-4);
+            return SecurePrimPeak(pwi.PulsePeakStop, Default.Stop);
         }
 
         private double SecurePrimCompliance()
         {
-            return SecurePrimCompliance(pwi.Compliance, 1);
+            return SecurePrimCompliance(pwi.Compliance, Default.Compliance);
         }
 
         private double SecureSyncStart()
         {
-            return SecureSyncSource(wsi.Start, 0);
+            return SecureSyncSource(wsi.Start, Default.Start);
         }
 
         private double SecureSyncStop()
         {
-            return SecureSyncSource(wsi.Stop, 1e-4);
+            return SecureSyncSource(wsi.Stop, Default.Stop);
         }
 
         private double SecureSyncCompliance()
         {
-            return SecureSyncCompliance(wsi.Compliance, 1);
+            return SecureSyncCompliance(wsi.Compliance, Default.Compliance);
         }
 
         private double SecureSyncPowerCompliance()
         {
-            return SecureSyncPowerCompliance(wsi.PowerCompliance, 0);
+            return SecureSyncPowerCompliance(wsi.PowerCompliance, Default.PowerCompliance);
         }
 
         private double SecurePrimBase(double value, double fallback)

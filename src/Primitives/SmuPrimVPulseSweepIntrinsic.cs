@@ -51,7 +51,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                         _wsv = new Wsv();
 
                         _pwv.Mode = Default.Mode;
-                        _pwv.Step = 101;
+                        _pwv.Step = Default.Step;
                         _pwv.Ranging = _wsv.Ranging = Default.Ranging;
                         _pwv.PulseBase = Double.NaN;
                         _pwv.PulsePeakStart = _wsv.Start = Double.NaN;
@@ -871,49 +871,49 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
                 private Double SecurePrimBase()
                 {
-                        return SecurePrimBase(_pwv.PulseBase, 0);
+                        return SecurePrimBase(_pwv.PulseBase, Default.PulseBase);
                 }
 
 
                 private Double SecurePrimStart()
                 {
-                        return SecurePrimPeak(_pwv.PulsePeakStart, 0);
+                        return SecurePrimPeak(_pwv.PulsePeakStart, Default.Start);
                 }
 
 
                 private Double SecurePrimStop()
                 {
-                        return SecurePrimPeak(_pwv.PulsePeakStop, 1);
+                        return SecurePrimPeak(_pwv.PulsePeakStop, Default.Stop);
                 }
 
 
                 private Double SecurePrimCompliance()
                 {
-                        return SecurePrimCompliance(_pwv.Compliance, 0.1);
+                        return SecurePrimCompliance(_pwv.Compliance, Default.Compliance);
                 }
 
 
                 private Double SecureSyncStart()
                 {
-                        return SecureSyncSource(_wsv.Start, 0);
+                        return SecureSyncSource(_wsv.Start, Default.Start);
                 }
 
 
                 private Double SecureSyncStop()
                 {
-                        return SecureSyncSource(_wsv.Stop, 1);
+                        return SecureSyncSource(_wsv.Stop, Default.Stop);
                 }
 
 
                 private Double SecureSyncCompliance()
                 {
-                        return SecureSyncCompliance(_wsv.Compliance, 0.1);
+                        return SecureSyncCompliance(_wsv.Compliance, Default.Compliance);
                 }
 
 
                 private Double SecureSyncPowerCompliance()
                 {
-                        return SecureSyncPowerCompliance(_wsv.PowerCompliance, 0);
+                        return SecureSyncPowerCompliance(_wsv.PowerCompliance, Default.PowerCompliance);
                 }
 
 

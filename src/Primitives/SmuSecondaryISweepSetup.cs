@@ -32,11 +32,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 		/// </param>
 		public SmuSecondaryISweepSetup(ISetupContext context, SmuDescriptor smuDscr) : base(context) {
 			this.smuDscr = Verify.NotNull(smuDscr);
-			start = 0.00002;
-			stepWidth = 0.00002;
-			count = 5;
-			compliance = 2.0;
-			powerCompliance = 0.0;
+			start = Default.Start;
+			stepWidth = Default.StepWidth;
+			count = Default.Count;
+			compliance = Default.Compliance;
+			powerCompliance = Default.PowerCompliance;
 			intrinsic = new SmuIStepBiasIntrinsic();
 			intrinsic.Smu = SecureSmu(this.smuDscr);
 			bias = null;
@@ -534,7 +534,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 		
 		private void SetStart(IQualifiedDouble value) {
 			IQualifiedDouble source = (IQualifiedDouble) intrinsic.Source.Clone();
-			source.Value = value != null ? value.Value : 20E-6;
+			source.Value = value != null ? value.Value : Default.Start;
 			intrinsic.Source = source;
 			start = intrinsic.Source.Value;
 			MaximizeIntrinsicSource();
@@ -557,7 +557,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
 		}
 		
 		private void SetStepWidth(IQualifiedDouble value) {
-			double stepWidth = value != null ? value.Value : 20E-6;
+			double stepWidth = value != null ? value.Value : Default.StepWidth;
 			IQualifiedDouble source = (IQualifiedDouble) intrinsic.Source.Clone();
 			source.Value = CalcStop(start, stepWidth, count);
 			intrinsic.Source = source;

@@ -38,7 +38,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 		public abstract string DatumName { get; }
 
 		[XmlIgnore]
-		public IQualifiedDoubleRange SourcesRange { get { return new QualifiedDoubleRange(new QualifiedDouble(1, int.MaxValue, 1, new ValidValidityQualifier()), new QualifiedDouble(1001, int.MaxValue, 1, new ValidValidityQualifier())); } }
+		public IQualifiedDoubleRange SourcesRange { get { return new QualifiedDoubleRange(new QualifiedDouble(MinCount, int.MaxValue, 1, new ValidValidityQualifier()), new QualifiedDouble(MaxCount, int.MaxValue, 1, new ValidValidityQualifier())); } }
 
 		[XmlIgnore]
 		public abstract QualifiedDoubleTable Sources { get; set; }

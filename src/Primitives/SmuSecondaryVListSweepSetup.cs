@@ -382,9 +382,9 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
             if (value != null)
             {
-                if (value.Depth < 1 || value.Depth > MaxCount)
+                if (value.Depth < MinCount || value.Depth > MaxCount)
                 {
-                    throw new IvListSweepSecondaryListLengthOutOfRangeException(value.Depth, 1, MaxCount);
+                    throw new IvListSweepSecondaryListLengthOutOfRangeException(value.Depth, MinCount, MaxCount);
                 }
                 daValues = value[0];
             }

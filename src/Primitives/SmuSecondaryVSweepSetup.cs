@@ -49,7 +49,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             this.smuDscr = Verify.NotNull(smuDscr);
             start = Default.Start;
             stepWidth = Default.StepWidth;
-            count = 5;
+            count = Default.Count;
             compliance = Default.Compliance;
             powerCompliance = Default.PowerCompliance;
             intrinsic = new SmuVStepBiasIntrinsic();

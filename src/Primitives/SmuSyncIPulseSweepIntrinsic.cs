@@ -36,7 +36,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             this.pwi = new Pwi();
             this.wsi = new Wsi();
             this.pwi.Mode = Default.Mode;
-            this.pwi.Step = 101;
+            this.pwi.Step = Default.Step;
             this.pwi.Ranging = this.wsi.Ranging = Default.Ranging;
             this.pwi.PulseBase = double.NaN;
             this.pwi.PulsePeakStart = this.wsi.Start = double.NaN;
@@ -413,10 +413,10 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             pwi.PulseBase = VerifySyncBase(value == null ? SecureSyncBase() : value.Value);
         }
 
-        private double SecurePrimStart() { return SecurePrimSource(wsi.Start, 0); }
-        private double SecurePrimStop() { return SecurePrimSource(wsi.Stop, 0.0001); }
-        private double SecurePrimCompliance() { return SecurePrimCompliance(wsi.Compliance, 1.0); }
-        private double SecurePrimPowerCompliance() { return SecurePrimPowerCompliance(wsi.PowerCompliance, 0.0); }
+        private double SecurePrimStart() { return SecurePrimSource(wsi.Start, Default.Start); }
+        private double SecurePrimStop() { return SecurePrimSource(wsi.Stop, Default.Stop); }
+        private double SecurePrimCompliance() { return SecurePrimCompliance(wsi.Compliance, Default.Compliance); }
+        private double SecurePrimPowerCompliance() { return SecurePrimPowerCompliance(wsi.PowerCompliance, Default.PowerCompliance); }
         private double SecureSyncBase() { return SecureSyncBase(pwi.PulseBase, Default.PulseBase); }
         private double SecureSyncStart() { return SecureSyncPeak(pwi.PulsePeakStart, offset + ratio * SecurePrimStart()); }
         private double SecureSyncStop() { return SecureSyncPeak(pwi.PulsePeakStop, offset + ratio * SecurePrimStop()); }

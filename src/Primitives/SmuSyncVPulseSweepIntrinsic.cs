@@ -31,7 +31,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             this.pwv = new Intrinsics.Pwv();
             this.wsv = new Intrinsics.Wsv();
             this.pwv.Mode = Default.Mode;
-            this.pwv.Step = 101;
+            this.pwv.Step = Default.Step;
             this.pwv.Ranging = this.wsv.Ranging = Default.Ranging;
             this.pwv.PulsePeakStart = this.wsv.Start = double.NaN;
             this.pwv.PulsePeakStop = this.wsv.Stop = double.NaN;
@@ -548,27 +548,27 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private double SecurePrimStart()
         {
-            return this.SecurePrimSource(this.wsv.Start, 0.0);
+            return this.SecurePrimSource(this.wsv.Start, Default.Start);
         }
 
         private double SecurePrimStop()
         {
-            return this.SecurePrimSource(this.wsv.Stop, 1.0);
+            return this.SecurePrimSource(this.wsv.Stop, Default.Stop);
         }
 
         private double SecurePrimCompliance()
         {
-            return this.SecurePrimCompliance(this.wsv.Compliance, 0.1);
+            return this.SecurePrimCompliance(this.wsv.Compliance, Default.Compliance);
         }
 
         private double SecurePrimPowerCompliance()
         {
-            return this.SecurePrimPowerCompliance(this.wsv.PowerCompliance, 0.0);
+            return this.SecurePrimPowerCompliance(this.wsv.PowerCompliance, Default.PowerCompliance);
         }
 
         private double SecureSyncBase()
         {
-            return this.SecureSyncBase(this.pwv.PulseBase, 0.0);
+            return this.SecureSyncBase(this.pwv.PulseBase, Default.PulseBase);
         }
 
         private double SecureSyncStart()

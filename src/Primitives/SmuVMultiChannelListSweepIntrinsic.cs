@@ -270,7 +270,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                 return;
             }
 
-            if (value.Depth < 1 || value.Depth > MaxCount) throw new IvListSweepPrimaryListLengthOutOfRangeException(value.Depth, 1, MaxCount);
+            if (value.Depth < MinCount || value.Depth > MaxCount) throw new IvListSweepPrimaryListLengthOutOfRangeException(value.Depth, MinCount, MaxCount);
             sources = VerifySources(Clone(value[0]));
         }
         #endregion
@@ -563,7 +563,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         SecureDefaultSources()
         {
             double[] sources = new double[Default.Sources.Length];
-            for (int x = 0; x < sources.Length; x++) sources[x] = SecureSource(double.NaN, 0.0);
+            for (int x = 0; x < sources.Length; x++) sources[x] = SecureSource(double.NaN, Default.Source);
             return sources;
         }
         #endregion
@@ -571,15 +571,15 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
         /// <summary>
         /// Returns secured internal sources.
         /// </summary>
-        private double[] SecureSources() { return SecureSources(sources, 0.0); }
+        private double[] SecureSources() { return SecureSources(sources, Default.Source); }
         /// <summary>
         /// Returns secured internal compliance.
         /// </summary>
-        private double SecureCompliance() { return SecureCompliance(compliance, 0.1); }
+        private double SecureCompliance() { return SecureCompliance(compliance, Default.Compliance); }
         /// <summary>
         /// Returns secured internal power compliance.
         /// </summary>
-        private double SecurePowerCompliance() { return SecurePowerCompliance(powerCompliance, 0.0); }
+        private double SecurePowerCompliance() { return SecurePowerCompliance(powerCompliance, Default.PowerCompliance); }
         /// <summary>
         /// Forms secured sources.
         /// </summary>

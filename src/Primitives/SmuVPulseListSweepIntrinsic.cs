@@ -217,8 +217,8 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
         this.sources = VerifySources(Clone(SecureDefaultSources()));
       }
       else {
-        if (value.Depth < 1 || MaxCount < value.Depth) {
-          throw new IvListSweepPrimaryListLengthOutOfRangeException(value.Depth, 1, MaxCount);
+        if (value.Depth < MinCount || MaxCount < value.Depth) {
+          throw new IvListSweepPrimaryListLengthOutOfRangeException(value.Depth, MinCount, MaxCount);
         }
         this.sources = VerifySources(Clone(value[0]));
       }
@@ -437,7 +437,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     /// </summary>
     /// <returns>secured value</returns>
     private  double SecurePulseBase() {
-      return SecurePulseBase(this.pulseBase, 0.0);
+      return SecurePulseBase(this.pulseBase, Default.PulseBase);
     }
 
     /// <summary>
@@ -447,7 +447,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     private double[] SecureDefaultSources() {
       double[] values = new double[Default.Sources.Length];
       for (int i = 0; i < values.Length; i++)
-        values[i] = SecurePulsePeak(Double.NaN, 0.0);
+        values[i] = SecurePulsePeak(Double.NaN, Default.Source);
       return values;
     }
 
@@ -458,7 +458,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     private double[] SecureSources() {
       double[] sources = new double[this.sources.Length];
       for (int i = 0; i < sources.Length; i++)
-        sources[i] = SecurePulsePeak(this.sources[i], 0.0);
+        sources[i] = SecurePulsePeak(this.sources[i], Default.Source);
       return sources;
     }
 
@@ -467,7 +467,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     /// </summary>
     /// <returns>secured value</returns>
     private double SecureCompliance() {
-      return SecureCompliance(this.compliance, 0.1);
+      return SecureCompliance(this.compliance, Default.Compliance);
     }
 
     /// <summary>
@@ -475,7 +475,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives {
     /// </summary>
     /// <returns>secured value</returns>
     private double SecurePowerCompliance() {
-      return SecurePowerCompliance(this.powerCompliance, 0.0);
+      return SecurePowerCompliance(this.powerCompliance, Default.PowerCompliance);
     }
 
     /// <summary>

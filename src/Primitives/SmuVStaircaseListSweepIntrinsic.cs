@@ -175,11 +175,11 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
                 sources= VerifySources( Clone( SecureDefaultSources()));
                 return;
             }
-            if ( value.Depth < 1 || value.Depth > MaxCount)
+            if ( value.Depth < MinCount || value.Depth > MaxCount)
             {
                 throw new Agilent.B1500.Instrumentation.Models.LormeTix.Primitives.ServiceInterface.IvListSweepPrimaryListLengthOutOfRangeException(
                     value.Depth,
-                    1,
+                    MinCount,
                     ( MaxCount));
             }
             sources= VerifySources( Clone( value[ 0]));
@@ -355,17 +355,17 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private double[] SecureSources()
         {
-            return SecureSources( sources, 0);
+            return SecureSources( sources, Default.Source);
         }
 
         private double SecureCompliance()
         {
-            return SecureCompliance( compliance, 0.1);
+            return SecureCompliance( compliance, Default.Compliance);
         }
 
         private double SecurePowerCompliance()
         {
-            return SecurePowerCompliance( powerCompliance, 0);
+            return SecurePowerCompliance( powerCompliance, Default.PowerCompliance);
         }
 
         private double[] SecureSources( double[] value, double fallback)

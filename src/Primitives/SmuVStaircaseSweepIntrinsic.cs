@@ -101,7 +101,7 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
             wsv = new I::Wsv();
 
             wv.Mode = Default.Mode;  // uses Default.Mode
-            wv.Step = 101;
+            wv.Step = Default.Step;
             wv.Ranging = wsv.Ranging = SmuVSweepIntrinsic.Default.Ranging;
             wv.Start = wsv.Start = double.NaN;
             wv.Stop = wsv.Stop = double.NaN;
@@ -942,42 +942,42 @@ namespace Agilent.B1500.Instrumentation.Models.LormeTix.Primitives
 
         private double SecurePrimStart()
         {
-            return this.SecurePrimSource(wv.Start, 0);
+            return this.SecurePrimSource(wv.Start, Default.Start);
         }
 
         private double SecurePrimStop()
         {
-            return this.SecurePrimSource(wv.Stop, 1);
+            return this.SecurePrimSource(wv.Stop, Default.Stop);
         }
 
         private double SecurePrimCompliance()
         {
-            return this.SecurePrimCompliance(wv.Compliance, 0.1);
+            return this.SecurePrimCompliance(wv.Compliance, Default.Compliance);
         }
 
         private double SecurePrimPowerCompliance()
         {
-            return this.SecurePrimPowerCompliance(wv.PowerCompliance, 0);
+            return this.SecurePrimPowerCompliance(wv.PowerCompliance, Default.PowerCompliance);
         }
 
         private double SecureSyncStart()
         {
-            return this.SecureSyncSource(wsv.Start, 0);
+            return this.SecureSyncSource(wsv.Start, Default.Start);
         }
 
         private double SecureSyncStop()
         {
-            return this.SecureSyncSource(wsv.Stop, 1);
+            return this.SecureSyncSource(wsv.Stop, Default.Stop);
         }
 
         private double SecureSyncCompliance()
         {
-            return this.SecureSyncCompliance(wsv.Compliance, 0.1);
+            return this.SecureSyncCompliance(wsv.Compliance, Default.Compliance);
         }
 
         private double SecureSyncPowerCompliance()
         {
-            return this.SecureSyncPowerCompliance(wsv.PowerCompliance, 0);
+            return this.SecureSyncPowerCompliance(wsv.PowerCompliance, Default.PowerCompliance);
         }
 
         private double SecurePrimSource(double value, double fallback)

@@ -35,8 +35,8 @@ protected SmuVSweepIntrinsic(Smu primSmu, Smu syncSmu) {
 Throw.ForNull(primSmu);
 this.primSmu=primSmu;
 this.syncSmu=syncSmu==null ? new VirtualSmu() : syncSmu;
-offset=.0D;
-ratio=1.0D;
+offset=Default.Offset;
+ratio=Default.Ratio;
 }
 
 /// <summary>
@@ -614,7 +614,7 @@ SetSyncDomain();
 return x;
 }
 void SetSyncOffset(IQualifiedDouble value) {
-offset=value==null ? .0D : value.Value;
+offset=value==null ? Default.Offset : value.Value;
 SetSyncDomain();
 offset=SetupIntrinsic.CreateQualifiedDouble(offset, GetMinimumSyncSourceRange().Resolution).Value;
 SetSyncDomain();
@@ -630,7 +630,7 @@ SetSyncDomain();
 return x;
 }
 void SetSyncRatio(IQualifiedDouble value) {
-ratio=CreateQualifiedDouble(value==null ? 1.0D : value.Value, ratioResolution).Value;
+ratio=CreateQualifiedDouble(value==null ? Default.Ratio : value.Value, ratioResolution).Value;
 SetSyncDomain();
 }
 }
